@@ -77,7 +77,7 @@ public abstract class MenuManager : MonoBehaviour
         Vector2 pos = pPosition;
         Ray ray;
 
-        CameraMgr cam = _app.CameraMgr;
+        CameraManager cam = _app.CameraMgr;
         Carto2DModule carto2d;
         if (BaseApplication.GetModule(out carto2d))
         {

@@ -1,0 +1,271 @@
+// Declarations of the types whose real file is not in the build yet (DESIGN.md, "Bringing files in"):
+// signatures only, bodies that do nothing. Each entry leaves in the commit that brings its real file in.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using SimpleJSON;
+using UnityEngine;
+
+public abstract class PendingModule : MonoBehaviour, IModule
+{
+    public IEnumerator Setup(Style pStyle, List<DataNode> pNode = null, string pLanguage = "fr") { yield break; }
+    public void Activate() { }
+    public void Deactivate() { }
+    public bool SetMode(int pMode) { return false; }
+    public void UpdateModule() { }
+    public void UpdateLanguage() { }
+}
+
+public class GTFSModule : PendingModule { }
+public class GMapsModule : PendingModule { }
+public class CitizModule : PendingModule { }
+public class InstantSystemModule : PendingModule { }
+public class BorderingCloudsModule : PendingModule { }
+public class POIModule : PendingModule { }
+public class POIClusterModule : PendingModule { }
+public class TrackModule : PendingModule { }
+public class ZoneModule : PendingModule { public DataNode[] GetHorizontallyNearestZoneFromWorldPoint(Vector3 pPoint) { return null; } }
+public class Object3DModule : PendingModule { }
+public class LandmarkModule : PendingModule { }
+public class WeatherModule : PendingModule { }
+public class SimulationModule : PendingModule { }
+public class SimulationModuleV2 : PendingModule { }
+public class POVModule : PendingModule { }
+public class StatisticModule : PendingModule { public void RegisterEvent(string pEvent) { } }
+public class OpenCloseModule : PendingModule { }
+public class YouAreHerePOI : PendingModule { }
+public class UsefullInfoModule : PendingModule { }
+public class DynamicScreenModule : PendingModule { }
+public class CamRotatorModule : PendingModule { }
+public class WebcamModule : PendingModule { }
+public class IsochroneModule : PendingModule { }
+public class JourneyModule : PendingModule { }
+public class DynamicCompassModule : PendingModule { public void SetGeometry(Rect pRect) { } }
+public class AvailabilityModule : PendingModule { }
+public class MobilityModule : PendingModule { public void UpdateMenu(string pUrl) { } }
+public class PDFModule : PendingModule { }
+public class ExternalAppModule : PendingModule { }
+public class SnowModule : PendingModule { public void SwitchSnowFromMenu(bool pActive) { } }
+public class ViewerPDFModule : PendingModule { }
+public class PDFMap2D : PendingModule { }
+public class MinimapModule : PendingModule { }
+public class Carto2DModule : PendingModule { public bool IsDisplaying2D; public Camera OrthoCamera; public CameraManager PerspCamera; }
+public class SatisfactionModule : PendingModule { }
+public class SearchEngineModule : PendingModule { }
+public class DownloadModule : PendingModule { }
+
+public class DataNode
+{
+    public string Id;
+    public string Name;
+    public string Url;
+    public List<DataNode> Children;
+    public JSONNode ContentNode;
+    public JSONNode ModulesNode;
+    public NodeBehaviour Behaviour;
+}
+
+public class NodeBehaviour
+{
+    public string MainTemplate;
+    public Style MainStyle;
+}
+
+public class DataManager
+{
+    static DataManager mInstance = new DataManager();
+    public static DataManager GetInstance() { return mInstance; }
+    public IEnumerator Setup() { yield break; }
+    public List<DataNode> GetAllNode(string pLanguage = null) { return new List<DataNode>(); }
+    public void Reset() { }
+}
+
+public static class DataDownloader
+{
+    public static IEnumerator Setup() { yield break; }
+}
+
+public class Style
+{
+    public static Style GetStyle(string pName) { return new Style(); }
+    public static List<Style> GetAllStyles() { return new List<Style>(); }
+    public static void Reset(string pPath = "") { }
+    public List<string> GetAllValues() { return new List<string>(); }
+}
+
+public class ModulesInfos
+{
+    public static ModulesInfos selectable;
+    public string Value;
+}
+
+public struct GPSCoords
+{
+    public GPSCoords(double pX, double pY) { }
+    public GPSCoords(double pX, double pZ, double pY) { }
+}
+
+public struct TerrainBoundaries
+{
+    public int xmin, xmax, ymin, ymax;
+    public TerrainBoundaries(int pXmin, int pXmax, int pYmin, int pYmax, int pA, int pB) { xmin = pXmin; xmax = pXmax; ymin = pYmin; ymax = pYmax; }
+}
+
+public interface ICoordinatesSystem
+{
+    float Scale { get; }
+    Vector3 GPSToWorld(GPSCoords pCoords);
+    Vector3[] GPSToWorld(GPSCoords[] pCoords);
+}
+
+public interface IWorldManager
+{
+    void Setup(Style pStyle);
+    void Activate();
+    bool IsReady();
+    void SetNoDataTile();
+    void SetTree();
+    void SetWater();
+    void SetCubeMap();
+    bool RaycastOnTerrain(Ray pRay, out Vector3 pPoint);
+    bool RaycastOnTerrain(Ray pRay, out Vector3 pPoint, out GameObject pHit);
+}
+
+public class WorldManager_Test : MonoBehaviour, IWorldManager, ICoordinatesSystem
+{
+    public float Scale => 1;
+    public Vector3 GPSToWorld(GPSCoords pCoords) { return Vector3.zero; }
+    public Vector3[] GPSToWorld(GPSCoords[] pCoords) { return new Vector3[0]; }
+    public void Setup(Style pStyle) { }
+    public void Activate() { }
+    public bool IsReady() { return true; }
+    public void SetNoDataTile() { }
+    public void SetTree() { }
+    public void SetWater() { }
+    public void SetCubeMap() { }
+    public bool RaycastOnTerrain(Ray pRay, out Vector3 pPoint) { pPoint = Vector3.zero; return false; }
+    public bool RaycastOnTerrain(Ray pRay, out Vector3 pPoint, out GameObject pHit) { pPoint = Vector3.zero; pHit = null; return false; }
+}
+
+public class ManualWorld : WorldManager_Test { }
+
+namespace Terrain_AutoDDS
+{
+    public class WorldModule : WorldManager_Test
+    {
+        public Transform viewer;
+        public static TerrainBoundaries? ReadTerrainBoundariesData(string pPath) { return null; }
+    }
+}
+
+public class CameraManager : MonoBehaviour
+{
+    public void Setup(IWorldManager pWorld) { }
+    public void Activate() { }
+    public Camera GetCamera() { return null; }
+    public Ray ScreenPointToRay(Vector2 pPosition) { return new Ray(); }
+    public void SetRectView(Rect pWithMap, Rect pWithoutMap) { }
+}
+
+public class TouchManager : MonoBehaviour
+{
+    public void Setup(CameraManager pCamera) { }
+    public void Activate() { }
+}
+
+public class Displayer3D
+{
+    public void ShowAll() { }
+    public void HideAll() { }
+}
+
+public class Hide3D : MonoBehaviour
+{
+    public List<GameObject> nodes = new List<GameObject>();
+}
+
+public interface IMenu<out S, out D> where S : InfosEnum where D : InfosEnum
+{
+    RectTransform RectTr { get; }
+    bool IsPopup { get; }
+    void Init(DataNode pNode, Transform pParent, Style pStyle);
+}
+
+public class MapObject
+{
+    public DataNode Data;
+    public GameObject gameObject;
+}
+
+public class Point : MapObject { }
+
+public class Track : MapObject
+{
+    public List<Vector3> Points;
+}
+
+public class PritetroSelectable : MonoBehaviour
+{
+    public MapObject mapObj;
+    public bool isClickable;
+}
+
+public class ClusterClick : MonoBehaviour
+{
+    public void OnSelection() { }
+}
+
+public static class Mathfx
+{
+    public static Vector3 GetNearestPoint(Vector3 pPoint, List<Vector3> pPoints, out float pDistance) { pDistance = 0; return pPoint; }
+}
+
+public class SearchAdressInfo
+{
+    public SearchAdressInfo(string pName, string pStreet, string pCity, string[] pPostCodes, Vector2 pPosition, string pType) { }
+}
+
+public static class Utils
+{
+    public static object CreateObjectWithInterface(string pName, Type pInterface, out GameObject pObject) { pObject = null; return null; }
+    public static bool IsAssignableFrom(Type pType, Type pInterface) { return false; }
+    public static bool IsPointerOverUIObject(bool pIgnore) { return false; }
+    public static Vector2 Str2Vec2(string pText) { return Vector2.zero; }
+    public static Vector3 Str2Vec3(string pText) { return Vector3.zero; }
+    public static Vector4 Str2Vec4(string pText) { return new Vector4(); }
+}
+
+public static class TexturesUtils
+{
+    public static Sprite SpriteFromFile(string pPath) { return null; }
+    public static Texture2D TextureFromFile(string pPath, FilterMode pFilter = FilterMode.Bilinear, TextureWrapMode pWrap = TextureWrapMode.Repeat) { return null; }
+    public static void ConvertImage(string pPath, int pWidth, int pHeight, bool pResize, int pQuality) { }
+    public static void GenerateThumbnail(string pPath, string pThumbnailPath, int pWidth, int pHeight, int pQuality) { }
+}
+
+public enum AnimOrientation { Horizontal, Vertical }
+
+public enum InterpolationType { Lerp }
+
+public class UIAnim_Slide
+{
+    public UIAnim_Slide(float pDuration, RectTransform pRectTr, AnimOrientation pOrientation, float pDistance, InterpolationType pInterpolation, float pDelay) { }
+    public IEnumerator DoAnimation() { yield break; }
+}
+
+public class SimpleListMenu
+{
+    public static void ClearSavePosition() { }
+}
+
+public class BaseListBehavior
+{
+    public static void ClearStock() { }
+}
+
+public class ValvovoMenuManager : MenuManager
+{
+    public override void Setup() { }
+    public override void NavigateTo(string url) { }
+    public override void UpdateLanguage() { }
+}

@@ -1,0 +1,137 @@
+// The start example: plays Unity's part for the scene. It creates the app object of the template named on the
+// command line (ValvovoApp by default), runs the frame loop until loading ends, then reads the user's touches
+// from standard input: click <object path>, touch <x> <y>, wait <seconds>, show, quit.
+using System;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Kiosk
+{
+    public static void Main(string[] args)
+    {
+        BaseApplication app = Launch(args.Length > 0 ? args[0] : "ValvovoApp");
+        if (!RunUntilLoaded(app))
+        {
+            Console.WriteLine("Loading did not end.");
+        }
+        string line;
+        while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            Console.Write(Execute(line));
+        }
+    }
+
+    // Creates the app object as the scene does, with the objects the scene hands to it.
+    public static BaseApplication Launch(string appClass)
+    {
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        GameObject hide3D = new GameObject("Hide3D");
+        GameObject obj = new GameObject("App");
+        obj.SetActive(false);
+        BaseApplication app = (BaseApplication)obj.AddComponent(typeof(BaseApplication).Assembly.GetType(appClass, true));
+        app.inactivityPrefabScreen = Resources.Load<GameObject>("InactivityScreen");
+        app.inactivityHide3D = hide3D.AddComponent<Hide3D>();
+        app.renderTexture3D = new RenderTexture(Screen.width, Screen.height, 24);
+        obj.SetActive(true);
+        return app;
+    }
+
+    // The last step of BaseApplication.Start sets the menu manager's last interaction time.
+    public static bool RunUntilLoaded(BaseApplication app, int maxFrames = 100000)
+    {
+        return EngineLoop.RunUntil(() => app.MenuMgr != null && app.MenuMgr.lastInteractionTime != float.MaxValue, maxFrames);
+    }
+
+    public static string Execute(string line)
+    {
+        string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+        {
+            return "";
+        }
+        switch (words[0])
+        {
+            case "click":
+                GameObject target = GameObject.Find(words.Length > 1 ? words[1] : "");
+                if (target == null)
+                {
+                    return "No active object at " + (words.Length > 1 ? words[1] : "") + "\n";
+                }
+                PointerEventData click = new PointerEventData(EventSystem.current) { position = target.transform.position };
+                ExecuteEvents.ExecuteHierarchy(target, click, ExecuteEvents.pointerClickHandler);
+                EngineLoop.RunFrames(2);
+                return "";
+            case "touch":
+                string[] xy = words.Length > 1 ? words[1].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0];
+                if (xy.Length != 2 || !float.TryParse(xy[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float x)
+                    || !float.TryParse(xy[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float y))
+                {
+                    return "touch <x> <y>\n";
+                }
+                Input.SetMouse(new Vector3(x, y, 0), true);
+                EngineLoop.RunFrame();
+                Input.SetMouse(new Vector3(x, y, 0), false);
+                EngineLoop.RunFrames(2);
+                return "";
+            case "wait":
+                if (words.Length < 2 || !float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds))
+                {
+                    return "wait <seconds>\n";
+                }
+                float end = Time.time + seconds;
+                EngineLoop.RunUntil(() => Time.time >= end, int.MaxValue);
+                return "";
+            case "show":
+                StringBuilder tree = new StringBuilder();
+                foreach (Canvas canvas in UnityEngine.Object.FindObjectsOfType<Canvas>())
+                {
+                    if (canvas.transform.parent == null)
+                    {
+                        Show(canvas.transform, "", tree);
+                    }
+                }
+                return tree.ToString();
+            case "quit":
+                Application.Quit();
+                return "";
+            default:
+                return "Commands: click <object path>, touch <x> <y>, wait <seconds>, show, quit\n";
+        }
+    }
+
+    // The active UI tree, one object a line, with its texts and its buttons.
+    static void Show(Transform tr, string indent, StringBuilder tree)
+    {
+        if (!tr.gameObject.activeInHierarchy)
+        {
+            return;
+        }
+        tree.Append(indent).Append(tr.name);
+        Text text = tr.GetComponent<Text>();
+        if (text != null && !string.IsNullOrEmpty(text.text))
+        {
+            tree.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+        }
+        TMPro.TextMeshProUGUI tmp = tr.GetComponent<TMPro.TextMeshProUGUI>();
+        if (tmp != null && !string.IsNullOrEmpty(tmp.text))
+        {
+            tree.Append(" \"").Append(tmp.text.Replace("\n", "\\n")).Append('"');
+        }
+        if (tr.GetComponent<Button>() != null)
+        {
+            tree.Append(" [button]");
+        }
+        Toggle toggle = tr.GetComponent<Toggle>();
+        if (toggle != null)
+        {
+            tree.Append(toggle.isOn ? " [x]" : " [ ]");
+        }
+        tree.Append('\n');
+        for (int i = 0; i < tr.childCount; i++)
+        {
+            Show(tr.GetChild(i), indent + "  ", tree);
+        }
+    }
+}

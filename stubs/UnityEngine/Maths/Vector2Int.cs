@@ -1,0 +1,45 @@
+// Stand-in for Unity's Vector2Int (UnityEngine): integer 2D vector (screen resolution).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    public struct Vector2Int : IEquatable<Vector2Int>
+    {
+        public int x;
+        public int y;
+
+        public Vector2Int(int x, int y)
+        {
+            this.x = x;
+            this.y = y;
+        }
+
+        public static Vector2Int zero { get { return new Vector2Int(0, 0); } }
+
+        public static bool operator ==(Vector2Int a, Vector2Int b) { return a.x == b.x && a.y == b.y; }
+        public static bool operator !=(Vector2Int a, Vector2Int b) { return !(a == b); }
+
+        public static implicit operator Vector2(Vector2Int v) { return new Vector2(v.x, v.y); }
+
+        public bool Equals(Vector2Int other)
+        {
+            return this == other;
+        }
+
+        public override bool Equals(object other)
+        {
+            return other is Vector2Int v && this == v;
+        }
+
+        public override int GetHashCode()
+        {
+            return x ^ (y << 2);
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "({0}, {1})", x, y);
+        }
+    }
+}

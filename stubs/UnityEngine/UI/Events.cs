@@ -1,0 +1,54 @@
+// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public abstract class UnityEventBase<TCall> where TCall : Delegate
+    {
+        readonly List<TCall> m_Calls = new List<TCall>();
+
+        public void AddListener(TCall call)
+        {
+            m_Calls.Add(call);
+        }
+
+        public void RemoveListener(TCall call)
+        {
+            m_Calls.RemoveAll(c => c.Equals(call));
+        }
+
+        public void RemoveAllListeners()
+        {
+            m_Calls.Clear();
+        }
+
+        // A copy: listeners added or removed during Invoke take effect from the next Invoke.
+        protected TCall[] Calls => m_Calls.ToArray();
+    }
+
+    public class UnityEvent : UnityEventBase<UnityAction>
+    {
+        public void Invoke()
+        {
+            foreach (UnityAction call in Calls)
+            {
+                call();
+            }
+        }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>
+    {
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in Calls)
+            {
+                call(arg0);
+            }
+        }
+    }
+}
