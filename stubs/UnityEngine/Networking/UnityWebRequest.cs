@@ -36,8 +36,8 @@ namespace UnityEngine.Networking
         string mError;
         long mCode;
         byte[] mBody;
-        volatile bool mFinished;
         int mSendFrame;
+        Task mTask;
 
         public UnityWebRequest(string url, string method = kHttpVerbGET)
         {
@@ -76,7 +76,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             mSendFrame = Time.frameCount;
-            Task.Run(Run);
+            mTask = Task.Run(Run);
             return new UnityWebRequestAsyncOperation(this);
         }
 
@@ -91,10 +91,13 @@ namespace UnityEngine.Networking
             return url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? Uri.UnescapeDataString(url.Substring(7)) : url;
         }
 
+        // A request completes in the frame after it was sent: the loop waits for it there, so that the number of
+        // frames (and Time.time) does not depend on the network's speed.
         internal bool Poll()
         {
-            if (result == Result.InProgress && mFinished && Time.frameCount > mSendFrame)
+            if (result == Result.InProgress && mTask != null && Time.frameCount > mSendFrame)
             {
+                mTask.Wait();
                 responseCode = mCode;
                 error = mError;
                 downloadHandler?.Publish(mBody);
@@ -137,7 +140,6 @@ namespace UnityEngine.Networking
             {
                 mResult = Result.Success;
             }
-            mFinished = true;
         }
 
         HttpRequestMessage BuildRequest()
