@@ -12,7 +12,19 @@ public static class Kiosk
     public static void Main(string[] args)
     {
         BaseApplication app = Launch(args.Length > 0 ? args[0] : "ValvovoApp");
-        if (!RunUntilLoaded(app))
+        // The loading screen's text, printed as it changes.
+        string shown = null;
+        EngineLoop.RunUntil(() =>
+        {
+            LoadingManager loading = UnityEngine.Object.FindObjectOfType<LoadingManager>();
+            if (loading != null && loading.InfoText.text != shown)
+            {
+                shown = loading.InfoText.text;
+                Console.WriteLine("[Chargement] " + shown);
+            }
+            return app.MenuMgr != null && app.MenuMgr.lastInteractionTime != float.MaxValue;
+        }, 100000);
+        if (!RunUntilLoaded(app, 1))
         {
             Console.WriteLine("Loading did not end.");
         }
