@@ -5,7 +5,6 @@ using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
 
-using InterpolationType = global::UIAnim.InterpolationType;
 
 public class FicheTransport_Mobility : MonoBehaviour, IMenu<FicheTransport_MobilityStyle, FicheTransport_MobilityData>
 {
@@ -285,7 +284,7 @@ public class FicheTransport_Mobility : MonoBehaviour, IMenu<FicheTransport_Mobil
         }
 
         Vector3 pos = new Vector2(0, 0);
-        UIAnim.UIAnim_GoToPosition anim = new UIAnim.UIAnim_GoToPosition(0.001f, RectTr, pos, InterpolationType.Lerp, 0);
+        UIAnim_GoToPosition anim = new UIAnim_GoToPosition(0.001f, RectTr, pos, InterpolationType.Lerp, 0);
 
         yield return anim.DoAnimation();
     }
@@ -314,7 +313,7 @@ public class FicheTransport_Mobility : MonoBehaviour, IMenu<FicheTransport_Mobil
 
         AlbStopPointPopup.CloseAll();
 
-        UIAnim.UIAnim_GoToPosition anim = new UIAnim.UIAnim_GoToPosition(0.15f, RectTr, pos, InterpolationType.Lerp, 0);
+        UIAnim_GoToPosition anim = new UIAnim_GoToPosition(0.15f, RectTr, pos, InterpolationType.Lerp, 0);
         yield return anim.DoAnimation();
 
         try

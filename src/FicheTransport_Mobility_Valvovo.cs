@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
-using InterpolationType = global::UIAnim.InterpolationType;
 
 public class FicheTransport_Mobility_Valvovo : FicheTransport_Mobility, IResizable
 {
@@ -183,7 +182,7 @@ public class FicheTransport_Mobility_Valvovo : FicheTransport_Mobility, IResizab
 		}
 		
 		Vector3 pos = new Vector2(0, 0);
-		UIAnim.UIAnim_GoToPosition anim = new UIAnim.UIAnim_GoToPosition(0.001f, RectTr, pos, InterpolationType.Lerp, 0);
+		UIAnim_GoToPosition anim = new UIAnim_GoToPosition(0.001f, RectTr, pos, InterpolationType.Lerp, 0);
 
 		yield return anim.DoAnimation();
 	}

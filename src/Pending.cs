@@ -69,6 +69,9 @@ public class NodeBehaviour
 {
     public string MainTemplate;
     public Style MainStyle;
+    public string MenuItemTemplate;
+    public Style MenuItemStyle;
+    public JSONNode ModulesNode;
 }
 
 public class DataManager
@@ -184,13 +187,6 @@ public class Hide3D : MonoBehaviour
     public List<GameObject> nodes = new List<GameObject>();
 }
 
-public interface IMenu<out S, out D> where S : InfosEnum where D : InfosEnum
-{
-    RectTransform RectTr { get; }
-    bool IsPopup { get; }
-    void Init(DataNode pNode, Transform pParent, Style pStyle);
-}
-
 public class MapObject
 {
     public DataNode Data;
@@ -225,42 +221,9 @@ public class SearchAdressInfo
     public SearchAdressInfo(string pName, string pStreet, string pCity, string[] pPostCodes, Vector2 pPosition, string pType) { }
 }
 
-public static class Utils
-{
-    public static object CreateObjectWithInterface(string pName, Type pInterface, out GameObject pObject) { pObject = null; return null; }
-    public static bool IsAssignableFrom(Type pType, Type pInterface) { return false; }
-    public static bool IsPointerOverUIObject(bool pIgnore) { return false; }
-    public static Vector2 Str2Vec2(string pText) { return Vector2.zero; }
-    public static Vector3 Str2Vec3(string pText) { return Vector3.zero; }
-    public static Vector4 Str2Vec4(string pText) { return new Vector4(); }
-}
-
-public static class TexturesUtils
-{
-    public static Sprite SpriteFromFile(string pPath) { return null; }
-    public static Texture2D TextureFromFile(string pPath, FilterMode pFilter = FilterMode.Bilinear, TextureWrapMode pWrap = TextureWrapMode.Repeat) { return null; }
-    public static void ConvertImage(string pPath, int pWidth, int pHeight, bool pResize, int pQuality) { }
-    public static void GenerateThumbnail(string pPath, string pThumbnailPath, int pWidth, int pHeight, int pQuality) { }
-}
-
-public enum AnimOrientation { Horizontal, Vertical }
-
-public enum InterpolationType { Lerp }
-
-public class UIAnim_Slide
-{
-    public UIAnim_Slide(float pDuration, RectTransform pRectTr, AnimOrientation pOrientation, float pDistance, InterpolationType pInterpolation, float pDelay) { }
-    public IEnumerator DoAnimation() { yield break; }
-}
-
 public class SimpleListMenu
 {
     public static void ClearSavePosition() { }
-}
-
-public class BaseListBehavior
-{
-    public static void ClearStock() { }
 }
 
 public class ValvovoMenuManager : MenuManager

@@ -10,14 +10,16 @@ using Xunit;
 public sealed class Run : IDisposable
 {
     public static readonly string Root = FindRoot();
-    public readonly string WorkDir = Path.Combine(Path.GetTempPath(), "kiosk-test-" + Guid.NewGuid().ToString("N"));
+    // One folder for the test process: the program's singletons (MediaManager) keep the paths they made in it.
+    static readonly string ProcessDir = Path.Combine(Path.GetTempPath(), "kiosk-test-" + Guid.NewGuid().ToString("N"));
+    public readonly string WorkDir = ProcessDir;
     public readonly List<string> Errors = new List<string>();
     public BaseApplication App;
 
     public Run(string appClass = "ValvovoApp")
     {
         EngineLoop.Reset();
-        Directory.CreateDirectory(WorkDir);
+        Directory.CreateDirectory(Path.Combine(WorkDir, "Media"));
         Directory.SetCurrentDirectory(WorkDir);
         Application.SetDataPath(Path.Combine(Root, "Assets"));
         Application.logMessageReceived += OnLog;

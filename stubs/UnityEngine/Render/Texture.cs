@@ -196,6 +196,28 @@ namespace UnityEngine
                 return stream.ToArray();
             }
         }
+
+        // JPEG has no alpha: the pixels are written opaque.
+        public byte[] EncodeToJPG(int quality = 75)
+        {
+            byte[] raw = new byte[width * height * 3];
+            for (int y = 0; y < height; y++)
+            {
+                for (int x = 0; x < width; x++)
+                {
+                    Color32 c = pixels[(height - 1 - y) * width + x];
+                    int d = (y * width + x) * 3;
+                    raw[d] = c.r;
+                    raw[d + 1] = c.g;
+                    raw[d + 2] = c.b;
+                }
+            }
+            using (MemoryStream stream = new MemoryStream())
+            {
+                new ImageWriter().WriteJpg(raw, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlue, stream, quality);
+                return stream.ToArray();
+            }
+        }
     }
 
     public class RenderTexture : Texture

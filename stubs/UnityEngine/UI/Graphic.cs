@@ -9,6 +9,8 @@ namespace UnityEngine.UI
         public Color color = Color.white;
         public Material material;
         public bool raycastTarget = true;
+        // On MaskableGraphic in Unity: false keeps a parent Mask from clipping it.
+        public bool maskable = true;
 
         public RectTransform rectTransform => transform as RectTransform;
 

@@ -1,0 +1,4 @@
+public interface ICarto2DMenu
+{
+    void Init(Carto2DModule pModule);
+}

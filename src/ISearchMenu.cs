@@ -1,0 +1,4 @@
+public interface ISearchMenu
+{
+    void Init(SearchEngineModule pModule);
+}

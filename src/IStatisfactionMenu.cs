@@ -1,0 +1,4 @@
+public interface IStatisfactionMenu
+{
+    void Init(SatisfactionModule pModule);
+}
