@@ -664,7 +664,7 @@ public static class Config
 
         internal static void ClearLimits()
         {
-            mLimits?.Clear();
+            mLimits = null;
         }
     }
 

@@ -225,7 +225,7 @@ public class MediaManager
 
             if (urlsToResize.Contains(urls[i]) && m_GenerateThumbnail)
             {
-                if(GenerateThumbnails(tmpLPath))
+                if(GenerateThumbnails(lPath))
                     thumbnailCount++;
                 if(thumbnailCount %  20 == 0)
                     yield return null;
@@ -306,6 +306,7 @@ public class MediaManager
             }
             else
             {
+                UnityEngine.Debug.Log("Média téléchargé : " + url);
                 try
                 {
                     if (resize)
@@ -350,10 +351,10 @@ public class MediaManager
 
     private void ConvertAndResizeImage(string lPath, bool resize)
     {
-        if (lPath.ToLower().EndsWith("jpg") ||
-            lPath.ToLower().EndsWith("jpeg") ||
-            lPath.ToLower().EndsWith("png") ||
-            lPath.ToLower().EndsWith("bmp"))
+        if (lPath.ToLower().Replace(".tmp", "").EndsWith("jpg") ||
+            lPath.ToLower().Replace(".tmp", "").EndsWith("jpeg") ||
+            lPath.ToLower().Replace(".tmp", "").EndsWith("png") ||
+            lPath.ToLower().Replace(".tmp", "").EndsWith("bmp"))
         {
             if (!lPath.ToLower().Contains("landmarknames"))
             {
@@ -372,7 +373,7 @@ public class MediaManager
 
     private bool GenerateThumbnails(string pOriginalPath)
     {
-        string thumbnailPath = ThumbnailPathFromOriginalPath(pOriginalPath);
+        string thumbnailPath = ThumbnailPathFromOriginalPath(pOriginalPath.Replace(".tmp", ""));
 
         if (!File.Exists(thumbnailPath))
         {
@@ -576,6 +577,10 @@ public class MediaManager
         if (mLocalUrlById != null && mLocalUrlById.ContainsKey(pId))
         {
             file = mLocalUrlById[pId];
+        }
+        else if (!idAlreadyLog.Contains(pId))
+        {
+            idAlreadyLog.Add(pId);
         }
 
         if (getThumbnail)

@@ -54,51 +54,6 @@ public class SatisfactionModule : PendingModule { }
 public class SearchEngineModule : PendingModule { }
 public class DownloadModule : PendingModule { }
 
-public class DataNode
-{
-    public string Id;
-    public string Name;
-    public string Url;
-    public List<DataNode> Children;
-    public JSONNode ContentNode;
-    public JSONNode ModulesNode;
-    public NodeBehaviour Behaviour;
-}
-
-public class NodeBehaviour
-{
-    public string MainTemplate;
-    public Style MainStyle;
-}
-
-public class DataManager
-{
-    static DataManager mInstance = new DataManager();
-    public static DataManager GetInstance() { return mInstance; }
-    public IEnumerator Setup() { yield break; }
-    public List<DataNode> GetAllNode(string pLanguage = null) { return new List<DataNode>(); }
-    public void Reset() { }
-}
-
-public static class DataDownloader
-{
-    public static IEnumerator Setup() { yield break; }
-}
-
-public class Style
-{
-    public static Style GetStyle(string pName) { return new Style(); }
-    public static List<Style> GetAllStyles() { return new List<Style>(); }
-    public static void Reset(string pPath = "") { }
-    public List<string> GetAllValues() { return new List<string>(); }
-}
-
-public class ModulesInfos
-{
-    public static ModulesInfos selectable;
-    public string Value;
-}
-
 public struct GPSCoords
 {
     public GPSCoords(double pX, double pY) { }
@@ -195,6 +150,7 @@ public class MapObject
 {
     public DataNode Data;
     public GameObject gameObject;
+    public static MapObject CreateMapObject(JSONNode pNode, DataNode pAssociatedData, Style pStyle) { return null; }
 }
 
 public class Point : MapObject { }
