@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +18,12 @@ public sealed class Run : IDisposable
     public Run(string appClass = "ValvovoApp")
     {
         EngineLoop.Reset();
+        // The program's own statics, as a fresh process has them.
+        Config.ChangeConfiguration(null);
+        Style.Reset();
+        DataManager.GetInstance().Reset();
+        typeof(MediaManager).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(LanguageManager).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Directory.CreateDirectory(WorkDir);
         Directory.SetCurrentDirectory(WorkDir);
         Application.SetDataPath(Path.Combine(Root, "Assets"));
