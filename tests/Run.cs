@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -10,16 +11,20 @@ using Xunit;
 public sealed class Run : IDisposable
 {
     public static readonly string Root = FindRoot();
-    // One folder for the test process: the program's singletons (MediaManager) keep the paths they made in it.
-    static readonly string ProcessDir = Path.Combine(Path.GetTempPath(), "kiosk-test-" + Guid.NewGuid().ToString("N"));
-    public readonly string WorkDir = ProcessDir;
+    public readonly string WorkDir = Path.Combine(Path.GetTempPath(), "kiosk-test-" + Guid.NewGuid().ToString("N"));
     public readonly List<string> Errors = new List<string>();
     public BaseApplication App;
 
     public Run(string appClass = "ValvovoApp")
     {
         EngineLoop.Reset();
-        Directory.CreateDirectory(Path.Combine(WorkDir, "Media"));
+        // The program's own statics, as a fresh process has them.
+        Config.ChangeConfiguration(null);
+        Style.Reset();
+        DataManager.GetInstance().Reset();
+        typeof(MediaManager).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(LanguageManager).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Directory.CreateDirectory(WorkDir);
         Directory.SetCurrentDirectory(WorkDir);
         Application.SetDataPath(Path.Combine(Root, "Assets"));
         Application.logMessageReceived += OnLog;
