@@ -154,9 +154,7 @@ public class Style
 
     public Vector4 GetVec4(InfosEnum pKey)
     {
-        float[] lNumbers = GetNumbers(pKey);
-        System.Array.Resize(ref lNumbers, 4);
-        return new Vector4(lNumbers[0], lNumbers[1], lNumbers[2], lNumbers[3]);
+        return Utils.Str2Vec4(GetRaw(pKey.Value));
     }
 
     public Sprite GetSprite(InfosEnum pKey)
@@ -218,17 +216,7 @@ public class Style
 
     float[] GetNumbers(InfosEnum pKey)
     {
-        string[] lParts = GetRaw(pKey.Value).Trim('(', ')', ' ').Split(',');
-        List<float> lNumbers = new List<float>();
-        foreach (string lPart in lParts)
-        {
-            if (!float.TryParse(lPart, NumberStyles.Float, CultureInfo.InvariantCulture, out float lNumber))
-            {
-                return new float[0];
-            }
-            lNumbers.Add(lNumber);
-        }
-        return lNumbers.ToArray();
+        return Utils.Str2Floats(GetRaw(pKey.Value));
     }
     #endregion
 

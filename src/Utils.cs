@@ -50,27 +50,29 @@ public static class Utils
     // "(x,y)" en Vector2 ; une valeur absente ou illisible vaut 0.
     public static Vector2 Str2Vec2(string pText)
     {
-        float[] lValues = Str2Floats(pText, 2);
-        return new Vector2(lValues[0], lValues[1]);
+        Vector4 lValues = Str2Vec4(pText);
+        return new Vector2(lValues.x, lValues.y);
     }
 
     public static Vector3 Str2Vec3(string pText)
     {
-        float[] lValues = Str2Floats(pText, 3);
-        return new Vector3(lValues[0], lValues[1], lValues[2]);
+        Vector4 lValues = Str2Vec4(pText);
+        return new Vector3(lValues.x, lValues.y, lValues.z);
     }
 
     public static Vector4 Str2Vec4(string pText)
     {
-        float[] lValues = Str2Floats(pText, 4);
+        float[] lValues = Str2Floats(pText);
+        System.Array.Resize(ref lValues, 4);
         return new Vector4(lValues[0], lValues[1], lValues[2], lValues[3]);
     }
 
-    static float[] Str2Floats(string pText, int pCount)
+    // "(a,b,...)" en nombres, autant que de valeurs écrites.
+    public static float[] Str2Floats(string pText)
     {
-        float[] lValues = new float[pCount];
         string[] lParts = (pText ?? "").Trim().Trim('(', ')').Split(',');
-        for (int i = 0; i < pCount && i < lParts.Length; i++)
+        float[] lValues = new float[lParts.Length];
+        for (int i = 0; i < lParts.Length; i++)
         {
             float.TryParse(lParts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out lValues[i]);
         }

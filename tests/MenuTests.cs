@@ -56,11 +56,10 @@ public class MenuTests
 
     static DataNode Node(string name, string content, string itemTemplate = "TestItem", params DataNode[] children)
     {
-        return new DataNode
-        {
-            Id = name, Name = name, Url = "/" + name, ContentNode = JSON.Parse(content), Children = children.ToList(),
-            Behaviour = new NodeBehaviour { MainTemplate = "TestItem", MenuItemTemplate = itemTemplate, ModulesNode = new JSONObject() }
-        };
+        DataNode node = new DataNode(JSON.Parse("{\"id\":\"" + name + "\",\"name\":\"" + name + "\",\"behaviour\":{\"main\":\"TestItem\",\"menu_item\":\""
+            + itemTemplate + "\"},\"content\":" + content + ",\"modules\":{}}"), "/" + name);
+        node.Children.AddRange(children);
+        return node;
     }
 
     static void RunFor(float seconds)
