@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Net.Mail;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Android;
 using UnityEngine.Events;
 using UnityEngine.Networking;
 using UnityEngine.UI;

@@ -31,7 +31,7 @@ public class WeatherModule : PendingModule { }
 public class SimulationModule : PendingModule { }
 public class SimulationModuleV2 : PendingModule { }
 public class POVModule : PendingModule { }
-public class StatisticModule : PendingModule { public void RegisterEvent(string pEvent) { } }
+public class StatisticModule : PendingModule { public void RegisterEvent(string pEvent) { } public void RegisterMail(string pUrl) { } }
 public class OpenCloseModule : PendingModule { }
 public class YouAreHerePOI : PendingModule { }
 public class UsefullInfoModule : PendingModule { }
@@ -52,7 +52,6 @@ public class MinimapModule : PendingModule { }
 public class Carto2DModule : PendingModule { public bool IsDisplaying2D; public Camera OrthoCamera; public CameraManager PerspCamera; }
 public class SatisfactionModule : PendingModule { }
 public class SearchEngineModule : PendingModule { }
-public class DownloadModule : PendingModule { }
 
 public struct GPSCoords
 {
@@ -184,4 +183,9 @@ public class ValvovoMenuManager : MenuManager
     public override void Setup() { }
     public override void NavigateTo(string url) { }
     public override void UpdateLanguage() { }
+}
+
+public static class SendMail
+{
+    public static void Send(string pTo, string pSubject, string pBody, Action<bool> pResult) { }
 }
