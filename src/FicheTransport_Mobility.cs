@@ -5,7 +5,6 @@ using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
 
-using InterpolationType = global::UIAnim.InterpolationType;
 
 public class FicheTransport_Mobility : MonoBehaviour, IMenu<FicheTransport_MobilityStyle, FicheTransport_MobilityData>
 {

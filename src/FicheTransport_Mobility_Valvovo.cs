@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
-using InterpolationType = global::UIAnim.InterpolationType;
 
 public class FicheTransport_Mobility_Valvovo : FicheTransport_Mobility, IResizable
 {

@@ -176,7 +176,7 @@ public class VtkFicheList : BaseListBehavior, IMenu<VtkFicheListStyle, VtkFicheL
                     AvailabilityModule.AvailableInfos infos = availableModule.GetAvailablity(CurrentData.Children[i]);
                     if (infos != null)
                     {
-                        if (infos.statusByDate[DateTime.Now.ToString("yyyy-MM-dd")] == AvailabilityModule.AvailablitiyStatus.Available)
+                        if (infos.statusByDate.GetValueOrDefault(DateTime.Now.ToString("yyyy-MM-dd"), AvailabilityModule.Status.Unknown) == AvailabilityModule.Status.Open)
                             nodeFiltered.Add(CurrentData.Children[i]);
                     }
                 }

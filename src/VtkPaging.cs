@@ -24,7 +24,7 @@ public class VtkPaging : MonoBehaviour
     Vector2 mButtonsSize_selected = new Vector2(20, 20);
     int maxDotPage = 11;
 
-    Color baseColor = new Color(255, 255, 255, 0);
+    Color baseColor = new Color(1, 1, 1, 0);
     Color selectedColor = Color.green;
 
     List<Button> mButtons = new List<Button>();
@@ -235,7 +235,7 @@ public class VtkPaging : MonoBehaviour
 
         isAnimated = true;
 
-        StartCoroutine(GotoAnimation(new Vector2((pPage - 1) / (nbPages-1), 0), goInstant));
+        StartCoroutine(GotoAnimation(new Vector2((pPage - 1) / Mathf.Max(nbPages - 1, 1), 0), goInstant));
 
         UpdatePageView();
     }

@@ -393,7 +393,7 @@ public class VtkFicheService : MonoBehaviour, IMenu<VtkFicheServiceStyle, VtkFic
         mediaView.GetComponent<Image>().sprite = currentStyle.GetSprite(VtkFicheServiceStyle.noMediaImage);
 
         SwitchMap.image.color = currentStyle.GetColor(VtkFicheServiceStyle.mainColor);
-        SwitchMap.transform.Find("Icon").GetComponent<Image>().sprite = currentStyle.GetSprite(VtkFicheListStyle.switchMapIcon);
+        SwitchMap.transform.Find("Icon").GetComponent<Image>().sprite = currentStyle.GetSprite(VtkFicheServiceStyle.switchMapIcon);
         Style.ApplyOnText("FicheList_buttons", SwitchMap.GetComponentInChildren<Text>());
 
         Style.ApplyOnText("Fiche_Title", TitleTxt);
@@ -534,7 +534,7 @@ public class VtkFicheService : MonoBehaviour, IMenu<VtkFicheServiceStyle, VtkFic
         UpdateLanguage(PricingBloc, "Pricing/PricingTitle", "FicheService_Prices", "Fiche_InfosTitle");
         UpdateLanguage(OpeningBloc, "Title/OpeningTitle", "FicheService_Opening", "Fiche_InfosTitle");
         UpdateLanguage(ServiceText, "Text", "FicheService_Service", "Fiche_ServiceEquipementTitle");
-        UpdateLanguage(DescriptionText, "Text", "FicheService_Equipment", "Fiche_ServiceEquipementTitle");
+        UpdateLanguage(DescriptionText, "Text", "Vtk_Description", "Fiche_ServiceEquipementTitle");
         UpdateLanguage(PhotosText, "Text", "FicheService_Photos", "Fiche_ServiceEquipementTitle");
         UpdateLanguage(WebButton.gameObject, "Text", "Vtk_FicheService_Website", "FicheList_buttons");
         UpdateLanguage(ServicesBloc, "Services/Text", "FicheService_Service", "Fiche_InfosTitle");
