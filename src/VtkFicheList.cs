@@ -158,8 +158,8 @@ public class VtkFicheList : BaseListBehavior, IMenu<VtkFicheListStyle, VtkFicheL
 
         bool isDispoModule = CurrentData.Behaviour.ModulesNode["dispos"]!=null;
         dispo.gameObject.SetActive( isDispoModule);
-        dispo.GetComponentInChildren<Text>().text = LanguageManager.GetValue("Available");
-        Style.ApplyOnText("FicheList_buttons", dispo.GetComponentInChildren<Text>());
+        dispo.GetComponentInChildren<Text>(true).text = LanguageManager.GetValue("Available");
+        Style.ApplyOnText("FicheList_buttons", dispo.GetComponentInChildren<Text>(true));
         dispo.onClick.RemoveAllListeners();
         dispo.onClick.AddListener(AvailableClicked);
        

@@ -132,9 +132,9 @@ public class VtkFicheService : MonoBehaviour, IMenu<VtkFicheServiceStyle, VtkFic
        
         for (int i = 0; i < TabsButton.Length; i++)
         {
-            TabsButton[i].GetComponentInChildren<Text>().font = i == tabIndex ? Resources.Load<Font>("Fonts/" + "Roboto-Bold") : Resources.Load<Font>("Fonts/" + "Roboto-Light");
-            TabsButton[i].GetComponentInChildren<Text>().color = i == tabIndex ? currentStyle.GetColor(VtkFicheServiceStyle.mainColor) : currentStyle.GetColor(VtkFicheServiceStyle.secondaryColor);
-            Style.ApplyOnText(i == tabIndex ? "Fiche_TabButtonSelected" : "Fiche_TabButton", TabsButton[i].GetComponentInChildren<Text>());
+            TabsButton[i].GetComponentInChildren<Text>(true).font = i == tabIndex ? Resources.Load<Font>("Fonts/" + "Roboto-Bold") : Resources.Load<Font>("Fonts/" + "Roboto-Light");
+            TabsButton[i].GetComponentInChildren<Text>(true).color = i == tabIndex ? currentStyle.GetColor(VtkFicheServiceStyle.mainColor) : currentStyle.GetColor(VtkFicheServiceStyle.secondaryColor);
+            Style.ApplyOnText(i == tabIndex ? "Fiche_TabButtonSelected" : "Fiche_TabButton", TabsButton[i].GetComponentInChildren<Text>(true));
         }
 
         if(activeTabs == 2 && tabIndex == 2)

@@ -62,13 +62,19 @@ namespace UnityEngine
             }
         }
 
+        // A name with '/' is a path down the hierarchy; a leading '/' starts it at a root object.
         public static GameObject Find(string name)
         {
+            string[] path = name.TrimStart('/').Split('/', 2);
             foreach (GameObject go in s_Scene)
             {
-                if (Alive(go) && go.activeInHierarchy && go.name == name)
+                if (Alive(go) && go.name == path[0] && (!name.StartsWith("/") || go.m_Transform.m_Parent is null))
                 {
-                    return go;
+                    Transform t = path.Length == 1 ? go.m_Transform : go.m_Transform.Find(path[1]);
+                    if (t is not null && t.gameObject.activeInHierarchy)
+                    {
+                        return t.gameObject;
+                    }
                 }
             }
             return null;
