@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
+using System.Net.Http;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -27,7 +27,7 @@ public class ValvovoTests
             string lFiches = string.Join(",", Enumerable.Range(1, 13).Select(i => i == 1
                 ? Node("f1", "Tour du lac", "VtkFicheRando", "VtkFicheItem", "\"description\": \"Une boucle au bord de l'eau\", \"distance\": \"7.5\", \"durationStr\": \"2h30\", \"pdf\": \"https://127.0.0.1:5443/lac.pdf\"", "")
                 : Node("f" + i, "Service " + i, "VtkFicheService", "VtkFicheItem", "\"phone\": \"04 00 00 00 0" + (i % 10) + "\"", "")));
-            string lList = Node("liste", "Randonnées", "VtkFicheList", "VtkPromoteMenuItem", "", lFiches, "\"modules\": { \"dispos\": [\"https://127.0.0.1:5443/dispos.json\"] }, ");
+            string lList = Node("liste", "Randonnées", "VtkFicheList", "VtkPromoteMenuItem", "", lFiches, "\"dispos\": [\"https://127.0.0.1:5443/dispos.json\"]");
             string lFlux = "{ \"menu\": [" + Node("home", "Accueil", "", "", "", lList + "," + Node("infos", "Infos", "VtkFicheList", "VtkImageMenuItem", "", "")) + "] }";
             File.WriteAllText(Path.Combine(mContent, "flux_fr.json"), lFlux);
             File.WriteAllText(Path.Combine(mContent, "flux_en.json"), lFlux);
@@ -38,17 +38,19 @@ public class ValvovoTests
 
             mServer = Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(Run.Root, "stubs/Server/bin/Debug/net10.0/Server.dll") + "\" \"" + mContent + "\" 5443") { RedirectStandardOutput = true });
             mServer.BeginOutputReadLine();
-            Assert.True(Wait(() => { try { using (new TcpClient("127.0.0.1", 5443)) { return true; } } catch (SocketException) { return false; } }, false));
-            System.Threading.Thread.Sleep(300);
-            Assert.False(mServer.HasExited, "Port 5443 is taken");
+            // Ready when it serves this flux (another server may hold the port).
+            using (HttpClient lClient = new HttpClient(new HttpClientHandler { ServerCertificateCustomValidationCallback = (m, c, ch, e) => true }))
+            {
+                Assert.True(Wait(() => { try { return lClient.GetStringAsync("https://127.0.0.1:5443/flux_fr.json").Result == lFlux; } catch (AggregateException) { return false; } }, false));
+            }
             Run = new Run();
             Assert.True(Wait(() => Run.App.MenuMgr != null && Run.App.MenuMgr.lastInteractionTime != float.MaxValue));
         }
 
-        static string Node(string pId, string pName, string pMain, string pItem, string pContent, string pChildren, string pBehaviour = "")
+        static string Node(string pId, string pName, string pMain, string pItem, string pContent, string pChildren, string pModules = "")
         {
-            return "{ \"id\": \"" + pId + "\", \"name\": \"" + pName + "\", \"behaviour\": { " + pBehaviour + "\"main\": \"" + pMain + "\", \"menu_item\": \"" + pItem
-                + "\", \"style\": \"default\" }, \"content\": { " + pContent + " }, \"menu\": [" + pChildren + "] }";
+            return "{ \"id\": \"" + pId + "\", \"name\": \"" + pName + "\", \"behaviour\": { \"main\": \"" + pMain + "\", \"menu_item\": \"" + pItem
+                + "\", \"style\": \"default\" }, \"content\": { " + pContent + " }, \"modules\": { " + pModules + " }, \"menu\": [" + pChildren + "] }";
         }
 
         // Frames run until the condition holds, at most 20 s of wall clock (downloads end in later frames).
