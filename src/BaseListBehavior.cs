@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 // Base des menus en liste : choisit, trie et regroupe les enfants d'un nœud, puis crée leurs éléments.
 // Réglages lus dans les modules du comportement du nœud parent :
@@ -33,6 +34,7 @@ public class BaseListBehavior : MonoBehaviour
                 lItem = lStocked[lStocked.Count - 1];
                 lStocked.RemoveAt(lStocked.Count - 1);
                 lItem.RectTr.gameObject.SetActive(true);
+                lItem.RectTr.GetComponent<Button>()?.onClick.RemoveAllListeners();
             }
         }
         if (lItem == null)
@@ -46,6 +48,11 @@ public class BaseListBehavior : MonoBehaviour
             mTemplateByItem[lItem] = lTemplate;
         }
         lItem.Init(pNode, pParent, pStyle ?? pNode.Behaviour.MenuItemStyle);
+        // Comme pour les premiers menus : toucher l'élément ouvre son nœud.
+        if (lItem.RectTr.TryGetComponent<Button>(out Button lButton))
+        {
+            lButton.onClick.AddListener(() => { BaseApplication.GetInstance().MenuMgr.NavigateTo(pNode.Url); });
+        }
         return lItem;
     }
 

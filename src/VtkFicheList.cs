@@ -158,8 +158,8 @@ public class VtkFicheList : BaseListBehavior, IMenu<VtkFicheListStyle, VtkFicheL
 
         bool isDispoModule = CurrentData.Behaviour.ModulesNode["dispos"]!=null;
         dispo.gameObject.SetActive( isDispoModule);
-        dispo.GetComponentInChildren<Text>().text = LanguageManager.GetValue("Available");
-        Style.ApplyOnText("FicheList_buttons", dispo.GetComponentInChildren<Text>());
+        dispo.GetComponentInChildren<Text>(true).text = LanguageManager.GetValue("Available");
+        Style.ApplyOnText("FicheList_buttons", dispo.GetComponentInChildren<Text>(true));
         dispo.onClick.RemoveAllListeners();
         dispo.onClick.AddListener(AvailableClicked);
        
@@ -176,7 +176,7 @@ public class VtkFicheList : BaseListBehavior, IMenu<VtkFicheListStyle, VtkFicheL
                     AvailabilityModule.AvailableInfos infos = availableModule.GetAvailablity(CurrentData.Children[i]);
                     if (infos != null)
                     {
-                        if (infos.statusByDate[DateTime.Now.ToString("yyyy-MM-dd")] == AvailabilityModule.AvailablitiyStatus.Available)
+                        if (infos.statusByDate.GetValueOrDefault(DateTime.Now.ToString("yyyy-MM-dd"), AvailabilityModule.Status.Unknown) == AvailabilityModule.Status.Open)
                             nodeFiltered.Add(CurrentData.Children[i]);
                     }
                 }

@@ -132,9 +132,9 @@ public class VtkFicheService : MonoBehaviour, IMenu<VtkFicheServiceStyle, VtkFic
        
         for (int i = 0; i < TabsButton.Length; i++)
         {
-            TabsButton[i].GetComponentInChildren<Text>().font = i == tabIndex ? Resources.Load<Font>("Fonts/" + "Roboto-Bold") : Resources.Load<Font>("Fonts/" + "Roboto-Light");
-            TabsButton[i].GetComponentInChildren<Text>().color = i == tabIndex ? currentStyle.GetColor(VtkFicheServiceStyle.mainColor) : currentStyle.GetColor(VtkFicheServiceStyle.secondaryColor);
-            Style.ApplyOnText(i == tabIndex ? "Fiche_TabButtonSelected" : "Fiche_TabButton", TabsButton[i].GetComponentInChildren<Text>());
+            TabsButton[i].GetComponentInChildren<Text>(true).font = i == tabIndex ? Resources.Load<Font>("Fonts/" + "Roboto-Bold") : Resources.Load<Font>("Fonts/" + "Roboto-Light");
+            TabsButton[i].GetComponentInChildren<Text>(true).color = i == tabIndex ? currentStyle.GetColor(VtkFicheServiceStyle.mainColor) : currentStyle.GetColor(VtkFicheServiceStyle.secondaryColor);
+            Style.ApplyOnText(i == tabIndex ? "Fiche_TabButtonSelected" : "Fiche_TabButton", TabsButton[i].GetComponentInChildren<Text>(true));
         }
 
         if(activeTabs == 2 && tabIndex == 2)
@@ -393,7 +393,7 @@ public class VtkFicheService : MonoBehaviour, IMenu<VtkFicheServiceStyle, VtkFic
         mediaView.GetComponent<Image>().sprite = currentStyle.GetSprite(VtkFicheServiceStyle.noMediaImage);
 
         SwitchMap.image.color = currentStyle.GetColor(VtkFicheServiceStyle.mainColor);
-        SwitchMap.transform.Find("Icon").GetComponent<Image>().sprite = currentStyle.GetSprite(VtkFicheListStyle.switchMapIcon);
+        SwitchMap.transform.Find("Icon").GetComponent<Image>().sprite = currentStyle.GetSprite(VtkFicheServiceStyle.switchMapIcon);
         Style.ApplyOnText("FicheList_buttons", SwitchMap.GetComponentInChildren<Text>());
 
         Style.ApplyOnText("Fiche_Title", TitleTxt);
@@ -534,7 +534,7 @@ public class VtkFicheService : MonoBehaviour, IMenu<VtkFicheServiceStyle, VtkFic
         UpdateLanguage(PricingBloc, "Pricing/PricingTitle", "FicheService_Prices", "Fiche_InfosTitle");
         UpdateLanguage(OpeningBloc, "Title/OpeningTitle", "FicheService_Opening", "Fiche_InfosTitle");
         UpdateLanguage(ServiceText, "Text", "FicheService_Service", "Fiche_ServiceEquipementTitle");
-        UpdateLanguage(DescriptionText, "Text", "FicheService_Equipment", "Fiche_ServiceEquipementTitle");
+        UpdateLanguage(DescriptionText, "Text", "Vtk_Description", "Fiche_ServiceEquipementTitle");
         UpdateLanguage(PhotosText, "Text", "FicheService_Photos", "Fiche_ServiceEquipementTitle");
         UpdateLanguage(WebButton.gameObject, "Text", "Vtk_FicheService_Website", "FicheList_buttons");
         UpdateLanguage(ServicesBloc, "Services/Text", "FicheService_Service", "Fiche_InfosTitle");
