@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AutoDDS;
 using System.Collections;
 
 public class BorderingCloudsModuleStyle : InfosEnum

@@ -90,4 +90,8 @@ public abstract class MapObject{
 	}
 
 	public abstract void SetMode(int mode);
+
+	public static class Mode { public const int normal = 0, Idle = 0, selected = 1, Selected = 1, Hidden = 2, Disabled = 2, Running = 3, Simulation = 3; }
+	public static class ModeEnum { public const int Default = Mode.normal, Highlight = Mode.selected; }
+	public static class Highlight { public const int NONE = Mode.normal, SEMI = Mode.selected; }
 }

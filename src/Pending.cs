@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using SimpleJSON;
 using UnityEngine;
 
@@ -20,20 +21,11 @@ public class GTFSModule : PendingModule { }
 public class GMapsModule : PendingModule { }
 public class CitizModule : PendingModule { }
 public class InstantSystemModule : PendingModule { }
-public class BorderingCloudsModule : PendingModule { }
-public class POIModule : PendingModule { }
-public class POIClusterModule : PendingModule { }
-public class TrackModule : PendingModule { }
-public class ZoneModule : PendingModule { public DataNode[] GetHorizontallyNearestZoneFromWorldPoint(Vector3 pPoint) { return null; } }
-public class Object3DModule : PendingModule { }
-public class LandmarkModule : PendingModule { }
 public class WeatherModule : PendingModule { }
 public class SimulationModule : PendingModule { }
 public class SimulationModuleV2 : PendingModule { }
-public class POVModule : PendingModule { }
 public class StatisticModule : PendingModule { public void RegisterEvent(string pEvent) { } }
 public class OpenCloseModule : PendingModule { }
-public class YouAreHerePOI : PendingModule { }
 public class UsefullInfoModule : PendingModule { }
 public class DynamicScreenModule : PendingModule { }
 public class CamRotatorModule : PendingModule { }
@@ -63,21 +55,26 @@ public class DataNode
     public JSONNode ContentNode;
     public JSONNode ModulesNode;
     public NodeBehaviour Behaviour;
+    public MapObject MapObject;
 }
 
 public class NodeBehaviour
 {
     public string MainTemplate;
     public Style MainStyle;
+    public Style WorldStyle;
 }
 
 public class DataManager
 {
     static DataManager mInstance = new DataManager();
     public static DataManager GetInstance() { return mInstance; }
+    List<DataNode> mNodes = new List<DataNode>();
     public IEnumerator Setup() { yield break; }
-    public List<DataNode> GetAllNode(string pLanguage = null) { return new List<DataNode>(); }
-    public void Reset() { }
+    public List<DataNode> GetAllNode(string pLanguage = null) { return mNodes; }
+    public DataNode GetNode(string pUrl) { return mNodes.Find(n => n.Url == pUrl); }
+    public Dictionary<string, DataNode> GetAllNodeByMapObjectType<T>() where T : MapObject { return mNodes.FindAll(n => n.MapObject is T).ToDictionary(n => n.Url); }
+    public void Reset() { mNodes.Clear(); }
 }
 
 public static class DataDownloader
@@ -91,97 +88,33 @@ public class Style
     public static List<Style> GetAllStyles() { return new List<Style>(); }
     public static void Reset(string pPath = "") { }
     public List<string> GetAllValues() { return new List<string>(); }
+    public static GameObject Get3DObjectFromCompleteStyle(Style pStyle) { return null; }
+    public GameObject Get3DObject(InfosEnum pKey) { return null; }
+    public bool InfoExist(InfosEnum pKey) { return false; }
+    public bool InfoExistAndNotNullOrEmpty(InfosEnum pKey) { return false; }
+    public Color GetColor(InfosEnum pKey) { return Color.white; }
+    public int GetInteger(InfosEnum pKey) { return 0; }
+    public float GetFloat(InfosEnum pKey) { return 0; }
+    public string GetString(InfosEnum pKey) { return ""; }
+    public Vector2 GetVec2(InfosEnum pKey) { return Vector2.zero; }
+    public Vector4 GetVec4(InfosEnum pKey) { return new Vector4(); }
+    public Texture2D GetTexture2D(InfosEnum pKey) { return null; }
+}
+
+public static class TrackStyle
+{
+    public static InfosEnum mainColor, lineCount, deltaHeight, deltaWidth, startObj, endObj, middleObj, moveableObj, simulationObject;
+}
+
+public static class Track_ObjectStyle
+{
+    public static InfosEnum deltaHeight, deltaWidth, speed, placement, distance, nbObjs, typeCircuit, LOD;
 }
 
 public class ModulesInfos
 {
-    public static ModulesInfos selectable;
+    public static ModulesInfos selectable = new ModulesInfos { Value = "selectable" }, alwaysDisplay = new ModulesInfos { Value = "alwaysDisplay" };
     public string Value;
-}
-
-public struct GPSCoords
-{
-    public GPSCoords(double pX, double pY) { }
-    public GPSCoords(double pX, double pZ, double pY) { }
-}
-
-public struct TerrainBoundaries
-{
-    public int xmin, xmax, ymin, ymax;
-    public TerrainBoundaries(int pXmin, int pXmax, int pYmin, int pYmax, int pA, int pB) { xmin = pXmin; xmax = pXmax; ymin = pYmin; ymax = pYmax; }
-}
-
-public interface ICoordinatesSystem
-{
-    float Scale { get; }
-    Vector3 GPSToWorld(GPSCoords pCoords);
-    Vector3[] GPSToWorld(GPSCoords[] pCoords);
-}
-
-public interface IWorldManager
-{
-    void Setup(Style pStyle);
-    void Activate();
-    bool IsReady();
-    void SetNoDataTile();
-    void SetTree();
-    void SetWater();
-    void SetCubeMap();
-    bool RaycastOnTerrain(Ray pRay, out Vector3 pPoint);
-    bool RaycastOnTerrain(Ray pRay, out Vector3 pPoint, out GameObject pHit);
-}
-
-public class WorldManager_Test : MonoBehaviour, IWorldManager, ICoordinatesSystem
-{
-    public float Scale => 1;
-    public Vector3 GPSToWorld(GPSCoords pCoords) { return Vector3.zero; }
-    public Vector3[] GPSToWorld(GPSCoords[] pCoords) { return new Vector3[0]; }
-    public void Setup(Style pStyle) { }
-    public void Activate() { }
-    public bool IsReady() { return true; }
-    public void SetNoDataTile() { }
-    public void SetTree() { }
-    public void SetWater() { }
-    public void SetCubeMap() { }
-    public bool RaycastOnTerrain(Ray pRay, out Vector3 pPoint) { pPoint = Vector3.zero; return false; }
-    public bool RaycastOnTerrain(Ray pRay, out Vector3 pPoint, out GameObject pHit) { pPoint = Vector3.zero; pHit = null; return false; }
-}
-
-public class ManualWorld : WorldManager_Test { }
-
-namespace Terrain_AutoDDS
-{
-    public class WorldModule : WorldManager_Test
-    {
-        public Transform viewer;
-        public static TerrainBoundaries? ReadTerrainBoundariesData(string pPath) { return null; }
-    }
-}
-
-public class CameraManager : MonoBehaviour
-{
-    public void Setup(IWorldManager pWorld) { }
-    public void Activate() { }
-    public Camera GetCamera() { return null; }
-    public Ray ScreenPointToRay(Vector2 pPosition) { return new Ray(); }
-    public void SetRectView(Rect pWithMap, Rect pWithoutMap) { }
-}
-
-public class TouchManager : MonoBehaviour
-{
-    public void Setup(CameraManager pCamera) { }
-    public void Activate() { }
-}
-
-public class Displayer3D
-{
-    public void ShowAll() { }
-    public void HideAll() { }
-}
-
-public class Hide3D : MonoBehaviour
-{
-    public List<GameObject> nodes = new List<GameObject>();
 }
 
 public interface IMenu<out S, out D> where S : InfosEnum where D : InfosEnum
@@ -189,35 +122,6 @@ public interface IMenu<out S, out D> where S : InfosEnum where D : InfosEnum
     RectTransform RectTr { get; }
     bool IsPopup { get; }
     void Init(DataNode pNode, Transform pParent, Style pStyle);
-}
-
-public class MapObject
-{
-    public DataNode Data;
-    public GameObject gameObject;
-}
-
-public class Point : MapObject { }
-
-public class Track : MapObject
-{
-    public List<Vector3> Points;
-}
-
-public class PritetroSelectable : MonoBehaviour
-{
-    public MapObject mapObj;
-    public bool isClickable;
-}
-
-public class ClusterClick : MonoBehaviour
-{
-    public void OnSelection() { }
-}
-
-public static class Mathfx
-{
-    public static Vector3 GetNearestPoint(Vector3 pPoint, List<Vector3> pPoints, out float pDistance) { pDistance = 0; return pPoint; }
 }
 
 public class SearchAdressInfo
@@ -261,6 +165,13 @@ public class SimpleListMenu
 public class BaseListBehavior
 {
     public static void ClearStock() { }
+}
+
+public class JalrobexMenuManager : MenuManager
+{
+    public override void Setup() { }
+    public override void NavigateTo(string url) { }
+    public override void UpdateLanguage() { }
 }
 
 public class ValvovoMenuManager : MenuManager

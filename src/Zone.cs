@@ -3,19 +3,12 @@ using UnityEngine;
 using System.Linq;
 using System;
 using SimpleJSON;
-using Mapbox.Unity.Utilities;
-using Michsky.UI.ModernUIPack;
-using Unity.Mathematics;
 using Button = UnityEngine.UI.Button;
 using Slider = UnityEngine.UI.Slider;
 using Image = UnityEngine.UI.Image;
-using Toggle = Michsky.UI.ModernUIPack.SwitchManager;
-using Dropdown = Michsky.UI.ModernUIPack.DropdownManager;
 using Random = System.Random;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using Vector3 = UnityEngine.Vector3;
-using Ubiq.Messaging;
-using Ubiq.Rooms;
 
 /// <summary>
 /// Classe d'objet dédié à contenir l'ensemble des propriétés d'une zone et à en permettre

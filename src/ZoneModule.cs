@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Util;
 using Debug = UnityEngine.Debug;
 
 public class ZoneModule : AMapModule, INodeUpdateListener

@@ -62,6 +62,11 @@ namespace UnityEngine
             }
         }
 
+        public static GameObject CreatePrimitive(PrimitiveType type)
+        {
+            return PrimitiveFactory.Create(type);
+        }
+
         public static GameObject Find(string name)
         {
             foreach (GameObject go in s_Scene)

@@ -145,9 +145,15 @@ namespace UnityEngine
 
         public Transform GetChild(int index) { return m_Children[index]; }
 
-        // A path of child names separated by '/'.
+        // A path of child names separated by '/'; a leading '/' starts from the scene's root objects.
         public Transform Find(string n)
         {
+            if (n.StartsWith("/"))
+            {
+                string[] path = n.Substring(1).Split('/', 2);
+                GameObject root = GameObject.s_Scene.Find(g => g && g.m_Transform.m_Parent is null && g.name == path[0]);
+                return root is null ? null : path.Length == 1 ? root.m_Transform : root.m_Transform.Find(path[1]);
+            }
             Transform t = this;
             foreach (string part in n.Split('/'))
             {

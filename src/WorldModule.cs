@@ -1,0 +1,50 @@
+// Stand-in for the AutoDDS terrain renderer (Terrain_AutoDDS.WorldModule): the flat test terrain with the terrain
+// files' boundaries, its modes and winter cover kept as values; draws nothing.
+using System.IO;
+using UnityEngine;
+
+namespace Terrain_AutoDDS
+{
+    public class WorldModule : WorldManager_Test
+    {
+        public Transform viewer;
+        public int Mode { get; private set; } = 2;
+        public float WinterCoverAltitude { get; private set; }
+
+        // Fichier des limites : "xmin xmax ymin ymax zmin zmax" en mètres (Lambert-93 et altitudes)
+        public static TerrainBoundaries? ReadTerrainBoundariesData(string pPath)
+        {
+            if (string.IsNullOrEmpty(pPath) || !File.Exists(pPath))
+            {
+                return null;
+            }
+            string[] lValues = File.ReadAllText(pPath).Split(new[] { ' ', '\t', '\r', '\n', ';', ',' }, System.StringSplitOptions.RemoveEmptyEntries);
+            int[] v = new int[6];
+            for (int i = 0; i < lValues.Length && i < 6; i++)
+            {
+                v[i] = (int)float.Parse(lValues[i], System.Globalization.CultureInfo.InvariantCulture);
+            }
+            return new TerrainBoundaries(v[0], v[1], v[2], v[3], v[4], v[5]);
+        }
+
+        public float GetMinAltitude()
+        {
+            return Config.Terrain.TerrainBoundaries?.zmin ?? 0;
+        }
+
+        public float GetMaxAltitude()
+        {
+            return Config.Terrain.TerrainBoundaries?.zmax ?? 0;
+        }
+
+        public override void SetMode(int pMode)
+        {
+            Mode = pMode;
+        }
+
+        public void SetWinterCover(float pAltitude, float pSmooth)
+        {
+            WinterCoverAltitude = pAltitude;
+        }
+    }
+}
