@@ -19,6 +19,8 @@ public sealed class Run : IDisposable
         EngineLoop.Reset();
         Directory.CreateDirectory(WorkDir);
         Directory.SetCurrentDirectory(WorkDir);
+        // The media manager keeps the media folder of the run that made it: each run makes its own.
+        typeof(MediaManager).GetField("mInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Application.SetDataPath(Path.Combine(Root, "Assets"));
         Application.logMessageReceived += OnLog;
         App = Kiosk.Launch(appClass);
