@@ -67,13 +67,13 @@ public class POVModule : MonoBehaviour, IModule
     {
         if(Input.GetKeyUp(KeyCode.Space))
         {
-            OverrideAndSavePosForURL(((JalrobexMenuManager)mMenuMng).CurrentUrl, mCamMng.GetPos());
+            OverrideAndSavePosForURL(mMenuMng.CurrentUrl, mCamMng.GetPos());
             return;
         }
 
         if (Input.GetKeyUp(KeyCode.Delete))
         {
-            EraseOverridePosForURL(((JalrobexMenuManager)mMenuMng).CurrentUrl);
+            EraseOverridePosForURL(mMenuMng.CurrentUrl);
         }
     }
 

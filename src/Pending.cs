@@ -167,13 +167,6 @@ public class BaseListBehavior
     public static void ClearStock() { }
 }
 
-public class JalrobexMenuManager : MenuManager
-{
-    public override void Setup() { }
-    public override void NavigateTo(string url) { }
-    public override void UpdateLanguage() { }
-}
-
 public class ValvovoMenuManager : MenuManager
 {
     public override void Setup() { }

@@ -103,7 +103,7 @@ public class ResizeObjectWithDistance : MonoBehaviour
 
         if (box != null)
         {
-            box.size = Vector3.Scale(baseColliderSize, transform.GetComponent<RectTransform>().localScale);
+            box.size = Vector3.Scale(baseColliderSize, transform.localScale);
         }
     }
 }

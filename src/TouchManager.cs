@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // Le toucher sur la carte (la souris, que Unity simule aussi pour les doigts) : un appui bref est un clic
-// transmis au gestionnaire de menus, un glissé déplace la caméra
+// transmis au gestionnaire de menus, un glissé déplace la caméra ; un appui sur l'interface n'agit pas sur la carte
 public class TouchManager : MonoBehaviour
 {
     const float cTapMaxMove = 10f;
@@ -41,7 +41,7 @@ public class TouchManager : MonoBehaviour
 
         if (Input.GetMouseButtonDown(0))
         {
-            mPressed = true;
+            mPressed = !Utils.IsPointerOverUIObject(false);
             mDragging = false;
             mDown = mLast = lPosition;
         }
