@@ -98,7 +98,7 @@ public class Style
     public string GetString(InfosEnum pKey) { return ""; }
     public Vector2 GetVec2(InfosEnum pKey) { return Vector2.zero; }
     public Vector4 GetVec4(InfosEnum pKey) { return new Vector4(); }
-    public Texture2D GetTexture2D(InfosEnum pKey) { return null; }
+    public Texture2D GetTexture2D(InfosEnum pKey, FilterMode pFilter, TextureWrapMode pWrap) { return null; }
 }
 
 public static class TrackStyle

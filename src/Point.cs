@@ -55,7 +55,7 @@ public class Point : MapObject
     {
         if (mGO != null && mStyle != null)
         {
-            mGO.GetComponent<MeshRenderer>().material.mainTexture = mStyle.GetTexture2D(mode == Mode.selected ? PointStyle.poi_selected : PointStyle.poi);
+            mGO.GetComponent<MeshRenderer>().material.mainTexture = mStyle.GetTexture2D(mode == Mode.selected ? PointStyle.poi_selected : PointStyle.poi, FilterMode.Trilinear, TextureWrapMode.Clamp);
         }
     }
 }
