@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using SimpleJSON;
 using UnityEngine;
 
@@ -46,125 +45,14 @@ public class SatisfactionModule : PendingModule { }
 public class SearchEngineModule : PendingModule { }
 public class DownloadModule : PendingModule { }
 
-public class DataNode
-{
-    public string Id;
-    public string Name;
-    public string Url;
-    public List<DataNode> Children;
-    public JSONNode ContentNode;
-    public JSONNode ModulesNode;
-    public NodeBehaviour Behaviour;
-    public MapObject MapObject;
-}
-
-public class NodeBehaviour
-{
-    public string MainTemplate;
-    public Style MainStyle;
-    public Style WorldStyle;
-}
-
-public class DataManager
-{
-    static DataManager mInstance = new DataManager();
-    public static DataManager GetInstance() { return mInstance; }
-    List<DataNode> mNodes = new List<DataNode>();
-    public IEnumerator Setup() { yield break; }
-    public List<DataNode> GetAllNode(string pLanguage = null) { return mNodes; }
-    public DataNode GetNode(string pUrl) { return mNodes.Find(n => n.Url == pUrl); }
-    public Dictionary<string, DataNode> GetAllNodeByMapObjectType<T>() where T : MapObject { return mNodes.FindAll(n => n.MapObject is T).ToDictionary(n => n.Url); }
-    public void Reset() { mNodes.Clear(); }
-}
-
-public static class DataDownloader
-{
-    public static IEnumerator Setup() { yield break; }
-}
-
-public class Style
-{
-    public static Style GetStyle(string pName) { return new Style(); }
-    public static List<Style> GetAllStyles() { return new List<Style>(); }
-    public static void Reset(string pPath = "") { }
-    public List<string> GetAllValues() { return new List<string>(); }
-    public static GameObject Get3DObjectFromCompleteStyle(Style pStyle) { return null; }
-    public GameObject Get3DObject(InfosEnum pKey) { return null; }
-    public bool InfoExist(InfosEnum pKey) { return false; }
-    public bool InfoExistAndNotNullOrEmpty(InfosEnum pKey) { return false; }
-    public Color GetColor(InfosEnum pKey) { return Color.white; }
-    public int GetInteger(InfosEnum pKey) { return 0; }
-    public float GetFloat(InfosEnum pKey) { return 0; }
-    public string GetString(InfosEnum pKey) { return ""; }
-    public Vector2 GetVec2(InfosEnum pKey) { return Vector2.zero; }
-    public Vector4 GetVec4(InfosEnum pKey) { return new Vector4(); }
-    public Texture2D GetTexture2D(InfosEnum pKey, FilterMode pFilter, TextureWrapMode pWrap) { return null; }
-}
-
-public static class TrackStyle
-{
-    public static InfosEnum mainColor, lineCount, deltaHeight, deltaWidth, startObj, endObj, middleObj, moveableObj, simulationObject;
-}
-
-public static class Track_ObjectStyle
-{
-    public static InfosEnum deltaHeight, deltaWidth, speed, placement, distance, nbObjs, typeCircuit, LOD;
-}
-
-public class ModulesInfos
-{
-    public static ModulesInfos selectable = new ModulesInfos { Value = "selectable" }, alwaysDisplay = new ModulesInfos { Value = "alwaysDisplay" };
-    public string Value;
-}
-
-public interface IMenu<out S, out D> where S : InfosEnum where D : InfosEnum
-{
-    RectTransform RectTr { get; }
-    bool IsPopup { get; }
-    void Init(DataNode pNode, Transform pParent, Style pStyle);
-}
-
 public class SearchAdressInfo
 {
     public SearchAdressInfo(string pName, string pStreet, string pCity, string[] pPostCodes, Vector2 pPosition, string pType) { }
 }
 
-public static class Utils
-{
-    public static object CreateObjectWithInterface(string pName, Type pInterface, out GameObject pObject) { pObject = null; return null; }
-    public static bool IsAssignableFrom(Type pType, Type pInterface) { return false; }
-    public static bool IsPointerOverUIObject(bool pIgnore) { return false; }
-    public static Vector2 Str2Vec2(string pText) { return Vector2.zero; }
-    public static Vector3 Str2Vec3(string pText) { return Vector3.zero; }
-    public static Vector4 Str2Vec4(string pText) { return new Vector4(); }
-}
-
-public static class TexturesUtils
-{
-    public static Sprite SpriteFromFile(string pPath) { return null; }
-    public static Texture2D TextureFromFile(string pPath, FilterMode pFilter = FilterMode.Bilinear, TextureWrapMode pWrap = TextureWrapMode.Repeat) { return null; }
-    public static void ConvertImage(string pPath, int pWidth, int pHeight, bool pResize, int pQuality) { }
-    public static void GenerateThumbnail(string pPath, string pThumbnailPath, int pWidth, int pHeight, int pQuality) { }
-}
-
-public enum AnimOrientation { Horizontal, Vertical }
-
-public enum InterpolationType { Lerp }
-
-public class UIAnim_Slide
-{
-    public UIAnim_Slide(float pDuration, RectTransform pRectTr, AnimOrientation pOrientation, float pDistance, InterpolationType pInterpolation, float pDelay) { }
-    public IEnumerator DoAnimation() { yield break; }
-}
-
 public class SimpleListMenu
 {
     public static void ClearSavePosition() { }
-}
-
-public class BaseListBehavior
-{
-    public static void ClearStock() { }
 }
 
 public class ValvovoMenuManager : MenuManager

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -17,10 +18,14 @@ public sealed class Run : IDisposable
     public Run(string appClass = "ValvovoApp")
     {
         EngineLoop.Reset();
+        // The program's own statics, as a fresh process has them.
+        Config.ChangeConfiguration(null);
+        Style.Reset();
+        DataManager.GetInstance().Reset();
+        typeof(MediaManager).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(LanguageManager).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Directory.CreateDirectory(WorkDir);
         Directory.SetCurrentDirectory(WorkDir);
-        // The media manager keeps the media folder of the run that made it: each run makes its own.
-        typeof(MediaManager).GetField("mInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         Application.SetDataPath(Path.Combine(Root, "Assets"));
         Application.logMessageReceived += OnLog;
         App = Kiosk.Launch(appClass);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -25,25 +26,32 @@ public class WorldTests
     const string cTrack = "{\"type\":\"LineString\",\"coordinates\":[[924600,6457700],[924800,6457900]]}";
     const string cZone = "{\"type\":\"Polygon\",\"coordinates\":[[[924000,6457000],[926000,6457000],[926000,6459000],[924000,6459000],[924000,6457000]]]}";
 
-    static DataNode Node(string pUrl, string pGeometry)
+    static JSONNode FileUrl(string pPath)
     {
-        DataNode lNode = new DataNode
-        {
-            Id = pUrl, Name = pUrl, Url = pUrl, Children = new List<DataNode>(), ContentNode = new JSONObject(), ModulesNode = new JSONObject(),
-            Behaviour = new NodeBehaviour { MainStyle = new Style(), WorldStyle = new Style() }
-        };
-        lNode.MapObject = MapObject.CreateMapObject(JSON.Parse(pGeometry), lNode, lNode.Behaviour.WorldStyle);
-        return lNode;
+        JSONArray lUrls = new JSONArray();
+        lUrls.Add("file://" + pPath);
+        return lUrls;
     }
 
-    // Starts the app; once the world is set up, the flux's nodes come in before the data and the modules.
+    // Starts the app on a flux of three nodes on the map: a point, a track and a zone.
     static List<DataNode> StartWithNodes(Run pRun)
     {
-        Assert.True(EngineLoop.RunUntil(() => pRun.App.CoordSystem != null, 1000));
-        List<DataNode> lNodes = new List<DataNode> { Node("/poi", cPoint), Node("/trail", cTrack), Node("/zone", cZone) };
-        DataManager.GetInstance().GetAllNode().AddRange(lNodes);
+        string lFlux = "{ \"menu\": [ { \"id\": \"poi\", \"name\": \"Belvédère\", \"behaviour\": { \"world\": { \"geometry\": " + cPoint + " } } },"
+            + " { \"id\": \"trail\", \"name\": \"Sentier\", \"behaviour\": { \"world\": { \"geometry\": " + cTrack + " } } },"
+            + " { \"id\": \"zone\", \"name\": \"Domaine\", \"behaviour\": { \"world\": { \"geometry\": " + cZone + " } } } ] }";
+        string lFile = Path.Combine(pRun.WorkDir, "flux.json");
+        File.WriteAllText(lFile, lFlux);
+        JSONNode lConfig = JSON.Parse(File.ReadAllText(Path.Combine(Run.Root, "Assets/StreamingAssets/config/config.json")));
+        lConfig["data_urls_fr"] = FileUrl(lFile);
+        lConfig["data_urls_en"] = FileUrl(lFile);
+        lConfig["style_urls"] = new JSONArray();
+        File.WriteAllText(Path.Combine(pRun.WorkDir, "config.json"), lConfig.ToString());
+        Config.ChangeConfiguration(Path.Combine(pRun.WorkDir, "config.json"));
         Assert.True(Kiosk.RunUntilLoaded(pRun.App));
-        return lNodes;
+        // The loading screen goes away, then the map is free to touch.
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<LoadingManager>() == null, 600));
+        DataManager lData = DataManager.GetInstance();
+        return new List<DataNode> { lData.GetNode("/poi"), lData.GetNode("/trail"), lData.GetNode("/zone") };
     }
 
     static void Tap(Vector3 pWorld)
@@ -59,28 +67,21 @@ public class WorldTests
     {
         using (Run run = new Run())
         {
-            try
-            {
-                List<DataNode> lNodes = StartWithNodes(run);
-                Assert.True(run.Errors.Count == 0, string.Join("\n", run.Errors));
+            List<DataNode> lNodes = StartWithNodes(run);
+            Assert.True(run.Errors.Count == 0, string.Join("\n", run.Errors));
 
-                Point lPoint = Assert.IsType<Point>(lNodes[0].MapObject);
-                Assert.Equal(new Vector3(200, 0, 300), lPoint.WorldCoordinates);
-                Assert.Equal(lPoint.WorldCoordinates, lPoint.gameObject.transform.position);
-                Assert.NotNull(lPoint.gameObject.GetComponentInParent<POIModule>());
+            Point lPoint = Assert.IsType<Point>(lNodes[0].MapObject);
+            Assert.Equal(new Vector3(200, 0, 300), lPoint.WorldCoordinates);
+            Assert.Equal(lPoint.WorldCoordinates, lPoint.gameObject.transform.position);
+            Assert.NotNull(lPoint.gameObject.GetComponentInParent<POIModule>());
 
-                Track lTrack = Assert.IsType<Track>(lNodes[1].MapObject);
-                Assert.Equal(new[] { new Vector3(-400, 0, -300), new Vector3(-200, 0, -100) }, lTrack.Points);
-                Assert.Equal(282.84f, lTrack.Distance, 1);
-                Assert.NotNull(lTrack.gameObject.GetComponent<BoxCollider>());
+            Track lTrack = Assert.IsType<Track>(lNodes[1].MapObject);
+            Assert.Equal(new[] { new Vector3(-400, 0, -300), new Vector3(-200, 0, -100) }, lTrack.Points);
+            Assert.Equal(282.84f, lTrack.Distance, 1);
+            Assert.NotNull(lTrack.gameObject.GetComponent<BoxCollider>());
 
-                Zone lZone = Assert.IsType<Zone>(lNodes[2].MapObject);
-                Assert.Equal(new Vector3(1000, 0, 1000), lZone.PointsList[0][0][2]);
-            }
-            finally
-            {
-                DataManager.GetInstance().Reset();
-            }
+            Zone lZone = Assert.IsType<Zone>(lNodes[2].MapObject);
+            Assert.Equal(new Vector3(1000, 0, 1000), lZone.PointsList[0][0][2]);
         }
     }
 
@@ -89,59 +90,52 @@ public class WorldTests
     {
         using (Run run = new Run())
         {
-            try
-            {
-                List<DataNode> lNodes = StartWithNodes(run);
-                RecordingMenuManager lMenu = new GameObject("Recorder").AddComponent<RecordingMenuManager>();
-                typeof(BaseApplication).GetProperty("MenuMgr").SetValue(run.App, lMenu);
-                run.App.Disp3D.ShowData(lNodes, null);
-                EngineLoop.RunFrame();
-                CameraManager lCamera = run.App.CameraMgr;
-                Vector3 lStartPos = lCamera.GetPos();
-                Quaternion lStartRot = lCamera.GetRot();
+            List<DataNode> lNodes = StartWithNodes(run);
+            RecordingMenuManager lMenu = new GameObject("Recorder").AddComponent<RecordingMenuManager>();
+            typeof(BaseApplication).GetProperty("MenuMgr").SetValue(run.App, lMenu);
+            run.App.Disp3D.ShowData(lNodes, null);
+            EngineLoop.RunFrame();
+            CameraManager lCamera = run.App.CameraMgr;
+            Vector3 lStartPos = lCamera.GetPos();
+            Quaternion lStartRot = lCamera.GetRot();
 
-                // The point, then the camera goes to see it from the kiosk's view distance.
-                Tap(lNodes[0].MapObject.WorldCoordinates);
-                Assert.Equal(new[] { "/poi" }, lMenu.Urls);
-                Assert.Equal(CamMode.GoTo, lCamera.Mode);
-                EngineLoop.RunFrames(120);
-                Assert.Equal(CamMode.Basic, lCamera.Mode);
-                Assert.True(run.App.WorldMng.RaycastOnTerrain(new Ray(lCamera.transform.position, lCamera.transform.forward), out Vector3 lAim));
-                Assert.True(Vector3.Distance(lAim, lNodes[0].MapObject.WorldCoordinates) < 1);
-                Assert.Equal(500, Vector3.Distance(lCamera.transform.position, lAim), 0);
+            // The point, then the camera goes to see it from the kiosk's view distance.
+            Tap(lNodes[0].MapObject.WorldCoordinates);
+            Assert.Equal(new[] { "/poi" }, lMenu.Urls);
+            Assert.Equal(CamMode.GoTo, lCamera.Mode);
+            EngineLoop.RunFrames(120);
+            Assert.Equal(CamMode.Basic, lCamera.Mode);
+            Assert.True(run.App.WorldMng.RaycastOnTerrain(new Ray(lCamera.transform.position, lCamera.transform.forward), out Vector3 lAim));
+            Assert.True(Vector3.Distance(lAim, lNodes[0].MapObject.WorldCoordinates) < 1);
+            Assert.Equal(500, Vector3.Distance(lCamera.transform.position, lAim), 0);
 
-                // Back to the start view: on the track's line; beside every object, the zone under it; out of the zone, nothing.
-                lCamera.GoTo(lStartPos, lStartRot, false, CamMode.Basic, false);
-                Tap(new Vector3(-300, 0, -200));
-                Tap(new Vector3(-500, 0, 600));
-                Tap(new Vector3(0, 0, 2500));
-                Assert.Equal(new[] { "/poi", "/trail", "/zone" }, lMenu.Urls);
+            // Back to the start view: on the track's line; beside every object, the zone under it; out of the zone, nothing.
+            lCamera.GoTo(lStartPos, lStartRot, false, CamMode.Basic, false);
+            Tap(new Vector3(-300, 0, -200));
+            Tap(new Vector3(-500, 0, 600));
+            Tap(new Vector3(0, 0, 2500));
+            Assert.Equal(new[] { "/poi", "/trail", "/zone" }, lMenu.Urls);
 
-                // A hidden point is not touched any more: the zone under it is.
-                lCamera.GoTo(lStartPos, lStartRot, false, CamMode.Basic, false);
-                run.App.Disp3D.HideData(lNodes[0]);
-                Tap(lNodes[0].MapObject.WorldCoordinates);
-                Assert.Equal("/zone", lMenu.Urls[lMenu.Urls.Count - 1]);
+            // A hidden point is not touched any more: the zone under it is.
+            lCamera.GoTo(lStartPos, lStartRot, false, CamMode.Basic, false);
+            run.App.Disp3D.HideData(lNodes[0]);
+            Tap(lNodes[0].MapObject.WorldCoordinates);
+            Assert.Equal("/zone", lMenu.Urls[lMenu.Urls.Count - 1]);
 
-                // A drag moves the camera with the ground under the finger, and navigates nowhere.
-                lCamera.GoTo(lStartPos, lStartRot, false, CamMode.Basic, false);
-                int lCount = lMenu.Urls.Count;
-                Vector3 lBefore = lCamera.transform.position;
-                Input.SetMouse(new Vector3(540, 900, 0), true);
-                EngineLoop.RunFrame();
-                Input.SetMouse(new Vector3(540, 1000, 0), true);
-                EngineLoop.RunFrame();
-                Input.SetMouse(new Vector3(540, 1000, 0), false);
-                EngineLoop.RunFrames(2);
-                Assert.Equal(lCount, lMenu.Urls.Count);
-                Assert.True(lCamera.transform.position.z < lBefore.z);
-                Assert.Equal(lBefore.y, lCamera.transform.position.y);
-                Assert.Empty(run.Errors);
-            }
-            finally
-            {
-                DataManager.GetInstance().Reset();
-            }
+            // A drag moves the camera with the ground under the finger, and navigates nowhere.
+            lCamera.GoTo(lStartPos, lStartRot, false, CamMode.Basic, false);
+            int lCount = lMenu.Urls.Count;
+            Vector3 lBefore = lCamera.transform.position;
+            Input.SetMouse(new Vector3(540, 900, 0), true);
+            EngineLoop.RunFrame();
+            Input.SetMouse(new Vector3(540, 1000, 0), true);
+            EngineLoop.RunFrame();
+            Input.SetMouse(new Vector3(540, 1000, 0), false);
+            EngineLoop.RunFrames(2);
+            Assert.Equal(lCount, lMenu.Urls.Count);
+            Assert.True(lCamera.transform.position.z < lBefore.z);
+            Assert.Equal(lBefore.y, lCamera.transform.position.y);
+            Assert.Empty(run.Errors);
         }
     }
 
