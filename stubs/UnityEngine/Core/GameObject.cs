@@ -62,6 +62,11 @@ namespace UnityEngine
             }
         }
 
+        public static GameObject CreatePrimitive(PrimitiveType type)
+        {
+            return PrimitiveFactory.Create(type);
+        }
+
         // A name with '/' is a path down the hierarchy; a leading '/' starts it at a root object.
         public static GameObject Find(string name)
         {
