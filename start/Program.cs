@@ -28,6 +28,8 @@ public static class Kiosk
         {
             Console.WriteLine("Loading did not end.");
         }
+        // The loading screen slides away.
+        EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<LoadingManager>() == null, 600);
         string line;
         while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
         {
@@ -73,7 +75,7 @@ public static class Kiosk
                 }
                 PointerEventData click = new PointerEventData(EventSystem.current) { position = target.transform.position };
                 ExecuteEvents.ExecuteHierarchy(target, click, ExecuteEvents.pointerClickHandler);
-                EngineLoop.RunFrames(2);
+                EngineLoop.RunFrames(60);
                 return "";
             case "touch":
                 string[] xy = words.Length > 1 ? words[1].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0];
@@ -85,7 +87,7 @@ public static class Kiosk
                 Input.SetMouse(new Vector3(x, y, 0), true);
                 EngineLoop.RunFrame();
                 Input.SetMouse(new Vector3(x, y, 0), false);
-                EngineLoop.RunFrames(2);
+                EngineLoop.RunFrames(60);
                 return "";
             case "wait":
                 if (words.Length < 2 || !float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds))
