@@ -94,14 +94,6 @@ public static class SendMail
     public static void Send(string pTo, string pSubject, string pBody, Action<bool> pResult) { }
 }
 
-namespace UIAnim
-{
-    public class UIAnim_GoToPosition : global::UIAnim_GoToPosition
-    {
-        public UIAnim_GoToPosition(float pDuration, RectTransform pRectTr, Vector3 pPosition, InterpolationType pInterpolation, float pDelay) : base(pDuration, pRectTr, pPosition, pInterpolation, pDelay) { }
-    }
-}
-
 public class MediaInfo
 {
     public enum MediaType { Video, Image, PDF, NotDefine }
@@ -140,12 +132,4 @@ public class AlbStopPointPopup
 public class BrirelioMenuManager
 {
     public static bool IsSecondaryElement(DataNode pNode) { return false; }
-}
-
-public abstract class PendingKey : InfosEnum
-{
-    protected PendingKey(string pName) : base(pName, InfosType.String, "", Template.All) { }
-    public override string GetRefClassName() { return ""; }
-    public override EnumerationType GetEnumType() { return EnumerationType.Style; }
-    public override MenuType GetMenuType() { return MenuType.Other; }
 }
