@@ -640,7 +640,7 @@ public class ZoneModule : AMapModule, INodeUpdateListener
             // Override the First Style we found with the Custom One
             if (zones[i].Data.Behaviour.WorldStyle.InfoExist((InfosEnum)ZoneStyle.zoneColor))
             {
-                color = zones[i].Data.Behaviour.WorldStyle.GetColor(ZoneStyle.zoneColor);
+                color = zones[i].Data.Behaviour.MainStyle.GetColor(ZoneStyle.zoneColor);
             }
 
             if(allColors.Contains(color) == false)
