@@ -322,7 +322,6 @@ public static class TrackBuilder
 
     static void SetupNoLineTrackGeometry(GameObject trackGameObject, Vector3[] points, float deltaHeight, GameObject obj)
     {
-        if (obj == null) return;
         //first create the line
         Vector3 p1 = points[0];
         Vector3 p2 = points[1];

@@ -5,7 +5,7 @@ public class TrackStyle : InfosEnum
     public override MenuType GetMenuType() { return MenuType.MapObject; }
 
     public static TrackStyle mainColor = new TrackStyle("Track_mainColor", InfosType.Color, "Couleur de la trace");
-    public static TrackStyle lineCount = new TrackStyle("Track_lineCount", InfosType.Integer, "Nombre de câbles tracés (télésièges), 0 pour une trace pleine");
+    public static TrackStyle lineCount = new TrackStyle("Track_lineCount", InfosType.Integer, "Nombre de lignes de la trace : 1 pour une trace, 2 pour les câbles d'un télésiège, 0 pour des segments d'objet");
     public static TrackStyle deltaHeight = new TrackStyle("Track_deltaHeight", InfosType.Float, "Hauteur de la trace au-dessus du terrain");
     public static TrackStyle deltaWidth = new TrackStyle("Track_deltaWidth", InfosType.Float, "Largeur de la trace");
     public static TrackStyle startObj = new TrackStyle("Track_startObj", InfosType.String, "Nom du style de l'objet placé au départ");

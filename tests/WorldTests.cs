@@ -44,7 +44,9 @@ public class WorldTests
         JSONNode lConfig = JSON.Parse(File.ReadAllText(Path.Combine(Run.Root, "Assets/StreamingAssets/config/config.json")));
         lConfig["data_urls_fr"] = FileUrl(lFile);
         lConfig["data_urls_en"] = FileUrl(lFile);
-        lConfig["style_urls"] = new JSONArray();
+        // Traces drawn as one line, as the content's default style has them.
+        File.WriteAllText(Path.Combine(pRun.WorkDir, "styles.json"), "[ { \"ref\": \"default\", \"Track_lineCount\": \"1\" } ]");
+        lConfig["style_urls"] = FileUrl(Path.Combine(pRun.WorkDir, "styles.json"));
         File.WriteAllText(Path.Combine(pRun.WorkDir, "config.json"), lConfig.ToString());
         Config.ChangeConfiguration(Path.Combine(pRun.WorkDir, "config.json"));
         Assert.True(Kiosk.RunUntilLoaded(pRun.App));
