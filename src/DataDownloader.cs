@@ -40,7 +40,8 @@ public static class DataDownloader
     public static List<string> GetFluxFiles(string pLanguage)
     {
         List<string> lFiles = new List<string>();
-        for (int i = 0; i < Config.Flux.GetDataUrl(pLanguage).Count; i++)
+        int lCount = Config.Flux.GetDataUrl(pLanguage).Count;
+        for (int i = 0; i < lCount; i++)
         {
             string lPath = Path.Combine(DataFolder, "flux_" + pLanguage + "_" + i + ".json");
             if (File.Exists(lPath))
