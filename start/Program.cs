@@ -1,6 +1,7 @@
 // The start example: plays Unity's part for the scene. It creates the app object of the template named on the
-// command line (ValvovoApp by default), runs the frame loop until loading ends, then reads the user's touches
-// from standard input: click <object path>, touch <x> <y>, wait <seconds>, show, quit.
+// command line (ValvovoApp by default), with that template's settings file when it has one, runs the frame loop
+// until loading ends, then reads the user's touches from standard input: click <object path>, touch <x> <y>,
+// wait <seconds>, show, quit.
 using System;
 using System.Text;
 using UnityEngine;
@@ -40,6 +41,12 @@ public static class Kiosk
     // Creates the app object as the scene does, with the objects the scene hands to it.
     public static BaseApplication Launch(string appClass)
     {
+        // A template's build ships its own settings, named after its app class (BrirelioApp: config/brirelio.json).
+        string settings = System.IO.Path.Combine(Application.streamingAssetsPath, "config", appClass.Replace("App", "").ToLowerInvariant() + ".json");
+        if (System.IO.File.Exists(settings))
+        {
+            Config.ChangeConfiguration(settings);
+        }
         new GameObject("EventSystem").AddComponent<EventSystem>();
         GameObject hide3D = new GameObject("Hide3D");
         GameObject obj = new GameObject("App");
