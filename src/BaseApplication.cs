@@ -676,7 +676,7 @@ public abstract class BaseApplication : MonoBehaviour
 
     protected IEnumerator SetupDownloadModule(string pName, bool isActiveByDefault = true, string pLanguage = null)
     {
-        int factor = (Screen.width / 1920);
+        float factor = (Screen.width / 1920f);
 
         GameObject dlModuleObj = Instantiate(Resources.Load<GameObject>("DownloadModule"));
         dlModuleObj.transform.SetParent(MainCanvas.transform);
@@ -685,7 +685,7 @@ public abstract class BaseApplication : MonoBehaviour
         dlModuleObj.transform.localScale = Vector3.one * factor;
 
         DownloadModule dlModule = dlModuleObj.GetComponent<DownloadModule>();
-        dlModule.Setup(Style.GetStyle("DownloadModule"), null, "fr");
+        yield return dlModule.Setup(Style.GetStyle("DownloadModule"), null, "fr");
         dlModule.Deactivate();
         if (!mAllModules.ContainsKey("fr"))
         {

@@ -797,6 +797,11 @@ public static class Config
             get { return Config.GetValue(ConfigInfos.office_mail); }
         }
 
+        public static string Smtp
+        {
+            get { return Config.GetValue(ConfigInfos.smtp); }
+        }
+
         public static string[] GetDptLandmarks()
         {
             JSONNode lIds = Config.GetValue(ConfigInfos.dpt_landmarks);

@@ -39,6 +39,10 @@ public class ConfigInfos : InfosEnum
                                                                InfosType.String,
                                                                "L’adresse courrielle à laquelle seront envoyé les pdf et gpx depuis le module d'envoi.",
                                                                 notRequired);
+    public static ConfigInfos smtp = new ConfigInfos("smtp",
+                                                               InfosType.String,
+                                                               "Le serveur SMTP (hôte:port) par lequel le module d'envoi envoie les courriels.",
+                                                               notRequired);
     public static ConfigInfos modules_POIClusterModule = new ConfigInfos("POIClusterModule",
                                                            InfosType.Boolean, "Utilisation du module permettant de regrouper les pois trop proches ", notRequired);
 

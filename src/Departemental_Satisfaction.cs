@@ -87,6 +87,7 @@ public class Departemental_Satisfaction : MonoBehaviour, IStatisfactionMenu
         }
         Next.onClick.AddListener(NextClicked);
         Cancel.onClick.AddListener(CancelClicked);
+        Close.onClick.AddListener(() => Dialog.gameObject.SetActive(false));
     }
     string GetQuestion(int id)
     {
@@ -143,12 +144,12 @@ public class Departemental_Satisfaction : MonoBehaviour, IStatisfactionMenu
                 stat.RegisterSatisfactionClient(GetIdForQuestions(item.Key), item.Value);
             }
         }
-        Dialog.gameObject.SetActive(false);
 
         currentPage = 0;
         currentNote = 0;
         noteByQuestions.Clear();
         SetPage(currentPage);
+        Dialog.gameObject.SetActive(false);
     }
     string GetIdForQuestions(string question)
     {
@@ -175,6 +176,7 @@ public class Departemental_Satisfaction : MonoBehaviour, IStatisfactionMenu
         continueHighlight = false;
             lastOpenTime = Time.time;
         }
+        Dialog.gameObject.SetActive(true);
         SetPage(0);
     }
 

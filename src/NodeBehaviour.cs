@@ -14,9 +14,9 @@ public class NodeBehaviour
 
     public NodeBehaviour(JSONNode pBehaviour, JSONNode pModules)
     {
-        MainTemplate = pBehaviour["main"];
-        MenuItemTemplate = pBehaviour["menu_item"];
-        BreadcrumbTemplate = pBehaviour["breadcrumb"];
+        MainTemplate = pBehaviour["main"].Value;
+        MenuItemTemplate = pBehaviour["menu_item"].Value;
+        BreadcrumbTemplate = pBehaviour["breadcrumb"].Value;
         string lStyle = pBehaviour["style"];
         MainStyle = Style.GetStyle(string.IsNullOrEmpty(lStyle) ? "default" : lStyle);
         MenuItemStyle = MainStyle;

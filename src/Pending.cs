@@ -41,8 +41,6 @@ public class SimulationModuleV2 : PendingModule
     public void SetSpeedFactor(float pFactor) { }
 }
 
-public class StatisticModule : PendingModule { public void RegisterEvent(string pEvent) { } public void RegisterConsultation(string pUrl) { } public void RegisterMail(string pUrl) { } }
-
 public class OpenCloseModule : PendingModule { }
 
 public class UsefullInfoModule : PendingModule { }
@@ -75,8 +73,6 @@ public class MinimapModule : PendingModule { }
 
 public class Carto2DModule : PendingModule { public bool IsDisplaying2D; public Camera OrthoCamera; public CameraManager PerspCamera; }
 
-public class SatisfactionModule : PendingModule { }
-
 public class SearchEngineModule : PendingModule { }
 
 public class SearchAdressInfo
@@ -87,11 +83,6 @@ public class SearchAdressInfo
 public class SimpleListMenu
 {
     public static void ClearSavePosition() { }
-}
-
-public static class SendMail
-{
-    public static void Send(string pTo, string pSubject, string pBody, Action<bool> pResult) { }
 }
 
 public class MediaInfo

@@ -185,6 +185,7 @@ public class StatisticModule : MonoBehaviour, IModule
         }
 
         yield return new WaitForSeconds(3*60*60);
+        StartCoroutine(SendStats());
     }
 
     private string GetMenuType(string url, string type)

@@ -36,8 +36,8 @@ public class UtilsProd
 
     public static void SetKey(RegistryKeys keyName,string value, string path = @"Software\Evlarel\Pritetro")
     {
-        CreateKeyIfNotExists(keyName, value);
-        RegistryKey rkTest2 = Registry.CurrentUser.OpenSubKey(@"Software\Evlarel\Pritetro", true);
+        CreateKeyIfNotExists(keyName, value, path);
+        RegistryKey rkTest2 = Registry.CurrentUser.OpenSubKey(path, true);
         rkTest2.SetValue(keyName.Value, value);
         rkTest2.Close();
     }
@@ -47,9 +47,9 @@ public class UtilsProd
         return !String.IsNullOrEmpty(GetKey(RegistryKeys.InstallKey));
     }
 
-    private static void CreateKeyIfNotExists(RegistryKeys keyName, string value)
+    private static void CreateKeyIfNotExists(RegistryKeys keyName, string value, string path)
     {
-        RegistryKey rkTest2 = Registry.CurrentUser.CreateSubKey(@"Software\Evlarel\Pritetro");
+        RegistryKey rkTest2 = Registry.CurrentUser.CreateSubKey(path);
         if (rkTest2.GetValue(keyName.Value) == null)
         {
             rkTest2.SetValue(keyName.Value, value);

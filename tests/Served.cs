@@ -9,8 +9,9 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// The server stand-in on port 5443 (the settings' port) serving a content folder that the test writes, and the
-// app of a template started on it as the start example starts it.
+// The server stand-in on port 5443 (the settings' port) serving a content folder that the test writes, with its
+// mail sink on port 2525 writing to the folder's mails/, and the app of a template started on it as the start
+// example starts it.
 public class Served : IDisposable
 {
     public readonly Run Run;
@@ -26,7 +27,7 @@ public class Served : IDisposable
             File.WriteAllText(Path.Combine(Content, lFile.Key), lFile.Value);
         }
         string lProbe = pFiles.Keys.First();
-        mServer = Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(Run.Root, "stubs/Server/bin/Debug/net10.0/Server.dll") + "\" \"" + Content + "\" 5443") { RedirectStandardOutput = true });
+        mServer = Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(Run.Root, "stubs/Server/bin/Debug/net10.0/Server.dll") + "\" \"" + Content + "\" 5443 2525") { RedirectStandardOutput = true, WorkingDirectory = Content });
         mServer.BeginOutputReadLine();
         // Ready when it serves this content (another server may hold the port).
         using (HttpClient lClient = new HttpClient(new HttpClientHandler { ServerCertificateCustomValidationCallback = (m, c, ch, e) => true }))

@@ -1,4 +1,4 @@
-// Stand-in for the web services of the kiosk (content, media and data feeds): HTTPS on 127.0.0.1 with a certificate made at start.
+// Stand-in for the web services of the kiosk (content, media and data feeds, and the mail server in Mail.cs): HTTPS on 127.0.0.1 with a certificate made at start.
 using System;
 using System.IO;
 using System.Net;
@@ -10,7 +10,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.StaticFiles;
 using Microsoft.Extensions.Logging;
 
-// Usage: Server <content folder> [port]
+// Usage: Server <content folder> [port] [smtp port]
 string root = Path.GetFullPath(args.Length > 0 ? args[0] : "content");
 int port = args.Length > 1 ? int.Parse(args[1]) : 5443;
 if (!Directory.Exists(root))
@@ -18,6 +18,8 @@ if (!Directory.Exists(root))
     Console.Error.WriteLine("Content folder not found: " + root);
     return 1;
 }
+
+using var smtp = args.Length > 2 ? Mail.Listen(int.Parse(args[2])) : null;
 
 var builder = WebApplication.CreateBuilder();
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
