@@ -903,6 +903,11 @@ public static class Config
             {
                 get { return Config.GetValue(ConfigInfos.Weather_OverrrideCityName); }
             }
+
+            public static string Url
+            {
+                get { return ((string)Config.GetValue(ConfigInfos.Weather_Url) ?? "").Replace("http:", "https:"); }
+            }
         }
 
         public static class MiniMap

@@ -105,6 +105,8 @@ public class ConfigInfos : InfosEnum
 
     public static ConfigInfos Weather_OverrrideCityName = new ConfigInfos("Weather_city_override", InfosType.String,
                                                           "Si renseigné, remplace le nom de la ville récupérée via le geocoding", notRequired);
+    public static ConfigInfos Weather_Url = new ConfigInfos("Weather_url", InfosType.String,
+                                                          "Adresse de l'API des prévisions météo", notRequired);
     public static ConfigInfos PdfMap2D_pdf = new ConfigInfos("PDFMap2D_pdf",
                                                              InfosType.String,
                                                               "url du pdf servant de map 2D", notRequired);

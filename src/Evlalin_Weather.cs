@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class Evlalin_WeatherStyle : PluginBase.InfosEnum
+public class Evlalin_WeatherStyle : InfosEnum
 {
     public override string GetRefClassName() { return "Evlalin_Weather"; }
     public override MenuType GetMenuType() { return MenuType.Other; }

@@ -24,8 +24,6 @@ public class CitizModule : PendingModule { }
 
 public class InstantSystemModule : PendingModule { }
 
-public class WeatherModule : PendingModule { }
-
 public class SimulationModule : PendingModule { }
 
 public class SimulationModuleV2 : PendingModule

@@ -2,7 +2,7 @@ using Evlarel;
 using System;
 using UnityEngine;
 
-public class Valvovo_WeatherStyle : PluginBase.InfosEnum
+public class Valvovo_WeatherStyle : InfosEnum
 {
     public override string GetRefClassName() { return "Valvovo_Weather"; }
     public override MenuType GetMenuType() { return MenuType.Other; }
