@@ -11,12 +11,12 @@ static class Weather
 {
     public static void Map(WebApplication app, string root)
     {
-        app.MapGet("/data/2.5/forecast", () =>
+        app.MapGet("/data/2.5/forecast", context =>
         {
             string file = Path.Combine(root, "forecast.json");
             if (!File.Exists(file))
             {
-                return Results.NotFound();
+                return Results.NotFound().ExecuteAsync(context);
             }
             JsonNode forecast = JsonNode.Parse(File.ReadAllText(file));
             JsonArray list = forecast["list"].AsArray();
@@ -26,7 +26,7 @@ static class Weather
             {
                 item["dt"] = (long)item["dt"] + shift;
             }
-            return Results.Content(forecast.ToJsonString(), "application/json");
+            return Results.Content(forecast.ToJsonString(), "application/json").ExecuteAsync(context);
         });
     }
 }
