@@ -196,11 +196,11 @@ public sealed class WeatherInfos
         Quaternion res = Quaternion.identity;
         if (current == null)
         {
-            res = new Quaternion(0, 0, CurrentWeather.GetClosestWeather(DateTime.Now).wind_deg, 0);
+            res = Quaternion.Euler(0, 0, CurrentWeather.GetClosestWeather(DateTime.Now).wind_deg);
         }
         else
         {
-            res = new Quaternion(0, 0, current.wind_deg, 0);
+            res = Quaternion.Euler(0, 0, current.wind_deg);
         }
 
         return res;
