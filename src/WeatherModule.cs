@@ -16,14 +16,12 @@ public class WeatherModule : MonoBehaviour, IModule
 
     public event EventHandler WeatherUpdated;
 
-    public Style currentStyle;
     string mLanguage = "fr";
     #endregion
 
     #region IModule
     public IEnumerator Setup(Style pStyle, List<DataNode> pNode = null, string pLanguage = "fr")
     {
-        currentStyle = pStyle;
         mLanguage = pLanguage;
 
         IWeatherMenu lMenu = (IWeatherMenu)Utils.CreateObjectWithInterface(Config.Other.Template + "_Weather", typeof(IWeatherMenu), out GameObject lObject);
