@@ -20,7 +20,7 @@ public class DataNode
     {
         JSONNode = pNode;
         Id = pNode["id"];
-        Name = pNode["name"];
+        Name = pNode["name"].Value;
         Url = pUrl;
         SnapId = pNode["snapId"];
         ContentNode = pNode["content"];

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Paroxe.PdfRenderer;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -112,8 +111,8 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
 
         Vector2 contentSize = GetContentSize(RectTr.rect.size);
 
-        RectTr.Find("Scroll/Viewport/Content").SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, contentSize.x);
-        RectTr.Find("Scroll/Viewport/Content").SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, contentSize.y);
+        (RectTr.Find("Scroll/Viewport/Content") as RectTransform).SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, contentSize.x);
+        (RectTr.Find("Scroll/Viewport/Content") as RectTransform).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, contentSize.y);
         List<Vector2> pos = GridUtils.GetPositionForItems(mCurrentItems.Count, gridParams);
         for (int i = 0; i < mCurrentItems.Count; i++)
         {
@@ -153,11 +152,11 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
         var test = !(CurrentData.Behaviour.ModulesNode["dispos"] == null);
         dispo.gameObject.SetActive(test);
         if (RectTr.rect.size.x >= (1000f))
-            dispo.GetComponentInChildren<UnityEngine.UI.Text>().text = LanguageManager.GetValue("AvailableLong");
+            dispo.GetComponentInChildren<UnityEngine.UI.Text>(true).text = LanguageManager.GetValue("AvailableLong");
         else
-            dispo.GetComponentInChildren<UnityEngine.UI.Text>().text = LanguageManager.GetValue("AvailableShort");
+            dispo.GetComponentInChildren<UnityEngine.UI.Text>(true).text = LanguageManager.GetValue("AvailableShort");
 
-        Style.ApplyOnText("Fiche_TabButton", dispo.GetComponentInChildren<UnityEngine.UI.Text>());
+        Style.ApplyOnText("Fiche_TabButton", dispo.GetComponentInChildren<UnityEngine.UI.Text>(true));
         dispo.GetComponent<ContentFitterRefresh>().RefreshContentFitters();
 
         dispo.onClick.RemoveAllListeners();
@@ -169,10 +168,10 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
             bool hasAvailableDate = false;
             for (int i = 0; i < children.Count; i++)
             {
-                var date = availabilityModule.GetAvailablity(CurrentData.Children[i]);
+                var date = availabilityModule.GetAvailablity(children[i]);
                 if (date != null)
                 {
-                    if (date.statusByDate[DateTime.Now.ToString("yyyy-MM-dd")] == AvailabilityModule.AvailableInfos.LevelType.BookingOpen)
+                    if (date.statusByDate.GetValueOrDefault(DateTime.Now.ToString("yyyy-MM-dd"), AvailabilityModule.Status.Unknown) == AvailabilityModule.Status.Open)
                     {
                         hasAvailableDate = true;
                     }
@@ -196,7 +195,7 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
 
                         if (date != null)
                         {
-                            if (date.statusByDate[DateTime.Now.ToString("yyyy-MM-dd")] == AvailabilityModule.AvailableInfos.LevelType.BookingOpen)
+                            if (date.statusByDate.GetValueOrDefault(DateTime.Now.ToString("yyyy-MM-dd"), AvailabilityModule.Status.Unknown) == AvailabilityModule.Status.Open)
                             {
                                 nodeFiltered.Add(CurrentData.Children[i]);
                             }
@@ -459,10 +458,10 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
                 CoroutineObject.StartCoroutineInParallel(CurrentData.Name, (mCurrentItems[i] as IResizable).Resize(gridParams.cellSize, animDuration));
         }
 
-        if (targetSize.x == 1000f)
-            dispo.GetComponentInChildren<UnityEngine.UI.Text>().text = LanguageManager.GetValue("AvailableLong");
+        if (targetSize.x == (1000f * DepartementalMenuManager.ScreenScale))
+            dispo.GetComponentInChildren<UnityEngine.UI.Text>(true).text = LanguageManager.GetValue("AvailableLong");
         else
-            dispo.GetComponentInChildren<UnityEngine.UI.Text>().text = LanguageManager.GetValue("AvailableShort");
+            dispo.GetComponentInChildren<UnityEngine.UI.Text>(true).text = LanguageManager.GetValue("AvailableShort");
 
         dispo.GetComponent<ContentFitterRefresh>().RefreshContentFitters();
 

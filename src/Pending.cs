@@ -77,8 +77,6 @@ public class Carto2DModule : PendingModule { public bool IsDisplaying2D; public 
 
 public class SatisfactionModule : PendingModule { }
 
-public class SearchEngineModule : PendingModule { }
-
 public class SearchAdressInfo
 {
     public SearchAdressInfo(string pName, string pStreet, string pCity, string[] pPostCodes, Vector2 pPosition, string pType) { }
@@ -117,11 +115,6 @@ public class DifficultyBloc : MonoBehaviour
 public class JourneyStyle
 {
     public static Sprite GetTripTypeSprite(string pType, Style pStyle) { return null; }
-}
-
-public class DepartementalMenuManager
-{
-    public static float ScreenScale = 1;
 }
 
 public class AlbStopPointPopup

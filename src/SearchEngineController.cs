@@ -30,6 +30,7 @@ public class SearchEngineController : MonoBehaviour, ISearchMenu, IPointerClickH
         inField.placeholder.GetComponent<Text>().text = LanguageManager.GetValue("SearchBarContent");
         searchEngineModuleRef = module;
         iconButton.onClick.AddListener(OnClick);
+        inField.onValueChanged.AddListener(lText => OnUpdatingText());
     }
     public void OnUpdateTextStartSearch()
     {
@@ -68,6 +69,7 @@ public class SearchEngineController : MonoBehaviour, ISearchMenu, IPointerClickH
             searchItem.URL = url;
             searchItem.transform.SetAsLastSibling();
         }
+        searchItem.GetComponent<Button>().onClick.AddListener(searchItem.NavigateOnClick);
         yield return null;
     }
 
