@@ -71,7 +71,6 @@ public class MinimapModule : PendingModule { }
 
 public class Carto2DModule : PendingModule { public bool IsDisplaying2D; public Camera OrthoCamera; public CameraManager PerspCamera; }
 
-public class SearchEngineModule : PendingModule { }
 
 public class SearchAdressInfo
 {
@@ -106,11 +105,6 @@ public class DifficultyBloc : MonoBehaviour
 public class JourneyStyle
 {
     public static Sprite GetTripTypeSprite(string pType, Style pStyle) { return null; }
-}
-
-public class DepartementalMenuManager
-{
-    public static float ScreenScale = 1;
 }
 
 public class AlbStopPointPopup
