@@ -26,21 +26,6 @@ public class InstantSystemModule : PendingModule { }
 
 public class WeatherModule : PendingModule { }
 
-public class SimulationModule : PendingModule { }
-
-public class SimulationModuleV2 : PendingModule
-{
-    public event EventHandler simulationEnded;
-    public float speedFactor, animationFrac, CurrentElevation, CoveredDistanceInKilometers;
-    public bool isPlaying, Paused;
-    public void SetTrack(DataNode pNode) { }
-    public void UnsetTrack(DataNode pNode) { }
-    public void Play() { }
-    public void Pause() { }
-    public void Stop() { }
-    public void SetSpeedFactor(float pFactor) { }
-}
-
 public class StatisticModule : PendingModule { public void RegisterEvent(string pEvent) { } public void RegisterConsultation(string pUrl) { } public void RegisterMail(string pUrl) { } }
 
 public class OpenCloseModule : PendingModule { }
@@ -49,15 +34,11 @@ public class UsefullInfoModule : PendingModule { }
 
 public class DynamicScreenModule : PendingModule { }
 
-public class CamRotatorModule : PendingModule { }
-
 public class WebcamModule : PendingModule { }
 
 public class IsochroneModule : PendingModule { }
 
 public class JourneyModule : PendingModule { }
-
-public class DynamicCompassModule : PendingModule { public void SetGeometry(Rect pRect) { } }
 
 public class MobilityModule : PendingModule { public void UpdateMenu(string pUrl) { } }
 
@@ -73,7 +54,7 @@ public class PDFMap2D : PendingModule { }
 
 public class MinimapModule : PendingModule { }
 
-public class Carto2DModule : PendingModule { public bool IsDisplaying2D; public Camera OrthoCamera; public CameraManager PerspCamera; }
+public class Carto2DModule : PendingModule { public bool IsDisplaying2D; public Camera OrthoCamera; public CameraManager PerspCamera; public UnityEngine.UI.Toggle lToggle; }
 
 public class SatisfactionModule : PendingModule { }
 
@@ -103,17 +84,6 @@ public class MediaInfo
     public MediaInfo(JSONNode pJSON) { }
 }
 
-public class Chart : MonoBehaviour
-{
-    public void SetProfile(Style pStyle, Vector3[] pPoints) { }
-    public Vector2 GetPointPositionOnCurve(float pFraction) { return Vector2.zero; }
-}
-
-public class DifficultyBloc : MonoBehaviour
-{
-    public void SetInfos(string pTitle, Sprite pOn, Sprite pOff, int pValue, Color pBackground, string pTextStyle, int pMax) { }
-}
-
 public class JourneyStyle
 {
     public static Sprite GetTripTypeSprite(string pType, Style pStyle) { return null; }
@@ -132,4 +102,10 @@ public class AlbStopPointPopup
 public class BrirelioMenuManager
 {
     public static bool IsSecondaryElement(DataNode pNode) { return false; }
+}
+
+// issue 15
+public static class StatisticModulePending
+{
+    public static void RegisterSimulation(this StatisticModule pModule, string pUrl) { }
 }

@@ -29,10 +29,15 @@ public class Track : MapObject
         GPSCoords[] lCoords = new GPSCoords[pCoords.Count];
         for (int i = 0; i < lCoords.Length; i++)
         {
-            lCoords[i] = new GPSCoords(pCoords[i][0].AsFloat, pCoords[i][1].AsFloat);
+            lCoords[i] = new GPSCoords(pCoords[i][0].AsFloat, pCoords[i][2].AsFloat, pCoords[i][1].AsFloat);
         }
         BaseApplication lApp = BaseApplication.GetInstance();
-        Vector3[] lLine = lApp.WorldMng.VerticalProjectPositionsOnTerrain(lApp.CoordSystem.GPSToWorld(lCoords));
+        // Une ligne qui donne ses altitudes (3e coordonnée GeoJSON) les garde, une autre est posée sur le terrain
+        Vector3[] lLine = lApp.CoordSystem.GPSToWorld(lCoords);
+        if (pCoords[0].Count < 3)
+        {
+            lLine = lApp.WorldMng.VerticalProjectPositionsOnTerrain(lLine);
+        }
         for (int i = 1; i < lLine.Length; i++)
         {
             Distance += Vector3.Distance(lLine[i - 1], lLine[i]) / lApp.CoordSystem.Scale;

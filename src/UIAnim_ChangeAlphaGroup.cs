@@ -1,7 +1,8 @@
 using System.Collections;
 using UnityEngine;
 
-// Change l'alpha du CanvasGroup d'un élément (ajouté au besoin avec pAddCanvasGroup).
+// Change l'alpha du CanvasGroup d'un élément (ajouté au besoin avec pAddCanvasGroup), qu'il active pour apparaître
+// et désactive une fois transparent.
 public class UIAnim_ChangeAlphaGroup : UIAnimation
 {
     RectTransform mRectTr;
@@ -23,6 +24,15 @@ public class UIAnim_ChangeAlphaGroup : UIAnimation
             lGroup = mRectTr.gameObject.AddComponent<CanvasGroup>();
         }
         float lStart = lGroup.alpha;
-        return Tween(t => lGroup.alpha = lStart + (mAlpha - lStart) * t);
+        // Un élément qui apparaît est activé, un élément devenu transparent est désactivé
+        if (mAlpha > 0)
+        {
+            mRectTr.gameObject.SetActive(true);
+        }
+        yield return Tween(t => lGroup.alpha = lStart + (mAlpha - lStart) * t);
+        if (mAlpha <= 0)
+        {
+            mRectTr.gameObject.SetActive(false);
+        }
     }
 }
