@@ -161,7 +161,7 @@ public class ProfilElevationScript : ProfilElevationBase
 
     public override void Setup() {
         SetStyles();
-        int lZoomLine = Screen.width / 1920;
+        float lZoomLine = Screen.width / 1920f;
         m_CurveMaterial = new Material(m_CurveMaterial);
         Transform lChartContainer = transform.Find("BackgroundSmartChart");
         GameObject lRect = new GameObject("ShaderChart");

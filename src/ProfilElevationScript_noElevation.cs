@@ -137,7 +137,7 @@ public class ProfilElevationScript_noElevation : ProfilElevationBase
     public override void Setup()
     {
         SetStyles();
-        int lZoomLine = Screen.width / 1920;
+        float lZoomLine = Screen.width / 1920f;
         Transform lChartContainer = transform.Find("BackgroundSmartChart");
         //Le rect de la texture pour la courbe
         GameObject lRect = new GameObject("ShaderChart");
