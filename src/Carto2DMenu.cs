@@ -1,7 +1,5 @@
-using static UnityEngine.GraphicsBuffer;
 using UnityEngine;
 using UnityEngine.UI;
-using AutoDDS;
 
 public class Carto2DMenu : MonoBehaviour, ICarto2DMenu
 {

@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using AutoDDS;
 using Terrain_AutoDDS;
 using static NodeBehaviour;
-using Paroxe.PdfRenderer;
 using System.Collections.Generic;
 
 public class VectorDouble
@@ -84,7 +82,8 @@ public class Carto2DModule : MonoBehaviour, IModule
         BaseApplication.GetModule<YouAreHerePOI>(out ym);
         ym3DPos = ym.transform.position;
         Viewer.gameObject.SetActive(false);
-        Minimap = FindAnyObjectByType<Canvas>().gameObject.transform.Find("ModuleParts/Minimap(Clone)").gameObject;
+        Transform lMinimap = BaseApplication.GetInstance().MenuMgr.ModulesPart.Find("Minimap(Clone)");
+        Minimap = lMinimap != null ? lMinimap.gameObject : null;
         yield return null;
     }
 
@@ -176,7 +175,7 @@ public class Carto2DModule : MonoBehaviour, IModule
             }
             if (Physics.Raycast(PerspCamera.GetComponent<Camera>().ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2, Mathf.Infinity)), out RaycastHit lHit, Mathf.Infinity))
             {
-                lCenter3DCoord = lManualWorld.WorldToGPS(lHit.transform.position);
+                lCenter3DCoord = lManualWorld.WorldToGPS(lHit.point);
                 Viewer.gameObject.SetActive(true);
 
                 //Activer les cameras du 2Dview

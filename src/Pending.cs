@@ -18,8 +18,6 @@ public abstract class PendingModule : MonoBehaviour, IModule
 
 public class GTFSModule : PendingModule { }
 
-public class GMapsModule : PendingModule { }
-
 public class CitizModule : PendingModule { }
 
 public class InstantSystemModule : PendingModule { }
@@ -45,13 +43,9 @@ public class StatisticModule : PendingModule { public void RegisterEvent(string 
 
 public class OpenCloseModule : PendingModule { }
 
-public class UsefullInfoModule : PendingModule { }
-
 public class DynamicScreenModule : PendingModule { }
 
 public class CamRotatorModule : PendingModule { }
-
-public class WebcamModule : PendingModule { }
 
 public class IsochroneModule : PendingModule { }
 
@@ -63,17 +57,9 @@ public class MobilityModule : PendingModule { public void UpdateMenu(string pUrl
 
 public class PDFModule : PendingModule { }
 
-public class ExternalAppModule : PendingModule { }
-
-public class SnowModule : PendingModule { public void SwitchSnowFromMenu(bool pActive) { } }
-
 public class ViewerPDFModule : PendingModule { }
 
 public class PDFMap2D : PendingModule { }
-
-public class MinimapModule : PendingModule { }
-
-public class Carto2DModule : PendingModule { public bool IsDisplaying2D; public Camera OrthoCamera; public CameraManager PerspCamera; }
 
 public class SatisfactionModule : PendingModule { }
 

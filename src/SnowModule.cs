@@ -79,7 +79,7 @@ public class SnowModule : MonoBehaviour, IModule {
         lSlider.onValueChanged = ChangeSnowCover;
         SliderPart = ButtonAndSlider.transform.Find("RadialSlider").gameObject;
         SliderPart.SetActive(false);
-        SliderPart.GetComponentInChildren<SnowButton>().onClick.AddListener(SwitchSnow);
+        SliderPart.GetComponentInChildren<SnowButton>(true).onClick.AddListener(SwitchSnow);
 
         iconColor = lButtonPanel.transform.Find("Background/Image").GetComponent<Image>();
         yield break;

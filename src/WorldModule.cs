@@ -1,5 +1,5 @@
 // Stand-in for the AutoDDS terrain renderer (Terrain_AutoDDS.WorldModule): the flat test terrain with the terrain
-// files' boundaries, its modes and winter cover kept as values; draws nothing.
+// files' boundaries, its modes and winter cover kept as values, a ground collider as the terrain's tiles have; draws nothing.
 using System.IO;
 using UnityEngine;
 
@@ -25,6 +25,16 @@ namespace Terrain_AutoDDS
                 v[i] = (int)float.Parse(lValues[i], System.Globalization.CultureInfo.InvariantCulture);
             }
             return new TerrainBoundaries(v[0], v[1], v[2], v[3], v[4], v[5]);
+        }
+
+        // Le sol se touche comme les tuiles du terrain : un collider plat sur les limites du terrain
+        public override void Setup(Style pStyle)
+        {
+            base.Setup(pStyle);
+            Vector4 lLimits = Config.Terrain.TerrainLimits;
+            BoxCollider lGround = gameObject.AddComponent<BoxCollider>();
+            lGround.center = new Vector3((lLimits.x + lLimits.z) / 2, -0.5f, (lLimits.y + lLimits.w) / 2);
+            lGround.size = new Vector3(lLimits.z - lLimits.x, 1, lLimits.w - lLimits.y);
         }
 
         public float GetMinAltitude()

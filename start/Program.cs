@@ -81,6 +81,9 @@ public static class Kiosk
                     return "No active object at " + (words.Length > 1 ? words[1] : "") + "\n";
                 }
                 PointerEventData click = new PointerEventData(EventSystem.current) { position = target.transform.position };
+                // A touch: pressed, released, then clicked, as Unity's input module sends them.
+                ExecuteEvents.ExecuteHierarchy(target, click, ExecuteEvents.pointerDownHandler);
+                ExecuteEvents.ExecuteHierarchy(target, click, ExecuteEvents.pointerUpHandler);
                 ExecuteEvents.ExecuteHierarchy(target, click, ExecuteEvents.pointerClickHandler);
                 EngineLoop.RunFrames(60);
                 return "";
