@@ -16,13 +16,7 @@ public abstract class PendingModule : MonoBehaviour, IModule
     public void UpdateLanguage() { }
 }
 
-public class GTFSModule : PendingModule { }
-
 public class GMapsModule : PendingModule { }
-
-public class CitizModule : PendingModule { }
-
-public class InstantSystemModule : PendingModule { }
 
 public class WeatherModule : PendingModule { }
 
@@ -42,8 +36,6 @@ public class SimulationModuleV2 : PendingModule
 }
 
 public class StatisticModule : PendingModule { public void RegisterEvent(string pEvent) { } public void RegisterConsultation(string pUrl) { } public void RegisterMail(string pUrl) { } }
-
-public class OpenCloseModule : PendingModule { }
 
 public class UsefullInfoModule : PendingModule { }
 
