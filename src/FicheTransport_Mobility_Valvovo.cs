@@ -100,7 +100,7 @@ public class FicheTransport_Mobility_Valvovo : FicheTransport_Mobility, IResizab
 
 		for (int i = 0; i < data.Children.Count; i++)
 		{
-			if (data.Children[i].Behaviour.MainTemplate == "FicheTransport_Mobility")
+			if (data.Children[i].Behaviour.MainTemplate.StartsWith("FicheTransport_Mobility"))
 			{
 				switchDirection.gameObject.SetActive(true);
 				returnNode = data.Children[i];

@@ -198,9 +198,9 @@ public partial class GTFSModule
                 {
                     availableCalendar = calendar.StartDate <= now && now.Date <= calendar.EndDate && calendar.IsAvailable(now.DayOfWeek);
                 }
-                CalendarDates exception = CalendarDates.GetService(trips[i].ServiceId);
+                CalendarDates exception = CalendarDates.GetService(trips[i].ServiceId, now);
 
-                if(exception != null && !availableCalendar)
+                if(exception != null)
                 {
                     availableCalendar = (exception.ExceptionType == 1 );
                 }

@@ -19,7 +19,7 @@ public partial class GTFSModule
             Date = date;
             ExceptionType = exceptionType;
             All.Add(this);
-            AllById[serviceId] = this;
+            AllById[serviceId + date.ToString("yyyyMMdd")] = this;
         }
 
         public static IEnumerator BuildAllData(List<List<string>> csvTable)
@@ -63,9 +63,9 @@ public partial class GTFSModule
             yield return BuildAllData(csvTable);
         }
 
-        public static CalendarDates GetService(string id)
+        public static CalendarDates GetService(string id, DateTime date)
         {
-            if (AllById.TryGetValue(id, out CalendarDates calendarDates))
+            if (AllById.TryGetValue(id + date.ToString("yyyyMMdd"), out CalendarDates calendarDates))
             {
                 return calendarDates;
             }

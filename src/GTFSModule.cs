@@ -175,7 +175,7 @@ public partial class GTFSModule : MonoBehaviour, IModule
             stopPoint["behaviour"]["world"]["geometry"]["coordinates"].Add((int)coords.longitude);
             stopPoint["behaviour"]["world"]["geometry"]["coordinates"].Add((int)coords.latitude);
 
-            stopPoint["times"] = CreateTimetables(lStops[i], pRoute);
+            stopPoint["content"] = new JSONObject { ["times"] = CreateTimetables(lStops[i], pRoute) };
             result["menu"].Add(stopPoint);
             yield return null;
         }

@@ -128,6 +128,8 @@ public class ValvovoMenuManager : MenuManager
                 mPopups.Add(lPopup);
                 yield return lPopup.OnOpen();
             }
+            // Le menu ouvert montre ce qu'il a du nœud choisi (l'horaire d'un arrêt de ligne)
+            mCurrentMenu?.Select(lNode);
             mIsNavigating = false;
             yield break;
         }

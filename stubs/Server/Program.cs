@@ -30,6 +30,8 @@ app.Use(async (context, next) =>
     Console.WriteLine($"{context.Request.Method} {context.Request.Path}{context.Request.QueryString} {context.Response.StatusCode}");
 });
 
+InstantSystem.Map(app, root);
+
 var types = new FileExtensionContentTypeProvider();
 app.MapMethods("/{**path}", new[] { "GET", "HEAD", "POST" }, context =>
 {
