@@ -16,18 +16,7 @@ public abstract class PendingModule : MonoBehaviour, IModule
     public void UpdateLanguage() { }
 }
 
-public class GTFSModule : PendingModule { }
-
-public class CitizModule : PendingModule { }
-
-public class InstantSystemModule : PendingModule { }
-
-
-
-public class OpenCloseModule : PendingModule { }
-
 public class DynamicScreenModule : PendingModule { }
-
 
 public class IsochroneModule : PendingModule { }
 
@@ -40,9 +29,6 @@ public class PDFModule : PendingModule { }
 public class ViewerPDFModule : PendingModule { }
 
 public class PDFMap2D : PendingModule { }
-
-
-
 
 public class SearchAdressInfo
 {

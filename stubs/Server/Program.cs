@@ -33,6 +33,8 @@ app.Use(async (context, next) =>
 });
 
 Weather.Map(app, root);
+InstantSystem.Map(app, root);
+
 var types = new FileExtensionContentTypeProvider();
 app.MapMethods("/{**path}", new[] { "GET", "HEAD", "POST" }, context =>
 {
