@@ -1,4 +1,3 @@
-using HtmlAgilityPack;
 using SimpleJSON;
 using System;
 using System.Collections;

@@ -13,7 +13,7 @@ public class JalrobexMenuStyle : InfosEnum
 
     public override string GetRefClassName()
     {
-        return typeof(JalrobexMenu).Name;
+        return "JalrobexMenu";
     }
 
     public override MenuType GetMenuType()

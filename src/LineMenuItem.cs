@@ -12,7 +12,7 @@ public class LineMenuItemStyle : InfosEnum
     public static LineMenuItemStyle ArrowColor = new LineMenuItemStyle("LineMenuItem_menuItemArrow_color", InfosType.Color, "Couleur de la flèche du menu");
     public static LineMenuItemStyle SeparatorColor = new LineMenuItemStyle("LineMenuItem_separator_color", InfosType.Color, "Couleur de séparation");
 
-    public LineMenuItemStyle(string name, InfosType type, string desc) : base(name, type, desc)
+    public LineMenuItemStyle(string name, InfosType type, string desc) : base(name, type, desc, Template.Jalrobex)
     { }
 
     public override EnumerationType GetEnumType()
@@ -33,7 +33,7 @@ public class LineMenuItemStyle : InfosEnum
 
 public class LineMenuItemData : InfosEnum
 {
-    public LineMenuItemData(string name, InfosType type, string desc) : base(name, type, desc)
+    public LineMenuItemData(string name, InfosType type, string desc) : base(name, type, desc, Template.Jalrobex)
     { }
 
     public override EnumerationType GetEnumType()

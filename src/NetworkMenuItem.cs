@@ -14,7 +14,7 @@ public class NetworkMenuItemStyle : InfosEnum
     public static NetworkMenuItemStyle Text_Padding = new NetworkMenuItemStyle("NetworkMenuItem_padding_text", InfosType.Vector4, "Padding du Text dans l'item (left, top, right, bottom)");
     public static NetworkMenuItemStyle TextStyle = new NetworkMenuItemStyle("NetworkMenuItem_textStyle", InfosType.String, "Réference sur le style du text");
     //CONSTRUCTOR
-    public NetworkMenuItemStyle(string name, InfosType type, string desc) : base(name, type, desc)
+    public NetworkMenuItemStyle(string name, InfosType type, string desc) : base(name, type, desc, Template.Jalrobex)
     {
 
     }
@@ -43,7 +43,7 @@ public class NetworkMenuItemData : InfosEnum
 
 
     //CONSTRUCTOR
-    public NetworkMenuItemData(string name, InfosType type, string desc) : base(name, type, desc)
+    public NetworkMenuItemData(string name, InfosType type, string desc) : base(name, type, desc, Template.Jalrobex)
     {
 
     }

@@ -43,7 +43,7 @@ public class SimulationModuleV2 : PendingModule
 
 public class StatisticModule : PendingModule { public void RegisterEvent(string pEvent) { } public void RegisterConsultation(string pUrl) { } public void RegisterMail(string pUrl) { } }
 
-public class OpenCloseModule : PendingModule { }
+public partial class OpenCloseModule : PendingModule { }
 
 public class UsefullInfoModule : PendingModule { }
 
@@ -57,7 +57,7 @@ public class IsochroneModule : PendingModule { }
 
 public class JourneyModule : PendingModule { }
 
-public class DynamicCompassModule : PendingModule { public void SetGeometry(Rect pRect) { } }
+public partial class DynamicCompassModule : PendingModule { public void SetGeometry(Rect pRect) { } }
 
 public class MobilityModule : PendingModule { public void UpdateMenu(string pUrl) { } }
 
@@ -67,7 +67,7 @@ public class ExternalAppModule : PendingModule { }
 
 public class SnowModule : PendingModule { public void SwitchSnowFromMenu(bool pActive) { } }
 
-public class ViewerPDFModule : PendingModule { }
+public partial class ViewerPDFModule : PendingModule { }
 
 public class PDFMap2D : PendingModule { }
 
@@ -84,17 +84,12 @@ public class SearchAdressInfo
     public SearchAdressInfo(string pName, string pStreet, string pCity, string[] pPostCodes, Vector2 pPosition, string pType) { }
 }
 
-public class SimpleListMenu
-{
-    public static void ClearSavePosition() { }
-}
-
 public static class SendMail
 {
     public static void Send(string pTo, string pSubject, string pBody, Action<bool> pResult) { }
 }
 
-public class MediaInfo
+public partial class MediaInfo
 {
     public enum MediaType { Video, Image, PDF, NotDefine }
     public MediaType type;
@@ -132,4 +127,29 @@ public class AlbStopPointPopup
 public class BrirelioMenuManager
 {
     public static bool IsSecondaryElement(DataNode pNode) { return false; }
+}
+
+// issue 10
+public partial class OpenCloseModule
+{
+    public enum OpenState { OPEN, CLOSE, SOON };
+    public bool AreDataAvailable = true;
+    public bool GetInfoIfExists(string id, out OpenState result) { result = OpenState.CLOSE; return false; }
+}
+
+public partial class DynamicCompassModule { public Rect displayRect; }
+
+public partial class ViewerPDFModule { public void SetAndDisplayPDF(DataNode pNode) { } }
+
+public partial class MediaInfo { public string refURL; }
+
+public class FicheMedia : MonoBehaviour
+{
+    public static FicheMedia currentFiche;
+    public void Close() { }
+}
+
+public class Jalrobex_Mobility : MonoBehaviour
+{
+    public static Action<bool> OnHideShowMobility;
 }

@@ -89,7 +89,7 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
                 var av = availabilityModule.GetAvailablity(CurrentData.Children[i]);
                 string today = System.DateTime.Now.ToString("yyyy-MM-dd");
                 if (av != null && av.statusByDate.ContainsKey(today))
-                    hasClosedProviders |= av.statusByDate[today] == AvailabilityModule.Status.Closed;
+                    hasClosedProviders |= av.statusByDate[today] == AvailabilityModule.Status.Close;
             }
 
             if (hasClosedProviders)
