@@ -74,8 +74,8 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
         bool usableDispos = CurrentData.Behaviour.ModulesNode["dispos"] != null;
         dispo.gameObject.SetActive(usableDispos);
 
-        dispo.GetComponentInChildren<Text>().text = LanguageManager.GetValue("AvailableJalrobex");
-        Style.ApplyOnText("FicheList_buttons", dispo.GetComponentInChildren<Text>());
+        dispo.GetComponentInChildren<Text>(true).text = LanguageManager.GetValue("AvailableJalrobex");
+        Style.ApplyOnText("FicheList_buttons", dispo.GetComponentInChildren<Text>(true));
 
 
         dispo.onClick.RemoveAllListeners();

@@ -35,7 +35,7 @@ public class Track : MapObject
         Vector3[] lLine = lApp.WorldMng.VerticalProjectPositionsOnTerrain(lApp.CoordSystem.GPSToWorld(lCoords));
         for (int i = 1; i < lLine.Length; i++)
         {
-            Distance += Vector3.Distance(lLine[i - 1], lLine[i]) / lApp.CoordSystem.Scale;
+            Distance += Vector3.Distance(lLine[i - 1], lLine[i]) / lApp.CoordSystem.Scale / 1000f; // en km, comme FicheDomaine la lit
         }
         return lLine;
     }
