@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The Jalrobex menus, through JalrobexApp as the start example runs it, on a content the test serves.
+public class JalrobexTests
+{
+    // Summer: a list of two popups (the lake open today, the waterfall closed today in the availability feed, the
+    // lake's popup has a zone that opens the services) and a services list; winter: a ski list holding a ski-domain
+    // fiche with four slopes of four colours in two sectors.
+    sealed class JalrobexRun : Served
+    {
+        public JalrobexRun() : base(Content(), "JalrobexApp")
+        {
+            Assert.True(Wait(() => Url == "/"));
+            EngineLoop.RunFrames(180);
+        }
+
+        static string Popup(string pId, string pName, string pDescription, string pZones = "")
+        {
+            return Node(pId, pName, "ImageAndTextPopup", "SimpleMenuItem", "\"description\": \"" + pDescription + "\", \"clickableZones\": [" + pZones + "]", "");
+        }
+
+        // A node placed on the map (Lambert-93 around the settings' centre)
+        static string Placed(string pNode, string pType, string pCoordinates)
+        {
+            return pNode.Replace("\"style\": \"default\" }", "\"style\": \"default\", \"world\": { \"geometry\": { \"type\": \"" + pType + "\", \"coordinates\": " + pCoordinates + " } } }");
+        }
+
+        static string Slope(string pId, string pName, string pColor, string pSector, int pX)
+        {
+            return Placed(Node(pId, pName, "ImageAndTextPopup", "SimpleMenuItem", "\"slope_color\": \"" + pColor + "\", \"type\": \"piste\", \"secteur\": \"" + pSector + "\", \"description\": \"Piste " + pColor + "\", \"clickableZones\": []", ""),
+                "LineString", "[[" + pX + ", 6458000], [" + (pX + 1500) + ", 6459000]]");
+        }
+
+        static Dictionary<string, string> Content()
+        {
+            Season.selectedSeason = SeasonEnum.SUMMER;
+            string lActivities = Node("activites", "Activités", "SimpleListMenu", "SimpleMenuItem", "",
+                Popup("lac", "Tour du lac", "Une boucle facile", "{ \"offset\": \"(0,0,0,0)\", \"targetId\": \"services\", \"closePopup\": \"true\" }") + "," + Popup("cascade", "La cascade", "Trente mètres de chute"),
+                "\"dispos\": [\"https://127.0.0.1:5443/jalrobex/dispos.json\"]");
+            string lSummer = Node("ete", "Été", "", "", "", lActivities + "," + Node("services", "Services", "SimpleListMenu", "SimpleMenuItem", "", Popup("office", "Office de tourisme", "Place de la mairie")));
+            string lSlopes = string.Join(",", Slope("marmottes", "Les Marmottes", "verte", "col", 925000), Slope("chamois", "Le Chamois", "bleue", "col", 925200),
+                Slope("combe", "La Combe", "rouge", "lacs", 925400), Slope("mur", "Le Mur", "noire", "lacs", 925600),
+                Placed(Node("col", "Secteur du Col", "StationPopup", "SimpleMenuItem", "\"city\": \"Valvovo\", \"phone\": \"04 00 00 00 01\", \"mails\": \"col@example.org\"", ""), "Point", "[925500, 6458500]"),
+                Placed(Node("lacs", "Secteur des Lacs", "StationPopup", "SimpleMenuItem", "\"city\": \"Valvovo\"", ""), "Point", "[926000, 6458500]"));
+            string lDomain = Node("domaine", "Domaine des Aiguilles", "FicheDomaine", "SimpleMenuItem", "\"description\": \"Quatre pistes\", \"altMin\": \"1200\", \"altMax\": \"2400\", \"activities\": [\"Ski alpin\"]", lSlopes);
+            string lWinter = Node("hiver", "Hiver", "", "", "", Node("ski", "Ski", "SimpleListMenu", "SimpleMenuItem", "", lDomain));
+            string lFlux = "{ \"menu\": [" + lSummer + "," + lWinter + "] }";
+            string lToday = DateTime.Now.ToString("yyyy-MM-dd");
+            return new Dictionary<string, string>
+            {
+                { "jalrobex/flux_fr.json", lFlux }, { "jalrobex/flux_en.json", lFlux }, { "jalrobex/styles.json", "[ { \"ref\": \"default\", \"Track_lineCount\": \"1\", \"ImageAndTextPopup_width\": \"900\", \"ImageAndTextPopup_height\": \"600\" } ]" },
+                { "jalrobex/dispos.json", "{ \"data\": { \"createdAt\": \"2026-01-01T00:00:00\", \"dispos\": { \"/ete/activites/lac\": { \"" + lToday + "\": \"Open\" }, \"/ete/activites/cascade\": { \"" + lToday + "\": \"Close\" } } } }" }
+            };
+        }
+
+        // A click that navigates: then the navigation runs to its end (camera flight included)
+        public void ClickTo(string pText, string pUrl)
+        {
+            Click(pText);
+            Assert.True(Wait(() => Url == pUrl));
+            EngineLoop.RunFrames(180);
+        }
+    }
+
+    [Fact]
+    public void TheHomeStartsTheSeasonsFirstTabAndItsTabsAndHomeButtonsNavigate()
+    {
+        using (JalrobexRun k = new JalrobexRun())
+        {
+            string lShow = k.Show;
+            Assert.Contains("\"Activités\"", lShow);
+            Assert.Contains("\"Services\"", lShow);
+            Assert.DoesNotContain("\"Ski\"", lShow);
+
+            k.ClickTo("Démarrer", "/ete/activites");
+            lShow = k.Show;
+            Assert.Contains("\"Tour du lac\"", lShow);
+            Assert.Contains("\"La cascade\"", lShow);
+
+            k.ClickTo("Services", "/ete/services");
+            Assert.Contains("\"Office de tourisme\"", k.Show);
+            Assert.DoesNotContain("\"Tour du lac\"", k.Show);
+
+            k.ClickTo("Accueil", "/");
+            Assert.Contains("\"Démarrer\"", k.Show);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheSeasonSwitchShowsTheWinterBranch()
+    {
+        using (JalrobexRun k = new JalrobexRun())
+        {
+            k.Click("HIVER");
+            Assert.Equal(SeasonEnum.WINTER, Season.selectedSeason);
+            string lShow = k.Show;
+            Assert.Contains("\"Ski\"", lShow);
+            Assert.DoesNotContain("\"Activités\"", lShow);
+
+            k.ClickTo("Démarrer", "/hiver/ski");
+            Assert.Contains("\"Domaine des Aiguilles\"", k.Show);
+            Assert.DoesNotContain("\"Services\"", k.Show);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheListsFilterKeepsOnlyTodaysOpenItems()
+    {
+        using (JalrobexRun k = new JalrobexRun())
+        {
+            k.ClickTo("Démarrer", "/ete/activites");
+            k.Click("Disponible aujourd'hui");
+            Assert.Contains("\"Tour du lac\"", k.Show);
+            Assert.DoesNotContain("\"La cascade\"", k.Show);
+            k.Click("Disponible aujourd'hui");
+            Assert.Contains("\"La cascade\"", k.Show);
+        }
+    }
+
+    [Fact]
+    public void TheSkiDomainFicheCountsItsSlopesAndFiltersThemByColourAndSector()
+    {
+        using (JalrobexRun k = new JalrobexRun())
+        {
+            k.Click("HIVER");
+            k.ClickTo("Démarrer", "/hiver/ski");
+            k.ClickTo("Domaine des Aiguilles", "/hiver/ski/domaine");
+            string lShow = k.Show;
+            Assert.Contains("\"1200 m\"", lShow);
+            Assert.Contains("\"Quatre pistes\"", lShow);
+            Assert.Contains("\"Ski alpin\"", lShow);
+            Assert.Equal(4, lShow.Split("\"0/1\"").Length - 1);
+            Assert.Contains("\"8 km\"", lShow);
+
+            k.Click("Voir les pistes");
+            Assert.Contains("\"La Combe\"", k.Show);
+            k.Click("Rouges");
+            lShow = k.Show;
+            Assert.DoesNotContain("\"La Combe\"", lShow);
+            Assert.Contains("\"Le Mur\"", lShow);
+            k.Click("Secteur du Col");
+            lShow = k.Show;
+            Assert.Contains("\"Les Marmottes\"", lShow);
+            Assert.Contains("\"Le Chamois\"", lShow);
+            Assert.DoesNotContain("\"Le Mur\"", lShow);
+
+            // The sector's popup on its pin: its button shows the sector's slopes
+            k.Run.App.MenuMgr.NavigateTo("/hiver/ski/domaine/col");
+            EngineLoop.RunFrames(60);
+            Assert.Contains("\"04 00 00 00 01\"", k.Show);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
+    public void APopupShowsItsNodeAndItsZoneOpensTheTarget()
+    {
+        using (JalrobexRun k = new JalrobexRun())
+        {
+            k.ClickTo("Démarrer", "/ete/activites");
+            k.Click("Tour du lac");
+            Assert.Contains("\"Une boucle facile\"", k.Show);
+            Assert.Equal("/ete/activites", k.Url);
+
+            global::Kiosk.Execute("click JalrobexCanvas(Clone)/ImageAndTextPopup(Clone)/ClickableZone/Fake_services");
+            Assert.True(Served.Wait(() => k.Url == "/ete/services"));
+            EngineLoop.RunFrames(60);
+            Assert.DoesNotContain("\"Une boucle facile\"", k.Show);
+            Assert.Contains("\"Office de tourisme\"", k.Show);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+}
