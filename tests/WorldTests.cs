@@ -79,7 +79,7 @@ public class WorldTests
 
             Track lTrack = Assert.IsType<Track>(lNodes[1].MapObject);
             Assert.Equal(new[] { new Vector3(-400, 0, -300), new Vector3(-200, 0, -100) }, lTrack.Points);
-            Assert.Equal(282.84f, lTrack.Distance, 1);
+            Assert.Equal(0.28284f, lTrack.Distance, 4);
             Assert.NotNull(lTrack.gameObject.GetComponent<BoxCollider>());
 
             Zone lZone = Assert.IsType<Zone>(lNodes[2].MapObject);
