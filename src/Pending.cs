@@ -26,7 +26,7 @@ public class MobilityModule : PendingModule { public void UpdateMenu(string pUrl
 
 public class PDFModule : PendingModule { }
 
-public class ViewerPDFModule : PendingModule { }
+public partial class ViewerPDFModule : PendingModule { }
 
 public class PDFMap2D : PendingModule { }
 
@@ -35,12 +35,7 @@ public class SearchAdressInfo
     public SearchAdressInfo(string pName, string pStreet, string pCity, string[] pPostCodes, Vector2 pPosition, string pType) { }
 }
 
-public class SimpleListMenu
-{
-    public static void ClearSavePosition() { }
-}
-
-public class MediaInfo
+public partial class MediaInfo
 {
     public enum MediaType { Video, Image, PDF, NotDefine }
     public MediaType type;
@@ -62,4 +57,20 @@ public class AlbStopPointPopup
 public class BrirelioMenuManager
 {
     public static bool IsSecondaryElement(DataNode pNode) { return false; }
+}
+
+// issue 10
+public partial class ViewerPDFModule { public void SetAndDisplayPDF(DataNode pNode) { } }
+
+public partial class MediaInfo { public string refURL; }
+
+public class FicheMedia : MonoBehaviour
+{
+    public static FicheMedia currentFiche;
+    public void Close() { }
+}
+
+public class Jalrobex_Mobility : MonoBehaviour
+{
+    public static Action<bool> OnHideShowMobility;
 }
