@@ -2,8 +2,6 @@ using System;
 using SimpleJSON;
 using System.Linq;
 using Paroxe.PdfRenderer;
-using HtmlAgilityPack;
-using LibVLCSharp.Shared;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Xml.XPath;

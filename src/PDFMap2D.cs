@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using OpenStreetMap.Utils;
 using Paroxe.PdfRenderer;
 using UnityEngine;
 using UnityEngine.UI;

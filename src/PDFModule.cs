@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using OpenStreetMap.Utils;
 using Paroxe.PdfRenderer;
 using UnityEngine;
 using UnityEngine.UI;

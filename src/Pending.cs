@@ -47,8 +47,6 @@ public class OpenCloseModule : PendingModule { }
 
 public class UsefullInfoModule : PendingModule { }
 
-public class DynamicScreenModule : PendingModule { }
-
 public class CamRotatorModule : PendingModule { }
 
 public class WebcamModule : PendingModule { }
@@ -61,15 +59,9 @@ public class DynamicCompassModule : PendingModule { public void SetGeometry(Rect
 
 public class MobilityModule : PendingModule { public void UpdateMenu(string pUrl) { } }
 
-public class PDFModule : PendingModule { }
-
 public class ExternalAppModule : PendingModule { }
 
 public class SnowModule : PendingModule { public void SwitchSnowFromMenu(bool pActive) { } }
-
-public class ViewerPDFModule : PendingModule { }
-
-public class PDFMap2D : PendingModule { }
 
 public class MinimapModule : PendingModule { }
 
@@ -92,15 +84,6 @@ public class SimpleListMenu
 public static class SendMail
 {
     public static void Send(string pTo, string pSubject, string pBody, Action<bool> pResult) { }
-}
-
-public class MediaInfo
-{
-    public enum MediaType { Video, Image, PDF, NotDefine }
-    public MediaType type;
-    public string credits;
-    public string LocalUrl { get { return null; } }
-    public MediaInfo(JSONNode pJSON) { }
 }
 
 public class Chart : MonoBehaviour
@@ -132,4 +115,24 @@ public class AlbStopPointPopup
 public class BrirelioMenuManager
 {
     public static bool IsSecondaryElement(DataNode pNode) { return false; }
+    public static int GetSideIndex(DataNode pNode) { return -1; }
+}
+
+// issue 16
+public class AlbFicheRandoData : InfosEnum
+{
+    public override EnumerationType GetEnumType() { return EnumerationType.Data; }
+    public override string GetRefClassName() { return "AlbFicheRando"; }
+    public override MenuType GetMenuType() { return MenuType.Main; }
+    public AlbFicheRandoData(string name, InfosType type, string desc) : base(name, type, desc, Template.Brirelio) { }
+    public static AlbFicheRandoData Medias = new AlbFicheRandoData("medias", InfosType.NodeArray, "");
+}
+
+public class AlbFullImageStyle : InfosEnum
+{
+    public override EnumerationType GetEnumType() { return EnumerationType.Style; }
+    public override string GetRefClassName() { return "AlbFullImage"; }
+    public override MenuType GetMenuType() { return MenuType.Main; }
+    public AlbFullImageStyle(string name, InfosType type, string desc) : base(name, type, desc, Template.Brirelio) { }
+    public static AlbFullImageStyle image = new AlbFullImageStyle("AlbFullImage_image", InfosType.Image, "");
 }
