@@ -91,12 +91,12 @@ public class PDFModule : MonoBehaviour, IModule
                 tr.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, lParams.cellSize.x);
                 tr.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, lParams.cellSize.y);
 
-                var rawImage = thumbnail.GetComponentInChildren<RawImage>();
+                var rawImage = thumbnail.GetComponentInChildren<RawImage>(true);
                 rawImage.texture = textureToApply;
                 rawImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, size.x);
                 rawImage.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, size.y);
 
-                var text = thumbnail.GetComponentInChildren<Text>();
+                var text = thumbnail.GetComponentInChildren<Text>(true);
                 text.text = pdfName;
             }
             else

@@ -89,12 +89,12 @@ public class ViewerPDFModule : MonoBehaviour, IModule
                 rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (float)lParams.cellSize.x);
                 rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (float)lParams.cellSize.y);
 
-                RawImage im = go.GetComponentInChildren<RawImage>();
+                RawImage im = go.GetComponentInChildren<RawImage>(true);
                 im.texture = tex;
                 im.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (float)goalSize.x);
                 im.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (float)goalSize.y);
 
-                Text text = go.GetComponentInChildren<Text>();
+                Text text = go.GetComponentInChildren<Text>(true);
                 text.text = key;
             }
             else
