@@ -124,7 +124,7 @@ public class AlbFullDiapo : MonoBehaviour, IMenu<AlbFullDiapoStyle, AlbFullDiapo
                     }
                     else if (size.x/size.y < 1.7)
                     {
-                        int height = Mathf.FloorToInt(1920 * size.y / size.x);
+                        int height = Mathf.FloorToInt(1080 * size.x / size.y);
                         rawImages.Add(pdf.Renderer.RenderPageToTexture(currPdfPage, height, 1080));
                         HorizontalLayoutGroup contentHoriztalLayout = transform.Find("Viewport/Content").GetComponent<HorizontalLayoutGroup>();
                         contentHoriztalLayout.spacing = 250;
