@@ -390,7 +390,7 @@ public abstract class BaseApplication : MonoBehaviour
 
 
         // Setup is ok ! Setting first language selected !
-        LanguageManager.GetInstance().SetLanguage("fr");
+        LanguageManager.GetInstance().SetLanguage("fr", true);
 
         yield return StartCoroutine(StartApp());
 

@@ -13,7 +13,7 @@ public class MediaTests
     const string cViewer = "ValvovoCanvas(Clone)/ViewerPDFModule(Clone)/";
 
     // A home with a media fiche of a 3-page portrait PDF ("Tour du lac") and a slideshow of a 2-page landscape PDF
-    // ("Plan du village"), and the idle screen's node.
+    // ("Plan du village"), the idle screen's node, and the 2D map PDF that the settings name.
     sealed class MediaRun : Served
     {
         public MediaRun() : base(Content())
@@ -29,7 +29,7 @@ public class MediaTests
             return new Dictionary<string, string>
             {
                 { "flux_fr.json", lFlux }, { "flux_en.json", lFlux }, { "styles.json", "[]" },
-                { "lac.pdf", Pdf(3, 595, 842) }, { "village.pdf", Pdf(2, 842, 595) }
+                { "lac.pdf", Pdf(3, 595, 842) }, { "village.pdf", Pdf(2, 842, 595) }, { "pdf/plan.pdf", Pdf(1, 1191, 842) }
             };
         }
 
@@ -114,26 +114,51 @@ public class MediaTests
         }
     }
 
+    // The kiosk's touch: the finger down, and the click on what it shows.
+    static void Touch(string pPath)
+    {
+        Input.SetMouse(new Vector3(540, 960, 0), true);
+        EngineLoop.RunFrame();
+        Input.SetMouse(new Vector3(540, 960, 0), false);
+        Kiosk.Execute("click " + pPath);
+    }
+
     [Fact]
     public void TheIdleScreenStartsAfterTheIdleDelayAndStopsAtATouch()
     {
         using (MediaRun k = new MediaRun())
         {
+            // It opens at the start, as the introduction.
             GameObject lCanvas = Object.FindObjectsOfType<Canvas>(true).Select(c => c.gameObject).Single(g => g.name == "DynamicScreenCanvas(Clone)");
+            Assert.True(lCanvas.activeSelf);
+            Touch("DynamicScreenCanvas(Clone)/Background/TransparentButton");
+            Assert.False(lCanvas.activeSelf);
+
             float lIdleEnd = k.Run.App.MenuMgr.lastInteractionTime + Config.Other.Timeout;
             EngineLoop.RunUntil(() => Time.time > lIdleEnd - 1, int.MaxValue);
             Assert.False(lCanvas.activeSelf);
-            EngineLoop.RunUntil(() => Time.time > lIdleEnd + 1, int.MaxValue);
-            Assert.True(lCanvas.activeSelf);
             // Past the 2 s after which the menu manager hides the 3D behind its screenshot.
             EngineLoop.RunUntil(() => Time.time > lIdleEnd + 3, int.MaxValue);
-
-            // The kiosk's touch: the finger down, and the click on the screen.
-            Input.SetMouse(new Vector3(540, 960, 0), true);
-            EngineLoop.RunFrame();
-            Input.SetMouse(new Vector3(540, 960, 0), false);
-            Kiosk.Execute("click DynamicScreenCanvas(Clone)/Background/TransparentButton");
+            Assert.True(lCanvas.activeSelf);
+            Touch("DynamicScreenCanvas(Clone)/Background/TransparentButton");
             Assert.False(lCanvas.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void TheMapButtonOfTheHomeOpensTheMapPdf()
+    {
+        using (MediaRun k = new MediaRun())
+        {
+            Touch("DynamicScreenCanvas(Clone)/Background/TransparentButton");
+            Assert.Contains("MapButton", k.Show);
+            k.Go("/home/village");
+            Assert.DoesNotContain("MapButton", k.Show);
+            k.Go("/");
+            Kiosk.Execute("click ValvovoCanvas(Clone)/MapButton(Clone)");
+            Assert.Equal("1 / 1", PageNumber("ValvovoCanvas(Clone)/PDFMap2D(Clone)/PDFViewer"));
+            Kiosk.Execute("click ValvovoCanvas(Clone)/PDFMap2D(Clone)/Close");
+            Assert.DoesNotContain("PDFMap2D", k.Show);
         }
     }
 }
