@@ -16,32 +16,15 @@ public abstract class PendingModule : MonoBehaviour, IModule
     public void UpdateLanguage() { }
 }
 
-public class DynamicScreenModule : PendingModule { }
-
 public class IsochroneModule : PendingModule { }
 
 public class JourneyModule : PendingModule { }
 
 public class MobilityModule : PendingModule { public void UpdateMenu(string pUrl) { } }
 
-public class PDFModule : PendingModule { }
-
-public partial class ViewerPDFModule : PendingModule { }
-
-public class PDFMap2D : PendingModule { }
-
 public class SearchAdressInfo
 {
     public SearchAdressInfo(string pName, string pStreet, string pCity, string[] pPostCodes, Vector2 pPosition, string pType) { }
-}
-
-public partial class MediaInfo
-{
-    public enum MediaType { Video, Image, PDF, NotDefine }
-    public MediaType type;
-    public string credits;
-    public string LocalUrl { get { return null; } }
-    public MediaInfo(JSONNode pJSON) { }
 }
 
 public class JourneyStyle
@@ -57,19 +40,29 @@ public class AlbStopPointPopup
 public class BrirelioMenuManager
 {
     public static bool IsSecondaryElement(DataNode pNode) { return false; }
+    public static int GetSideIndex(DataNode pNode) { return -1; }
+}
+
+// issue 16
+public class AlbFicheRandoData : InfosEnum
+{
+    public override EnumerationType GetEnumType() { return EnumerationType.Data; }
+    public override string GetRefClassName() { return "AlbFicheRando"; }
+    public override MenuType GetMenuType() { return MenuType.Main; }
+    public AlbFicheRandoData(string name, InfosType type, string desc) : base(name, type, desc, Template.Brirelio) { }
+    public static AlbFicheRandoData Medias = new AlbFicheRandoData("medias", InfosType.NodeArray, "");
+}
+
+public class AlbFullImageStyle : InfosEnum
+{
+    public override EnumerationType GetEnumType() { return EnumerationType.Style; }
+    public override string GetRefClassName() { return "AlbFullImage"; }
+    public override MenuType GetMenuType() { return MenuType.Main; }
+    public AlbFullImageStyle(string name, InfosType type, string desc) : base(name, type, desc, Template.Brirelio) { }
+    public static AlbFullImageStyle image = new AlbFullImageStyle("AlbFullImage_image", InfosType.Image, "");
 }
 
 // issue 10
-public partial class ViewerPDFModule { public void SetAndDisplayPDF(DataNode pNode) { } }
-
-public partial class MediaInfo { public string refURL; }
-
-public class FicheMedia : MonoBehaviour
-{
-    public static FicheMedia currentFiche;
-    public void Close() { }
-}
-
 public class Jalrobex_Mobility : MonoBehaviour
 {
     public static Action<bool> OnHideShowMobility;
