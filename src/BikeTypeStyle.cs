@@ -11,7 +11,7 @@ public class BikeTypeStyle : InfosEnum
 
     public override string GetRefClassName()
     {
-        return nameof(BikeType);
+        return "BikeType";
     }
 
     public override MenuType GetMenuType()

@@ -9,7 +9,7 @@ public class FicheRandoData : InfosEnum
 
     public override string GetRefClassName()
     {
-        return nameof(FicheRando);
+        return "FicheRando";
     }
 
     public override MenuType GetMenuType()

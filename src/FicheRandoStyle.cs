@@ -11,7 +11,7 @@ public class FicheRandoStyle : FicheBaseStyle
 
     public override string GetRefClassName()
     {
-        return nameof(FicheRando);
+        return "FicheRando";
     }
 
     public override MenuType GetMenuType()

@@ -11,7 +11,7 @@ public class LabelStyle : InfosEnum
 
     public override string GetRefClassName()
     {
-        return nameof(Label);
+        return "Label";
     }
 
     public override MenuType GetMenuType()

@@ -11,7 +11,7 @@ public class MarkupStyle : InfosEnum
 
     public override string GetRefClassName()
     {
-        return nameof(Markup);
+        return "Markup";
     }
 
     public override MenuType GetMenuType()
