@@ -22,8 +22,6 @@ public class GMapsModule : PendingModule { }
 
 public class CitizModule : PendingModule { }
 
-public class InstantSystemModule : PendingModule { }
-
 public class WeatherModule : PendingModule { }
 
 public class SimulationModule : PendingModule { }
@@ -58,8 +56,6 @@ public class IsochroneModule : PendingModule { }
 public class JourneyModule : PendingModule { }
 
 public class DynamicCompassModule : PendingModule { public void SetGeometry(Rect pRect) { } }
-
-public class MobilityModule : PendingModule { public void UpdateMenu(string pUrl) { } }
 
 public class PDFModule : PendingModule { }
 
@@ -124,12 +120,45 @@ public class DepartementalMenuManager
     public static float ScreenScale = 1;
 }
 
-public class AlbStopPointPopup
+// issue 9
+namespace Paroxe.PdfRenderer { }
+
+public class MobilityModule : PendingModule { public void UpdateMenu(string pUrl) { } public Action ItineraryComputed; }
+
+public class InstantSystemModule : PendingModule
 {
-    public static void CloseAll() { }
+    public class DepartureInfos
+    {
+        public class LineDir { public string LineName, LineNumber, directionDisplay; public Color lineColor, textColor; }
+        public string StopName;
+        public Dictionary<LineDir, List<DateTime>> departureByLine = new Dictionary<LineDir, List<DateTime>>();
+    }
+    public IEnumerator GetDeparturesInfos(DataNode pNode, Action<List<DepartureInfos>> pResult) { yield break; }
 }
 
-public class BrirelioMenuManager
+public class AlbItinerarySearch : MonoBehaviour
 {
-    public static bool IsSecondaryElement(DataNode pNode) { return false; }
+    public void Init(DataNode pNode, Style pStyle, bool pEditable) { }
+    public IEnumerator OnOpen() { yield break; }
+    public IEnumerator OnClose() { yield break; }
+    public void OnResult() { }
+    public void SetEditable(bool pEditable) { }
+    public void SetTimeToNow() { }
+    public void SetDepartureFromTable() { }
+    public void SetDestinationFromNode(DataNode pNode) { }
+    public void CalculateItinerary() { }
 }
+
+public class AlbItineraryResults : MonoBehaviour
+{
+    public void Init() { }
+    public IEnumerator OnClose() { yield break; }
+}
+
+public class FakeKeyboard
+{
+    public static FakeKeyboard Instance = new FakeKeyboard();
+    public void Hide() { }
+}
+
+public class AlbFicheItinerary : MonoBehaviour { }

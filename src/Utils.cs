@@ -120,6 +120,12 @@ public static class Utils
         return lResults.Count > 0;
     }
 
+    // Le RectTransform d'un objet d'interface.
+    public static RectTransform RectR(this Transform pTransform)
+    {
+        return (RectTransform)pTransform;
+    }
+
     // L'image couvre toute la zone en gardant ses proportions (elle peut déborder).
     public static void FitRectTr(this RawImage pImage, RectTransform pArea)
     {
