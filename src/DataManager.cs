@@ -125,9 +125,13 @@ public class DataManager
         return lNode;
     }
 
-    // Le parent dans la langue du nœud ; null pour la racine et ses enfants directs.
+    // Le parent dans la langue du nœud ; null pour la racine et ses enfants directs, et sans nœud.
     public DataNode GetParentNode(DataNode pNode)
     {
+        if (pNode == null)
+        {
+            return null;
+        }
         foreach (KeyValuePair<string, Dictionary<string, DataNode>> lLanguage in mNodesByUrl)
         {
             if (lLanguage.Value.TryGetValue(pNode.Url, out DataNode lNode) && lNode == pNode)
