@@ -312,7 +312,7 @@ public class AlbFicheRando : MonoBehaviour, IMenu<AlbFicheRandoStyle, AlbFicheRa
         {
             tab.GetComponent<Image>().color = Color.white;
             tab.transform.Find("Icon").GetComponent<Image>().color = new Color(0.4f, 0.4f, 0.4f);
-            tab.GetComponentInChildren<Text>().color = new Color(0.4f, 0.4f, 0.4f);
+            tab.GetComponentInChildren<Text>(true).color = new Color(0.4f, 0.4f, 0.4f);
         }
     }
     private void SetStyles()

@@ -366,7 +366,7 @@ public class AlbFicheService : MonoBehaviour, IMenu<AlbFicheServiceStyle,AlbFich
         {
             tab.GetComponent<Image>().color = Color.white;
             tab.transform.Find("Icon").GetComponent<Image>().color = new Color(.4f, .4f, .4f);
-            tab.GetComponentInChildren<Text>().color = new Color(.4f, .4f, .4f);
+            tab.GetComponentInChildren<Text>(true).color = new Color(.4f, .4f, .4f);
         }
     }
 
