@@ -156,7 +156,7 @@ public class BrirelioMenuManager : MenuManager
         if (url == "Back" && _navigationHistory.Count > 0)
         {
             _navigationHistory.Pop();
-            url = _navigationHistory.Pop();
+            url = _navigationHistory.Count > 0 ? _navigationHistory.Pop() : "/";
         }
 
         Vector3 lHiddenPosition = Vector3.zero;
@@ -532,7 +532,7 @@ public class BrirelioMenuManager : MenuManager
 
     // PART LANGUAGE STUFF
 
-    public override void UpdateLanguage() { }
+    public override void UpdateLanguage() { NavigateTo("/"); }
 
     // ------- BUTTON SETTERS --------
 
