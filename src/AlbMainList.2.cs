@@ -65,6 +65,7 @@ public class AlbMainList : BaseListBehavior, IMenu<AlbMainListStyle, AlbMainList
         SetFakeMap(isParentMenu);
 
         SetupFilterTextInCurrentLanguage();
+        availabilityFilter.onValueChanged.AddListener(ToggleFilter);
     }
 
     void SetupFilterTextInCurrentLanguage()
@@ -191,7 +192,7 @@ public class AlbMainList : BaseListBehavior, IMenu<AlbMainListStyle, AlbMainList
         if (BaseApplication.GetModule(out AvailabilityModule dispoModule) && isAvailable)
         {
             AvailabilityModule.AvailableInfos availability = dispoModule.GetAvailablity(node);
-            return availability != null && availability.statusByDate.ContainsKey(date_yyyyMMdd);
+            return availability != null && availability.statusByDate.GetValueOrDefault(date_yyyyMMdd, AvailabilityModule.Status.Unknown) == AvailabilityModule.Status.Open;
         }
 
         return false;
@@ -230,6 +231,7 @@ public class AlbMainList : BaseListBehavior, IMenu<AlbMainListStyle, AlbMainList
         var sortedHierarchy = FilterSortAndPackChildren(CurrentData);
 
         string date = DateTime.Now.ToString("yyyy-MM-dd");
+        availabilityFilter.gameObject.SetActive(false);
 
         foreach (var group in sortedHierarchy)
         {
@@ -259,14 +261,12 @@ public class AlbMainList : BaseListBehavior, IMenu<AlbMainListStyle, AlbMainList
                 CoroutineObject.StartCoroutineInParallel(CurrentData.Name, mCurrentItemsByData[child].OnOpen());
                 totalItems++;
 
-                availabilityFilter.gameObject.SetActive(false);
-
                 if (!IsMenuItem)
                 {
                     bool isAvailable = IsServiceAvailable(child, date);
                     mCurrentItemsByData[child].RectTr.Find("DispoAndName/AvailabilityIcon").gameObject.SetActive(isAvailable);
 
-                    availabilityFilter.gameObject.SetActive(isAvailable);
+                    availabilityFilter.gameObject.SetActive(isAvailable || availabilityFilter.gameObject.activeSelf);
                 }
 
                 while (CoroutineObject.GetParallelCoroutine(CurrentData.Name) > 5)
