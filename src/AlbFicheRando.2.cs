@@ -414,7 +414,8 @@ public class AlbFicheRando : MonoBehaviour, IMenu<AlbFicheRandoStyle, AlbFicheRa
         }
         yield return search.OnClose();
         yield return results.OnClose();
-        yield return SwitchingToFiche();
+        if (simuView != null)
+            yield return SwitchingToFiche();
 
         Vector2 pos = new Vector2(-580, 0);
         if (BrirelioMenuManager.IsSecondaryElement(CurrentData))
