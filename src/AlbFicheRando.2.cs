@@ -312,7 +312,7 @@ public class AlbFicheRando : MonoBehaviour, IMenu<AlbFicheRandoStyle, AlbFicheRa
         {
             tab.GetComponent<Image>().color = Color.white;
             tab.transform.Find("Icon").GetComponent<Image>().color = new Color(0.4f, 0.4f, 0.4f);
-            tab.GetComponentInChildren<Text>().color = new Color(0.4f, 0.4f, 0.4f);
+            tab.GetComponentInChildren<Text>(true).color = new Color(0.4f, 0.4f, 0.4f);
         }
     }
     private void SetStyles()
@@ -414,7 +414,8 @@ public class AlbFicheRando : MonoBehaviour, IMenu<AlbFicheRandoStyle, AlbFicheRa
         }
         yield return search.OnClose();
         yield return results.OnClose();
-        yield return SwitchingToFiche();
+        if (simuView != null)
+            yield return SwitchingToFiche();
 
         Vector2 pos = new Vector2(-580, 0);
         if (BrirelioMenuManager.IsSecondaryElement(CurrentData))

@@ -20,7 +20,7 @@ public class IsochroneModule : PendingModule { }
 
 public class JourneyModule : PendingModule { }
 
-public class MobilityModule : PendingModule { public void UpdateMenu(string pUrl) { } }
+public class MobilityModule : PendingModule { public void UpdateMenu(string pUrl) { } public Action ItineraryComputed; }
 
 public class SearchAdressInfo
 {
@@ -32,38 +32,30 @@ public class JourneyStyle
     public static Sprite GetTripTypeSprite(string pType, Style pStyle) { return null; }
 }
 
-public class AlbStopPointPopup
-{
-    public static void CloseAll() { }
-}
-
-public class BrirelioMenuManager
-{
-    public static bool IsSecondaryElement(DataNode pNode) { return false; }
-    public static int GetSideIndex(DataNode pNode) { return -1; }
-}
-
-// issue 16
-public class AlbFicheRandoData : InfosEnum
-{
-    public override EnumerationType GetEnumType() { return EnumerationType.Data; }
-    public override string GetRefClassName() { return "AlbFicheRando"; }
-    public override MenuType GetMenuType() { return MenuType.Main; }
-    public AlbFicheRandoData(string name, InfosType type, string desc) : base(name, type, desc, Template.Brirelio) { }
-    public static AlbFicheRandoData Medias = new AlbFicheRandoData("medias", InfosType.NodeArray, "");
-}
-
-public class AlbFullImageStyle : InfosEnum
-{
-    public override EnumerationType GetEnumType() { return EnumerationType.Style; }
-    public override string GetRefClassName() { return "AlbFullImage"; }
-    public override MenuType GetMenuType() { return MenuType.Main; }
-    public AlbFullImageStyle(string name, InfosType type, string desc) : base(name, type, desc, Template.Brirelio) { }
-    public static AlbFullImageStyle image = new AlbFullImageStyle("AlbFullImage_image", InfosType.Image, "");
-}
-
 // issue 10
 public class Jalrobex_Mobility : MonoBehaviour
 {
     public static Action<bool> OnHideShowMobility;
 }
+
+// issue 9
+public class AlbItinerarySearch : MonoBehaviour
+{
+    public void Init(DataNode pNode, Style pStyle, bool pEditable) { }
+    public IEnumerator OnOpen() { yield break; }
+    public IEnumerator OnClose() { yield break; }
+    public void OnResult() { }
+    public void SetEditable(bool pEditable) { }
+    public void SetTimeToNow() { }
+    public void SetDepartureFromTable() { }
+    public void SetDestinationFromNode(DataNode pNode) { }
+    public void CalculateItinerary() { }
+}
+
+public class AlbItineraryResults : MonoBehaviour
+{
+    public void Init() { }
+    public IEnumerator OnClose() { yield break; }
+}
+
+public class AlbFicheItinerary : MonoBehaviour { }
