@@ -847,6 +847,11 @@ public static class Config
             }
         }
 
+        public static string ORS_Url
+        {
+            get { return Config.GetValue(ConfigInfos.ors_url); }
+        }
+
         public static bool IsoCoord(out GPSCoords result)
         {
             JSONNode coord = Config.GetValue(ConfigInfos.iso_coord);

@@ -67,6 +67,8 @@ public class ConfigInfos : InfosEnum
                                                            InfosType.String, "Url de base InstantSystem", notRequired);
     public static ConfigInfos mobility_IS_Key = new ConfigInfos("Mobility_IS_Key",
                                                            InfosType.String, "Clé InstantSystem", notRequired);
+    public static ConfigInfos ors_url = new ConfigInfos("ors_url",
+                                                           InfosType.String, "Url de base openrouteservice (itinéraires et isochrones)", notRequired);
     public static ConfigInfos OrderingWithDistance = new ConfigInfos("OrderingWithDistance",
                                                             InfosType.Boolean, "Si vrai, les listes de fiches seront triés de manière isochrone", notRequired);
     public static ConfigInfos Thumbnails = new ConfigInfos("Thumbnails",

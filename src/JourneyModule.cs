@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using OpenStreetMap.Utils;
 using ORS;
 using UnityEngine;
 using UnityEngine.Events;

@@ -51,10 +51,6 @@ public class CamRotatorModule : PendingModule { }
 
 public class WebcamModule : PendingModule { }
 
-public class IsochroneModule : PendingModule { }
-
-public class JourneyModule : PendingModule { }
-
 public class DynamicCompassModule : PendingModule { public void SetGeometry(Rect pRect) { } }
 
 public class MobilityModule : PendingModule { public void UpdateMenu(string pUrl) { } }

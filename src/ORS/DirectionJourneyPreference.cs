@@ -1,0 +1,9 @@
+namespace ORS
+{
+    public enum DirectionJourneyPreference
+    {
+        Fastest,
+        Shortest,
+        Recommended
+    }
+}

@@ -1,0 +1,10 @@
+namespace ORS
+{
+    // Profils de transport d'openrouteservice
+    public enum TransportProfile
+    {
+        DrivingCar,
+        CyclingRegular,
+        FootWalking
+    }
+}
