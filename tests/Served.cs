@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using SimpleJSON;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -18,8 +19,9 @@ public class Served : IDisposable
     public readonly string Content = Path.Combine(Path.GetTempPath(), "kiosk-content-" + Guid.NewGuid().ToString("N"));
     readonly Process mServer;
 
-    // pFiles: path in the content folder → text; the app waits until it has loaded.
-    public Served(Dictionary<string, string> pFiles, string pAppClass = "ValvovoApp")
+    // pFiles: path in the content folder → text; pSettings: keys of the template's settings that the test sets (a
+    // JSON object); the app waits until it has loaded.
+    public Served(Dictionary<string, string> pFiles, string pAppClass = "ValvovoApp", string pSettings = null)
     {
         foreach (KeyValuePair<string, string> lFile in pFiles)
         {
@@ -35,6 +37,18 @@ public class Served : IDisposable
             Assert.True(Wait(() => { try { return lClient.GetStringAsync("https://127.0.0.1:5443/" + lProbe).Result == pFiles[lProbe]; } catch (AggregateException) { return false; } }, false));
         }
         Run = new Run(pAppClass);
+        if (pSettings != null)
+        {
+            string lTemplate = Path.Combine(Run.Root, "Assets/StreamingAssets/config", pAppClass.Replace("App", "").ToLowerInvariant() + ".json");
+            JSONNode lSettings = JSON.Parse(File.ReadAllText(File.Exists(lTemplate) ? lTemplate : Path.Combine(Run.Root, "Assets/StreamingAssets/config/config.json")));
+            JSONNode lKeys = JSON.Parse(pSettings);
+            foreach (string lKey in lKeys.Keys)
+            {
+                lSettings[lKey] = lKeys[lKey];
+            }
+            File.WriteAllText(Path.Combine(Run.WorkDir, "config.json"), lSettings.ToString());
+            Config.ChangeConfiguration(Path.Combine(Run.WorkDir, "config.json"));
+        }
         Assert.True(Wait(() => Run.App.MenuMgr != null && Run.App.MenuMgr.lastInteractionTime != float.MaxValue));
     }
 

@@ -33,6 +33,7 @@ app.Use(async (context, next) =>
 });
 
 Weather.Map(app, root);
+ORS.Map(app);
 var types = new FileExtensionContentTypeProvider();
 app.MapMethods("/{**path}", new[] { "GET", "HEAD", "POST" }, context =>
 {
