@@ -130,7 +130,8 @@ public class WeatherTests
             Assert.Equal(lNow + "°", Text(lFull, "Temp"));
             AssertNextDays(lFull.Find("Forecast"));
 
-            Transform lEvlalin = UnityEngine.Object.FindObjectOfType<Evlalin_Weather>().transform;
+            // The Departemental block's full view fades the modules out (and Evlalin's block with them).
+            Transform lEvlalin = UnityEngine.Object.FindObjectOfType<Evlalin_Weather>(true).transform;
             string[] lDays = { "Aujourd'hui", "Demain", "Après-demain" };
             for (int d = 0; d < 3; d++)
             {

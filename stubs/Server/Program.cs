@@ -34,6 +34,8 @@ app.Use(async (context, next) =>
 
 Weather.Map(app, root);
 ORS.Map(app);
+InstantSystem.Map(app, root);
+
 var types = new FileExtensionContentTypeProvider();
 app.MapMethods("/{**path}", new[] { "GET", "HEAD", "POST" }, context =>
 {
