@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using MobilityModule;
+using static MobilityModule;
 
 public class ItineraryMenuItem : MonoBehaviour
 {

@@ -11,7 +11,7 @@ public class JourneyStyle : InfosEnum
 
     public override string GetRefClassName()
     {
-        return nameof(Journey);
+        return nameof(JourneyModule.Journey);
     }
 
     public override MenuType GetMenuType()

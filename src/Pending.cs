@@ -21,18 +21,11 @@ public class DynamicScreenModule : PendingModule { }
 
 
 
-public class MobilityModule : PendingModule { public void UpdateMenu(string pUrl) { } }
-
 public class PDFModule : PendingModule { }
 
 public partial class ViewerPDFModule : PendingModule { }
 
 public class PDFMap2D : PendingModule { }
-
-public class SearchAdressInfo
-{
-    public SearchAdressInfo(string pName, string pStreet, string pCity, string[] pPostCodes, Vector2 pPosition, string pType) { }
-}
 
 public partial class MediaInfo
 {
@@ -41,11 +34,6 @@ public partial class MediaInfo
     public string credits;
     public string LocalUrl { get { return null; } }
     public MediaInfo(JSONNode pJSON) { }
-}
-
-public class JourneyStyle
-{
-    public static Sprite GetTripTypeSprite(string pType, Style pStyle) { return null; }
 }
 
 public class AlbStopPointPopup
@@ -67,9 +55,4 @@ public class FicheMedia : MonoBehaviour
 {
     public static FicheMedia currentFiche;
     public void Close() { }
-}
-
-public class Jalrobex_Mobility : MonoBehaviour
-{
-    public static Action<bool> OnHideShowMobility;
 }

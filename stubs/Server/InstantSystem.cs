@@ -2,7 +2,12 @@
 // <content>/instantsystem/ (stops.txt, routes.txt, trips.txt, stop_times.txt; fields without commas):
 //   GET /instantsystem/stopAreas?latitude=&longitude=&distance=  the stops within distance metres, nearest first;
 //   GET /instantsystem/stopAreas/{id}/schedules                    the next time of each stop time of the stop, from
-//                                                                  now on (today or tomorrow), in the file's order.
+//                                                                  now on (today or tomorrow), in the file's order;
+//   GET /instantsystem/journeys?fromLatLon=lat,lon&toLatLon=lat,lon&date=yyyy-MM-ddTHH:mm:ss
+//                                    three itineraries leaving at date, each path straight, its time from its mode's
+//                                    speed: a walk (5 km/h), a bike ride (15 km/h) and a bus trip (a walk over the
+//                                    first and last tenths, the bus at 25 km/h between, on the first route of
+//                                    routes.txt, line "1" without it).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -62,7 +67,83 @@ static class InstantSystem
             }
             return Results.Json(new JsonObject { ["schedules"] = schedules }).ExecuteAsync(context);
         });
+
+        app.MapGet("/instantsystem/journeys", context => Journeys(context, folder).ExecuteAsync(context));
     }
+
+    static readonly Dictionary<string, double> speeds = new Dictionary<string, double> { ["WALK"] = 5 / 3.6, ["BIKE"] = 15 / 3.6, ["BUS"] = 25 / 3.6 };
+
+    static IResult Journeys(HttpContext context, string folder)
+    {
+        double[] from = context.Request.Query["fromLatLon"].ToString().Split(',').Select(Number).ToArray();
+        double[] to = context.Request.Query["toLatLon"].ToString().Split(',').Select(Number).ToArray();
+        DateTime start = DateTime.TryParseExact(context.Request.Query["date"], "yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date) ? date : DateTime.Now;
+        double[] At(double f) => new[] { from[0] + (to[0] - from[0]) * f, from[1] + (to[1] - from[1]) * f };
+        var line = File.Exists(Path.Combine(folder, "routes.txt")) ? Read(folder, "routes.txt").FirstOrDefault() : null;
+
+        var journeys = new JsonArray
+        {
+            Journey(start, null, ("WALK", from, to, "Départ", "Arrivée")),
+            Journey(start, "BIKE_RECOMMENDED", ("BIKE", from, to, "Départ", "Arrivée")),
+            Journey(start, null, ("WALK", from, At(0.1), "Départ", "Arrêt de départ"), ("BUS", At(0.1), At(0.9), "Arrêt de départ", "Arrêt d'arrivée"),
+                ("WALK", At(0.9), to, "Arrêt d'arrivée", "Arrivée"))
+        };
+        foreach (JsonNode path in journeys[2]["paths"].AsArray().Where(p => (string)p["mode"] == "BUS"))
+        {
+            path["vehiclejourney"] = new JsonObject
+            {
+                ["linesname"] = line?["route_short_name"] ?? "1", ["lineColor"] = line?.GetValueOrDefault("route_color", "0064B4") ?? "0064B4",
+                ["textColor"] = line?.GetValueOrDefault("route_text_color", "FFFFFF") ?? "FFFFFF", ["direction"] = "Arrêt d'arrivée"
+            };
+        }
+        return Results.Json(new JsonObject { ["journeys"] = journeys });
+    }
+
+    // An itinerary of straight paths one after the other; the walks' and bike rides' one indication each.
+    static JsonObject Journey(DateTime start, string criterion, params (string mode, double[] from, double[] to, string fromName, string toName)[] legs)
+    {
+        var paths = new JsonArray();
+        DateTime time = start;
+        double walking = 0;
+        foreach (var leg in legs)
+        {
+            double metres = Metres(leg.from[0], leg.from[1], leg.to[0], leg.to[1]), seconds = Math.Round(metres / speeds[leg.mode]);
+            var path = new JsonObject
+            {
+                ["mode"] = leg.mode, ["distance"] = Math.Round(metres), ["duration"] = seconds,
+                ["departureDate"] = Date(time), ["arrivalDate"] = Date(time.AddSeconds(seconds)),
+                ["from"] = new JsonObject { ["name"] = leg.fromName, ["latitude"] = leg.from[0], ["longitude"] = leg.from[1] },
+                ["to"] = new JsonObject { ["name"] = leg.toName, ["latitude"] = leg.to[0], ["longitude"] = leg.to[1] },
+                ["shape"] = new JsonObject { ["type"] = "LineString", ["coordinates"] = new JsonArray(new JsonArray(leg.from[1], leg.from[0]), new JsonArray(leg.to[1], leg.to[0])) }
+            };
+            if (leg.mode != "BUS")
+            {
+                path["indications"] = new JsonArray(new JsonObject { ["instruction"] = "Continuez tout droit jusqu'à " + leg.toName, ["distance"] = Math.Round(metres) });
+            }
+            if (leg.mode == "BIKE")
+            {
+                path["extendedShape"] = new JsonObject
+                {
+                    ["sectionInfos"] = new JsonArray(new JsonObject { ["color"] = "888888", ["distance"] = Math.Round(metres) }),
+                    ["distances"] = new JsonObject { ["recommendedRoads"] = 0 }
+                };
+            }
+            walking += leg.mode == "WALK" ? seconds : 0;
+            time = time.AddSeconds(seconds);
+            paths.Add(path);
+        }
+        var journey = new JsonObject
+        {
+            ["departureDate"] = Date(start), ["arrivalDate"] = Date(time), ["duration"] = (time - start).TotalSeconds, ["totaltimewalker"] = walking, ["paths"] = paths
+        };
+        if (criterion != null)
+        {
+            journey["criterion"] = criterion;
+        }
+        return journey;
+    }
+
+    static string Date(DateTime time) => time.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
 
     // The rows of a GTFS file, each a dictionary from the header's names.
     static List<Dictionary<string, string>> Read(string folder, string file)
