@@ -46,7 +46,7 @@ public class ItinerarySearch : MonoBehaviour
                 if (lNode.MapObject is Point)
                 {
                     Button lItem = Instantiate(destinationTemplate, destinationsList);
-                    lItem.GetComponentInChildren<Text>().text = lNode.Name;
+                    lItem.GetComponentInChildren<Text>(true).text = lNode.Name;
                     lItem.onClick.AddListener(() => SetDestination(lNode));
                     lItem.gameObject.SetActive(true);
                 }

@@ -83,10 +83,10 @@ static class InstantSystem
 
         var journeys = new JsonArray
         {
-            Journey(start, null, ("WALK", from, to, "Départ", "Arrivée")),
-            Journey(start, "BIKE_RECOMMENDED", ("BIKE", from, to, "Départ", "Arrivée")),
-            Journey(start, null, ("WALK", from, At(0.1), "Départ", "Arrêt de départ"), ("BUS", At(0.1), At(0.9), "Arrêt de départ", "Arrêt d'arrivée"),
-                ("WALK", At(0.9), to, "Arrêt d'arrivée", "Arrivée"))
+            Journey(start, null, ("WALK", from, to, "Point de départ", "Point d'arrivée")),
+            Journey(start, "BIKE_RECOMMENDED", ("BIKE", from, to, "Point de départ", "Point d'arrivée")),
+            Journey(start, null, ("WALK", from, At(0.1), "Point de départ", "Arrêt de départ"), ("BUS", At(0.1), At(0.9), "Arrêt de départ", "Arrêt d'arrivée"),
+                ("WALK", At(0.9), to, "Arrêt d'arrivée", "Point d'arrivée"))
         };
         foreach (JsonNode path in journeys[2]["paths"].AsArray().Where(p => (string)p["mode"] == "BUS"))
         {
