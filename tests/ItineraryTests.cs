@@ -3,7 +3,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Journeys and isochrones from the kiosk, through openrouteservice as the server stand-in answers it.
+// Journeys and isochrones from the kiosk, through openrouteservice as the server stand-in answers it; itineraries
+// through InstantSystem in the Jalrobex mobility menu.
 public class ItineraryTests
 {
     static string PointNode(string pId, string pName, float pX, float pY)
@@ -39,6 +40,37 @@ public class ItineraryTests
             Assert.Equal(2000, lIsochrones.GetSmallestZoneValue(lLake, ORS.IsochroneRangeType.Distance, ORS.TransportProfile.FootWalking));
             Assert.Equal(200, lIsochrones.GetSmallestZoneValue(DataManager.GetInstance().GetNode("/home/office"), ORS.IsochroneRangeType.Distance, ORS.TransportProfile.FootWalking));
             Assert.Equal("A moins de 25min à pied", lIsochrones.GetStringOfSmallesZoneValue(lLake, ORS.IsochroneRangeType.Time, ORS.TransportProfile.FootWalking, true));
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
+    public void AnItinerarySearchFromTheKioskListsTheWalkBikeAndBusResultsWithTheirDurations()
+    {
+        // The office 1200 m east of the kiosk: walk 864 s, bike 288 s, bus 86 + 138 + 86 s (walks over the tenths).
+        string lFlux = "{ \"menu\": [" + Served.Node("ete", "Été", "", "", "", Served.Node("services", "Services", "SimpleListMenu", "SimpleMenuItem", "",
+            PointNode("office", "Office de tourisme", 926200, 6458000).Replace("VtkFicheService", "ImageAndTextPopup").Replace("VtkFicheItem", "SimpleMenuItem"))) + "] }";
+        using (Served k = new Served(new Dictionary<string, string> { { "jalrobex/flux_fr.json", lFlux }, { "jalrobex/flux_en.json", lFlux },
+            { "jalrobex/styles.json", "[ { \"ref\": \"MobilityModule\", \"Track_lineCount\": \"1\" } ]" } },
+            "JalrobexApp", "{ \"MobilityModule\": true, \"Mobility_IS_URL\": \"https://127.0.0.1:5443/instantsystem\", \"Mobility_IS_Key\": \"kiosk\" }"))
+        {
+            k.Click("Itinéraire");
+            k.Click("Par adresse");
+            k.Click("Office de tourisme");
+            k.Click("Rechercher");
+            Assert.True(Served.Wait(() => Object.FindObjectsOfType<ItineraryMenuItem>(true).Length == 3));
+            EngineLoop.RunFrames(60);
+            string lShow = k.Show;
+            Assert.Contains("ModeBUS [button]\n              Image\n              Text \"6min\"", lShow);
+            Assert.Contains("ModeWALK [button]\n              Image\n              Text \"15min\"", lShow);
+            Assert.Contains("ModeBIKE [button]\n              Image\n              Text \"5min\"", lShow);
+            Assert.Contains("Duration \"6min\"", lShow);
+            Assert.Contains("Text \"1\"", lShow);
+
+            // The bus trip's walks don't list it under the walks.
+            k.Click("15min");
+            Assert.Single(Object.FindObjectsOfType<ItineraryMenuItem>());
+            Assert.Contains("Duration \"15min\"", k.Show);
             Assert.Empty(k.Run.Errors);
         }
     }
