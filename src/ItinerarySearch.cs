@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 // Formulaire de recherche d'itinéraire du menu mobilité (prefabs Jalrobex_FindItinerary et Jalrobex_SelectByMap) :
 // le départ est la borne (Mobility_Here, sinon les coordonnées de la borne), la destination un point d'intérêt du
-// flux choisi dans la liste, ou, sur la carte (byMap), le point dont le menu vient d'ouvrir le noeud. La recherche
+// flux choisi dans la liste, ou, sur la carte (byMap), le point dont la fiche vient de s'ouvrir. La recherche
 // passe par MobilityModule puis le menu montre les résultats. Départ et destination sont gardés pour le retour
 // depuis les résultats.
 public class ItinerarySearch : MonoBehaviour
@@ -22,7 +22,7 @@ public class ItinerarySearch : MonoBehaviour
     public Button destinationTemplate;
     public bool byMap;
 
-    string mLastUrl;
+    DataNode mLastNode;
     bool mSearching;
     #endregion
 
@@ -36,7 +36,6 @@ public class ItinerarySearch : MonoBehaviour
         departureText.text = DepartureSave.Name;
         ShowDestination();
         searchButton.onClick.AddListener(Search);
-        mLastUrl = BaseApplication.GetInstance().MenuMgr.CurrentUrl;
 
         if (destinationsList != null)
         {
@@ -54,15 +53,19 @@ public class ItinerarySearch : MonoBehaviour
         }
     }
 
-    // Sur la carte : le point touché ouvre son noeud dans le menu, il devient la destination
+    // Sur la carte : le point touché ouvre la fiche de son noeud par-dessus le canvas, il devient la destination
     void Update()
     {
-        string lUrl = BaseApplication.GetInstance().MenuMgr.CurrentUrl;
-        if (!byMap || lUrl == mLastUrl)
+        if (!byMap)
             return;
 
-        mLastUrl = lUrl;
-        DataNode lNode = DataManager.GetInstance().GetNode(lUrl);
+        Transform lCanvas = BaseApplication.GetInstance().MainCanvas.transform;
+        IMenu<InfosEnum, InfosEnum> lFiche = lCanvas.GetChild(lCanvas.childCount - 1).GetComponent<IMenu<InfosEnum, InfosEnum>>();
+        DataNode lNode = lFiche?.CurrentData;
+        if (lNode == mLastNode)
+            return;
+
+        mLastNode = lNode;
         if (lNode != null && lNode.MapObject is Point)
         {
             SetDestination(lNode);
