@@ -16,28 +16,6 @@ public abstract class PendingModule : MonoBehaviour, IModule
     public void UpdateLanguage() { }
 }
 
-public class IsochroneModule : PendingModule { }
-
-public class JourneyModule : PendingModule { }
-
-public class MobilityModule : PendingModule { public void UpdateMenu(string pUrl) { } public Action ItineraryComputed; }
-
-public class SearchAdressInfo
-{
-    public SearchAdressInfo(string pName, string pStreet, string pCity, string[] pPostCodes, Vector2 pPosition, string pType) { }
-}
-
-public class JourneyStyle
-{
-    public static Sprite GetTripTypeSprite(string pType, Style pStyle) { return null; }
-}
-
-// issue 10
-public class Jalrobex_Mobility : MonoBehaviour
-{
-    public static Action<bool> OnHideShowMobility;
-}
-
 // issue 9
 public class AlbItinerarySearch : MonoBehaviour
 {

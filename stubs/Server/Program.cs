@@ -33,6 +33,7 @@ app.Use(async (context, next) =>
 });
 
 Weather.Map(app, root);
+ORS.Map(app);
 InstantSystem.Map(app, root);
 
 var types = new FileExtensionContentTypeProvider();
