@@ -74,4 +74,29 @@ public class ItineraryTests
             Assert.Empty(k.Run.Errors);
         }
     }
+
+    [Fact]
+    public void TheGotoTabOfABrirelioFicheListsTheItinerariesFromTheKioskWithTheirDurations()
+    {
+        // The office 1200 m east of the kiosk, as above, in a Brirelio service fiche.
+        string lFiche = PointNode("office", "Office de tourisme", 926200, 6458000).Replace("VtkFicheService", "AlbFicheService").Replace("VtkFicheItem", "AlbFicheItem");
+        string lList = Served.Node("services", "Services", "AlbMainList", "AlbMenuItem", "", lFiche);
+        string lFlux = "{ \"menu\": [" + Served.Node("home", "Accueil", "AlbFirstPageList", "", "", lList).Replace("\"style\"", "\"breadcrumb\": \"NoBreadcrumb\", \"style\"") + "] }";
+        using (Served k = new Served(new Dictionary<string, string> { { "brirelio/flux_fr.json", lFlux }, { "brirelio/flux_en.json", lFlux },
+            { "brirelio/styles.json", "[ { \"ref\": \"MobilityModule\", \"Track_lineCount\": \"1\" } ]" } },
+            "BrirelioApp", "{ \"MobilityModule\": true, \"Mobility_IS_URL\": \"https://127.0.0.1:5443/instantsystem\", \"Mobility_IS_Key\": \"kiosk\" }"))
+        {
+            EngineLoop.RunFrames(60);
+            k.Click("Services");
+            k.Click("Office de tourisme");
+            k.Click("Y aller");
+            Assert.True(Served.Wait(() => Object.FindObjectsOfType<ItineraryMenuItem>().Length == 3));
+            string lShow = k.Show;
+            Assert.Contains("Text \"Borne\"", lShow);
+            Assert.Contains("Duration \"15min\"", lShow);
+            Assert.Contains("Duration \"5min\"", lShow);
+            Assert.Contains("Duration \"6min\"", lShow);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
 }
