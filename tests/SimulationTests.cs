@@ -84,6 +84,9 @@ public class SimulationTests
             EngineLoop.RunFrames(60);
             Assert.Contains("\"Démarrer\"", k.Show);
             Assert.Equal(CamMode.Basic, k.Run.App.CameraMgr.Mode);
+            // The statistics record the simulation of the hike's node.
+            Assert.Contains(System.IO.File.ReadAllLines(System.IO.Path.Combine(k.Run.WorkDir, "Stats", "stats_" + System.DateTime.Now.ToString("yyyyMMdd") + ".txt")),
+                l => l.EndsWith(";/home/rando;simulation;" + DataManager.GetInstance().GetNode("/home/rando").Name + ";Fiche;"));
         }
     }
 
