@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using SimpleJSON;
@@ -35,15 +34,7 @@ namespace ORS
             mFilePath = pFilePath;
             mProfile = EnumToString.Convert(pProfile);
             JSONObject lRequest = new JSONObject();
-            JSONArray lCoordinates = new JSONArray();
-            foreach (Vector2 lPoint in pPoints)
-            {
-                JSONArray lCoord = new JSONArray();
-                lCoord.Add(lPoint.x);
-                lCoord.Add(lPoint.y);
-                lCoordinates.Add(lCoord);
-            }
-            lRequest["coordinates"] = lCoordinates;
+            lRequest["coordinates"] = Request.Coordinates(pPoints);
             lRequest["instructions"] = pInstructions;
             lRequest["language"] = pLanguage;
             lRequest["preference"] = EnumToString.Convert(pPreference);
@@ -52,17 +43,7 @@ namespace ORS
 
         public IEnumerator GetDirection()
         {
-            string lUrl = Config.Modules.ORS_Url.Replace("http:", "https:").TrimEnd('/') + "/v2/directions/" + mProfile + "/geojson";
-            yield return WebRequestUtils.SendRequest(lUrl, "POST", mRequest, (error, text) =>
-            {
-                if (error)
-                {
-                    Debug.LogError("Itinéraire openrouteservice indisponible : " + text);
-                    return;
-                }
-                File.WriteAllText(mFilePath, text);
-                Read(text);
-            });
+            return Request.Post("/v2/directions/" + mProfile + "/geojson", mRequest, mFilePath, "Itinéraire openrouteservice indisponible : ", Read);
         }
 
         void Read(string pGeoJson)

@@ -24,17 +24,9 @@ namespace ORS
             mProfile = EnumToString.Convert(pProfile);
             range = pRanges;
             JSONObject lRequest = new JSONObject();
-            JSONArray lLocations = new JSONArray();
-            foreach (Vector2 lLocation in pLocations)
-            {
-                JSONArray lCoord = new JSONArray();
-                lCoord.Add(lLocation.x);
-                lCoord.Add(lLocation.y);
-                lLocations.Add(lCoord);
-            }
             JSONArray lRanges = new JSONArray();
             pRanges.ForEach(r => lRanges.Add(r));
-            lRequest["locations"] = lLocations;
+            lRequest["locations"] = Request.Coordinates(pLocations);
             lRequest["range"] = lRanges;
             lRequest["range_type"] = EnumToString.Convert(pRangeType);
             mRequest = lRequest.ToString();
@@ -47,17 +39,7 @@ namespace ORS
                 Read(File.ReadAllText(mFilePath));
                 yield break;
             }
-            string lUrl = Config.Modules.ORS_Url.Replace("http:", "https:").TrimEnd('/') + "/v2/isochrones/" + mProfile;
-            yield return WebRequestUtils.SendRequest(lUrl, "POST", mRequest, (error, text) =>
-            {
-                if (error)
-                {
-                    Debug.LogError("Isochrones openrouteservice indisponibles : " + text);
-                    return;
-                }
-                File.WriteAllText(mFilePath, text);
-                Read(text);
-            });
+            yield return Request.Post("/v2/isochrones/" + mProfile, mRequest, mFilePath, "Isochrones openrouteservice indisponibles : ", Read);
         }
 
         void Read(string pGeoJson)
