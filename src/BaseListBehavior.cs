@@ -13,10 +13,6 @@ public class BaseListBehavior : MonoBehaviour
 {
     const string cNoPack = "nopack";
 
-    // Éléments retirés, gardés inactifs pour être réutilisés, par template
-    static Dictionary<string, List<IMenu<InfosEnum, InfosEnum>>> mStock = new Dictionary<string, List<IMenu<InfosEnum, InfosEnum>>>();
-    static Dictionary<IMenu<InfosEnum, InfosEnum>, string> mTemplateByItem = new Dictionary<IMenu<InfosEnum, InfosEnum>, string>();
-
     // Valeur du champ de regroupement par libellé de séparateur
     Dictionary<string, string> mValueByPack = new Dictionary<string, string>();
 
@@ -25,27 +21,11 @@ public class BaseListBehavior : MonoBehaviour
     public IMenu<InfosEnum, InfosEnum> CreateItem(DataNode pNode, Transform pParent, string pOverrideTemplate = "", Style pStyle = null)
     {
         string lTemplate = string.IsNullOrEmpty(pOverrideTemplate) ? pNode.Behaviour.MenuItemTemplate : pOverrideTemplate;
-        IMenu<InfosEnum, InfosEnum> lItem = null;
-        if (mStock.TryGetValue(lTemplate ?? "", out List<IMenu<InfosEnum, InfosEnum>> lStocked))
-        {
-            lStocked.RemoveAll(i => i.RectTr == null);
-            if (lStocked.Count > 0)
-            {
-                lItem = lStocked[lStocked.Count - 1];
-                lStocked.RemoveAt(lStocked.Count - 1);
-                lItem.RectTr.gameObject.SetActive(true);
-                lItem.RectTr.GetComponent<Button>()?.onClick.RemoveAllListeners();
-            }
-        }
+        IMenu<InfosEnum, InfosEnum> lItem = (IMenu<InfosEnum, InfosEnum>)Utils.CreateObjectWithInterface(lTemplate, typeof(IMenu<InfosEnum, InfosEnum>), out _);
         if (lItem == null)
         {
-            lItem = (IMenu<InfosEnum, InfosEnum>)Utils.CreateObjectWithInterface(lTemplate, typeof(IMenu<InfosEnum, InfosEnum>), out _);
-            if (lItem == null)
-            {
-                Debug.LogWarning("Échec de la création de l'élément " + lTemplate + " pour le nœud " + pNode.Name + "(id:" + pNode.Id + ")");
-                return null;
-            }
-            mTemplateByItem[lItem] = lTemplate;
+            Debug.LogWarning("Échec de la création de l'élément " + lTemplate + " pour le nœud " + pNode.Name + "(id:" + pNode.Id + ")");
+            return null;
         }
         lItem.Init(pNode, pParent, pStyle ?? pNode.Behaviour.MenuItemStyle);
         // Comme pour les premiers menus : toucher l'élément ouvre son nœud.
@@ -56,40 +36,19 @@ public class BaseListBehavior : MonoBehaviour
         return lItem;
     }
 
-    // Retire l'élément de la liste et le garde pour une prochaine création.
+    // Retire l'élément de la liste. Il est détruit plutôt que gardé pour une prochaine création :
+    // l'Init d'un élément peut en retirer des parties (VtkImageMenuItem sans image de fond) et ne se refait pas.
     public void RemoveItem(IMenu<InfosEnum, InfosEnum> pItem)
     {
-        if (pItem == null || pItem.RectTr == null)
+        if (pItem != null && pItem.RectTr != null)
         {
-            return;
+            Destroy(pItem.RectTr.gameObject);
         }
-        pItem.CurrentData = null;
-        pItem.IsSelected = false;
-        pItem.RectTr.gameObject.SetActive(false);
-        BaseApplication lApp = BaseApplication.GetInstance();
-        pItem.RectTr.SetParent(lApp != null && lApp.MenuMgr != null ? lApp.MenuMgr.Trash : null, false);
-        string lTemplate = mTemplateByItem.TryGetValue(pItem, out string lName) ? lName : "";
-        if (!mStock.ContainsKey(lTemplate))
-        {
-            mStock.Add(lTemplate, new List<IMenu<InfosEnum, InfosEnum>>());
-        }
-        mStock[lTemplate].Add(pItem);
     }
 
+    // Appelé au changement de template : les éléments retirés étant détruits, il n'y a pas de stock à vider.
     public static void ClearStock()
     {
-        foreach (List<IMenu<InfosEnum, InfosEnum>> lItems in mStock.Values)
-        {
-            foreach (IMenu<InfosEnum, InfosEnum> lItem in lItems)
-            {
-                if (lItem.RectTr != null)
-                {
-                    Destroy(lItem.RectTr.gameObject);
-                }
-            }
-        }
-        mStock.Clear();
-        mTemplateByItem.Clear();
     }
     #endregion
 

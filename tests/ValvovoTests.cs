@@ -11,7 +11,7 @@ public class ValvovoTests
 {
 
     // The server stand-in on a content of its own: a home, a list of 13 fiches (a hike and services) with an
-    // availability feed where f1 is open today, f2 closed today and f3 open tomorrow only.
+    // availability feed where f1 is open today, f2 closed today and f3 open tomorrow only; a list "Infos" with an image item.
     sealed class ValvovoRun : Served
     {
         public ValvovoRun() : base(Content())
@@ -24,7 +24,7 @@ public class ValvovoTests
                 ? Node("f1", "Tour du lac", "VtkFicheRando", "VtkFicheItem", "\"description\": \"Une boucle au bord de l'eau\", \"distance\": \"7.5\", \"durationStr\": \"2h30\", \"pdf\": \"https://127.0.0.1:5443/lac.pdf\"", "")
                 : Node("f" + i, "Service " + i, "VtkFicheService", "VtkFicheItem", "\"phone\": \"04 00 00 00 0" + (i % 10) + "\"", "")));
             string lList = Node("liste", "Randonnées", "VtkFicheList", "VtkPromoteMenuItem", "", lFiches, "\"dispos\": [\"https://127.0.0.1:5443/dispos.json\"]");
-            string lFlux = "{ \"menu\": [" + Node("home", "Accueil", "", "", "", lList + "," + Node("infos", "Infos", "VtkFicheList", "VtkImageMenuItem", "", "")) + "] }";
+            string lFlux = "{ \"menu\": [" + Node("home", "Accueil", "", "", "", lList + "," + Node("infos", "Infos", "VtkFicheList", "VtkImageMenuItem", "", Node("plan", "Plan des pistes", "VtkFicheList", "VtkImageMenuItem", "", ""))) + "] }";
             string lToday = DateTime.Now.ToString("yyyy-MM-dd"), lTomorrow = DateTime.Now.AddDays(1).ToString("yyyy-MM-dd");
             return new Dictionary<string, string>
             {
@@ -48,6 +48,21 @@ public class ValvovoTests
             Assert.Contains("\"Tour du lac\"", lShow);
             Assert.Contains("\"Service 13\"", lShow);
             Assert.Equal(2, k.Run.App.MenuMgr.GetComponentsInChildren<Button>().Count(b => b.name.StartsWith("VtkPage")));
+        }
+    }
+
+    [Fact]
+    public void AListOpenedASecondTimeShowsItsImageItemOnce()
+    {
+        using (ValvovoRun k = new ValvovoRun())
+        {
+            k.Click("Infos");
+            k.Go("/");
+            k.Click("Infos");
+            Assert.Single(k.Show.Split('\n'), l => l.Contains("\"Plan des pistes\""));
+            Assert.Empty(k.Run.Errors);
+            k.Click("Plan des pistes");
+            Assert.Equal("/home/infos/plan", k.Url);
         }
     }
 
