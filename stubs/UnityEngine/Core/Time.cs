@@ -1,11 +1,9 @@
-// Stand-in for Unity's Time (UnityEngine): a fixed step per frame and the wall clock, headless.
-using System.Diagnostics;
+// Stand-in for Unity's Time (UnityEngine): a fixed step per frame, for game time and real time alike, headless.
 
 namespace UnityEngine
 {
     public static class Time
     {
-        static readonly Stopwatch s_Clock = Stopwatch.StartNew();
         internal static double s_Time;
         internal static bool s_InFixedStep;
 
@@ -19,13 +17,14 @@ namespace UnityEngine
 
         public static int frameCount { get; internal set; }
 
-        public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
+        // The frame loop runs faster than the clock: real time follows it, so that a wait on real time passes within
+        // the frames that it runs.
+        public static float realtimeSinceStartup { get { return (float)s_Time; } }
 
         internal static void Reset()
         {
             s_Time = 0;
             frameCount = 0;
-            s_Clock.Restart();
         }
     }
 }

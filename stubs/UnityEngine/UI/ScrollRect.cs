@@ -1,10 +1,11 @@
-// Stand-in for Unity's UI ScrollRect (UnityEngine.UI): settings and the normalized scroll position, no dragging or inertia.
+// Stand-in for Unity's UI ScrollRect (UnityEngine.UI): settings, the normalized scroll position and
+// dragging (the content follows the finger within its bounds), no inertia.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : UIBehaviour, IDragHandler
     {
         public enum MovementType
         {
@@ -46,6 +47,21 @@ namespace UnityEngine.UI
         {
             get => GetNormalized(false);
             set => SetNormalized(value, false);
+        }
+
+        // The content follows the finger along the scrolled axes, and stays within its bounds unless Unrestricted.
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (content == null)
+            {
+                return;
+            }
+            content.position += new Vector3(horizontal ? eventData.delta.x : 0, vertical ? eventData.delta.y : 0, 0);
+            if (movementType != MovementType.Unrestricted)
+            {
+                normalizedPosition = new Vector2(Mathf.Clamp01(horizontalNormalizedPosition), Mathf.Clamp01(verticalNormalizedPosition));
+            }
+            onValueChanged.Invoke(normalizedPosition);
         }
 
         public void StopMovement()
