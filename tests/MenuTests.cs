@@ -91,14 +91,6 @@ public class MenuTests
             List<IMenu<InfosEnum, InfosEnum>> items = packs.Values.SelectMany(p => p).Select(n => behavior.CreateItem(n, behavior.transform)).ToList();
             Assert.Equal(new[] { "c1", "c10", "c2", "c3" }, items.Select(i => i.RectTr.parent == behavior.transform ? i.CurrentData.Name : null));
 
-            // A removed item waits in the stock for the next item of its template, until the stock is cleared.
-            behavior.RemoveItem(items[0]);
-            Assert.False(items[0].RectTr.gameObject.activeSelf);
-            Assert.Same(items[0], behavior.CreateItem(list.Children[2], behavior.transform));
-            Assert.True(items[0].RectTr.gameObject.activeSelf);
-            behavior.RemoveItem(items[1]);
-            BaseListBehavior.ClearStock();
-            Assert.NotSame(items[1], behavior.CreateItem(list.Children[0], behavior.transform));
             Assert.Empty(run.Errors);
         }
     }

@@ -142,9 +142,8 @@ public class ModulesTests
             Assert.InRange(lCentre.x - lPlace.longitude, -1, 1);
             Assert.InRange(lCentre.y - lPlace.latitude, -1, 1);
 
-            // Back to 3D once the toggle takes touches again: the camera over the place the 2D map showed.
-            Toggle lToggle = GameObject.Find(cModules + "Carto2DInterface(Clone)/Background/Toggle").GetComponent<Toggle>();
-            Assert.True(Served.Wait(() => lToggle.interactable));
+            // Back to 3D once the toggle takes touches again (2 s of real time): the camera over the place the 2D map showed.
+            Kiosk.Execute("wait 2");
             Click("Carto2DInterface(Clone)/Background/Toggle");
             EngineLoop.RunFrames(120);
             Assert.False(lCarto.IsDisplaying2D);

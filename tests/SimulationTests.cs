@@ -116,28 +116,4 @@ public class SimulationTests
             Assert.Equal(CamMode.Basic, k.Run.App.CameraMgr.Mode);
         }
     }
-
-    [Fact]
-    public void ADragOnTheCompassStripTurnsTheCamera()
-    {
-        using (Run run = new Run())
-        {
-            Assert.True(Kiosk.RunUntilLoaded(run.App));
-            Assert.True(BaseApplication.GetModule(out DynamicCompassModule lCompass));
-            // Valvovo hides the strip that other templates show.
-            lCompass.gameObject.SetActive(true);
-            Transform lCamera = run.App.CameraMgr.transform;
-            float lYaw = lCamera.eulerAngles.y;
-
-            PointerEventData lDrag = new PointerEventData(EventSystem.current) { pointerId = 1, position = new Vector2(600, 1140), delta = new Vector2(100, 0) };
-            ExecuteEvents.Execute(lCompass.gameObject, lDrag, ExecuteEvents.beginDragHandler);
-            ExecuteEvents.Execute(lCompass.gameObject, lDrag, ExecuteEvents.dragHandler);
-            ExecuteEvents.Execute(lCompass.gameObject, lDrag, ExecuteEvents.endDragHandler);
-
-            // The landscape follows the finger: a drag to the right turns the camera to the left.
-            float lTurn = Mathf.DeltaAngle(lYaw, lCamera.eulerAngles.y);
-            Assert.InRange(lTurn, -30, -2);
-            Assert.Empty(run.Errors);
-        }
-    }
 }

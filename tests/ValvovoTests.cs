@@ -67,6 +67,17 @@ public class ValvovoTests
     }
 
     [Fact]
+    public void AClickTakesTheNthItemOfAName()
+    {
+        using (ValvovoRun k = new ValvovoRun())
+        {
+            k.Click("Randonnées");
+            global::Kiosk.Execute("click ValvovoCanvas(Clone)/MenuManager/MenuPart/VtkFicheList(Clone)/Scroll View/Viewport/MenuGrid/Page/VtkFicheItem(Clone)#2");
+            Assert.True(Served.Wait(() => k.Url == "/home/liste/f2"));
+        }
+    }
+
+    [Fact]
     public void AFicheShowsTheTextsOfItsNodeAndItsQRPopup()
     {
         using (ValvovoRun k = new ValvovoRun())
