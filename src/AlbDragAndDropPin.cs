@@ -108,12 +108,14 @@ public class AlbDragAndDropPin : MonoBehaviour, IDragHandler, IBeginDragHandler,
         dragging = false;
 
         gameObject.layer = 0;
+        img.raycastTarget = false;
         if (Utils.PositionIsOverUIObject(eventData.position, false))
             rectTr.anchoredPosition = startPos;
         else
             OnPositionSet?.Invoke(ObjOnMap.transform.position);
 
         gameObject.layer = 5;
+        img.raycastTarget = true;
     }
 
     public void SetWorldPosition(Vector3 pos)
