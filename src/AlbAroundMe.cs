@@ -417,7 +417,7 @@ public class AlbAroundMe : BaseListBehavior, IMenu<AlbAroundMeStyle, AlbAroundMe
         titleTxt.text = LanguageManager.GetValue("AlbNextDepartures").ToUpper();
 
         StateInfo.text = LanguageManager.GetValue("AlbLoadingDepartures");
-        Retry.GetComponentInChildren<Text>().text = LanguageManager.GetValue("AlbRetry");
+        Retry.GetComponentInChildren<Text>(true).text = LanguageManager.GetValue("AlbRetry");
 		
     }
 }
