@@ -14,8 +14,9 @@ public class BrirelioTests
     // f1 is open today, f2 closed today and f3 open tomorrow only.
     sealed class BrirelioRun : Served
     {
-        // The home's opening ends, as the loading screen's slide lets it in the start example.
-        public BrirelioRun() : base(Content(), "BrirelioApp")
+        // The home's opening ends, as the loading screen's slide lets it in the start example. pMobility: the nodes of
+        // the Mobilité side; pFiles: more files of the content, or others in place of its own.
+        public BrirelioRun(string pMobility = "", Dictionary<string, string> pFiles = null) : base(Content(pMobility, pFiles), "BrirelioApp")
         {
             EngineLoop.RunFrames(60);
         }
@@ -27,26 +28,31 @@ public class BrirelioTests
             return pNode.Substring(0, lAt) + "\"breadcrumb\": \"" + pBreadcrumb + "\", " + pNode.Substring(lAt);
         }
 
-        static string Flux(bool pEnglish)
+        static string Flux(bool pEnglish, string pMobility)
         {
             string lFiches = Node("f1", pEnglish ? "Lake loop" : "Tour du lac", "AlbFicheRando", "AlbFicheItem", "\"description\": \"" + (pEnglish ? "A loop" : "Une boucle") + "\", \"distance\": \"7.5\", \"pdf\": \"https://127.0.0.1:5443/lac.pdf\"", "")
                 + "," + Node("f2", "Office", "AlbFicheService", "AlbFicheItem", "\"phone\": \"04 00 00 00 02\"", "")
                 + "," + Node("f3", "Refuge", "AlbFicheService", "AlbFicheItem", "", "");
             string lSub = B(Node("sous", pEnglish ? "Hikes" : "Randonnées", "AlbMainList", "AlbMenuItem", "", Node("f4", "Cascade", "AlbFicheRando", "AlbFicheItem", "", "")));
             string lList = B(Node("liste", pEnglish ? "Walks" : "Balades", "AlbMainList", "AlbMenuItem", "\"order\": \"1\"", lSub + "," + lFiches, "\"dispos\": [\"https://127.0.0.1:5443/brirelio/dispos.json\"]"));
-            string lOther = B(Node("autre", pEnglish ? "Mobility" : "Mobilité", "AlbFullMenuList", "AlbMenuItem", "\"order\": \"2\"", ""));
+            string lOther = B(Node("autre", pEnglish ? "Mobility" : "Mobilité", "AlbFullMenuList", "AlbMenuItem", "\"order\": \"2\"", pMobility));
             return "{ \"menu\": [" + B(Node("home", "Accueil", "AlbFirstPageList", "", "", lList + "," + lOther, "\"sort\": \"order\""), "NoBreadcrumb") + "] }";
         }
 
-        static Dictionary<string, string> Content()
+        static Dictionary<string, string> Content(string pMobility, Dictionary<string, string> pFiles)
         {
             string lToday = DateTime.Now.ToString("yyyy-MM-dd"), lTomorrow = DateTime.Now.AddDays(1).ToString("yyyy-MM-dd");
-            return new Dictionary<string, string>
+            Dictionary<string, string> lFiles = new Dictionary<string, string>
             {
-                { "brirelio/flux_fr.json", Flux(false) }, { "brirelio/flux_en.json", Flux(true) }, { "brirelio/styles.json", "[]" },
+                { "brirelio/flux_fr.json", Flux(false, pMobility) }, { "brirelio/flux_en.json", Flux(true, pMobility) }, { "brirelio/styles.json", "[]" },
                 { "brirelio/dispos.json", "{ \"data\": { \"createdAt\": \"2026-01-01T00:00:00\", \"dispos\": { \"/home/liste/f1\": { \""
                     + lToday + "\": \"Open\" }, \"/home/liste/f2\": { \"" + lToday + "\": \"Close\" }, \"/home/liste/f3\": { \"" + lTomorrow + "\": \"Open\" } } } }" }
             };
+            foreach (KeyValuePair<string, string> lFile in pFiles ?? new Dictionary<string, string>())
+            {
+                lFiles[lFile.Key] = lFile.Value;
+            }
+            return lFiles;
         }
 
         public bool Shown(string pName)
@@ -153,6 +159,69 @@ public class BrirelioTests
             Assert.DoesNotContain("Balades", lShow);
             k.Click("Walks");
             Assert.Contains("\"Lake loop\"", k.Show);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    // A node of the Mobilité side, with its breadcrumb.
+    static string M(string pId, string pName, string pMain, string pModules = "")
+    {
+        return Served.Node(pId, pName, pMain, "AlbFullMenuItem", "", "", pModules).Replace("\"style\"", "\"breadcrumb\": \"AlbBreadcrumb\", \"style\"");
+    }
+
+    [Fact]
+    public void AGTFSLineIsAFicheOfItsStopsAndAStopShowsItsPopupAndTimetable()
+    {
+        string lGtfs = "\"gtfs\": { \"url\": \"file://" + System.IO.Path.Combine(Run.Root, "content/transport.zip") + "\", \"routes_id\": [\"L1\"], "
+            + "\"lineBhv\": { \"main\": \"AlbFicheTransport\", \"menu_item\": \"AlbFicheItem\", \"breadcrumb\": \"AlbBreadcrumb\" } }";
+        using (BrirelioRun k = new BrirelioRun(M("lignes", "Lignes", "AlbMainList", lGtfs),
+            new Dictionary<string, string> { { "brirelio/styles.json", "[ { \"ref\": \"L1\", \"Track_lineCount\": \"1\" } ]" } }))
+        {
+            k.Go("/home/autre/lignes");
+            k.Click("Col - Lac");
+            Assert.Equal(4, k.Show.Split("FicheTransport_Mobility_Stop(Clone)").Length - 1);
+            k.Click("Gare");
+            string lShow = k.Show;
+            Assert.Contains("AlbStopPointPopup(Clone)", lShow);
+            Assert.Contains("AlbTimetable(Clone)", lShow);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
+    public void APinDroppedOnTheMapIsTheItineraryDestination()
+    {
+        using (BrirelioRun k = new BrirelioRun(M("itin", "Itinéraire", "AlbFicheItinerary"),
+            new Dictionary<string, string> { { "brirelio/styles.json", "[ { \"ref\": \"MobilityModule\", \"Track_lineCount\": \"1\" } ]" } }))
+        {
+            k.Go("/home/autre/itin");
+            global::Kiosk.Execute("drag 440 930 1500 300");
+            Assert.Contains("Text \"Point sur la carte\"", k.Show);
+            k.Click("Calculer");
+            Assert.True(Served.Wait(() => UnityEngine.Object.FindObjectsOfType<ItineraryMenuItem>().Length == 3));
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
+    public void AroundMeShowsTheNextDeparturesNearTheKioskAndTheNearPointsOfItsMenus()
+    {
+        string lNear = M("pres", "Près", "AlbFicheService").Replace("AlbFullMenuItem", "AlbFicheItem").Replace("\"style\"", "\"world\": { \"geometry\": { \"type\": \"Point\", \"coordinates\": [925100, 6458100] } }, \"style\"");
+        using (BrirelioRun k = new BrirelioRun(M("autour", "Autour", "AlbAroundMe", "\"menusToDisplayOnMap\": [\"pres\"]") + "," + lNear,
+            new Dictionary<string, string>
+            {
+                { "instantsystem/stops.txt", "stop_id,stop_name,stop_lat,stop_lon\nGARE,Gare,45.185415,5.867374\n" },
+                { "instantsystem/routes.txt", "route_id,route_short_name,route_long_name,route_type\nL1,1,Gare - Lac,3\n" },
+                { "instantsystem/trips.txt", "route_id,service_id,trip_id,trip_headsign\nL1,S,T1,Le Lac\n" },
+                { "instantsystem/stop_times.txt", "trip_id,arrival_time,departure_time,stop_id,stop_sequence\nT1,08:00:00,08:00:00,GARE,1\n" }
+            }))
+        {
+            k.Go("/home/autre/autour");
+            Assert.True(Served.Wait(() => k.Show.Contains("T1 \"08:00\"")));
+            string lShow = k.Show;
+            Assert.Contains("Text \"Gare\"", lShow);
+            Assert.Contains("Direction \"Le Lac\"", lShow);
+            Assert.Contains("Name \"Près\"", lShow);
             Assert.Empty(k.Run.Errors);
         }
     }
