@@ -26,6 +26,7 @@ public class LandmarkModule : MonoBehaviour, IModule
                 lLandmark.transform.SetParent(transform);
                 Vector3 lPosition = lApp.CoordSystem.GPSToWorld(new GPSCoords(lLandmarks[i]["x"].AsFloat, lLandmarks[i]["y"].AsFloat));
                 lLandmark.transform.position = lApp.WorldMng.VerticalProjectPositionsOnTerrain(new[] { lPosition })[0];
+                Debug.Log("Nom de ville : " + lLandmark.name + " " + lLandmark.transform.position);
             }
             yield return null;
         }

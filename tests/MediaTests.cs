@@ -34,7 +34,7 @@ public class MediaTests
         }
 
         // A PDF of pCount blank pages of pWidth x pHeight points.
-        static string Pdf(int pCount, int pWidth, int pHeight)
+        internal static string Pdf(int pCount, int pWidth, int pHeight)
         {
             List<string> lObjects = new List<string> { "<< /Type /Catalog /Pages 2 0 R >>",
                 "<< /Type /Pages /Kids [" + string.Join(" ", Enumerable.Range(0, pCount).Select(i => (3 + i) + " 0 R")) + "] /Count " + pCount + " >>" };
@@ -159,6 +159,21 @@ public class MediaTests
             Assert.Equal("1 / 1", PageNumber("ValvovoCanvas(Clone)/PDFMap2D(Clone)/PDFViewer"));
             Kiosk.Execute("click ValvovoCanvas(Clone)/PDFMap2D(Clone)/Close");
             Assert.DoesNotContain("PDFMap2D", k.Show);
+        }
+    }
+
+    [Fact]
+    public void TheDepartementalPdfListOpensAPdfInItsOwnViewer()
+    {
+        const string cModule = "DepartementalCanvas(Clone)/PDFModule(Clone)/";
+        string lFlux = "{ \"menu\": [" + Served.Node("home", "Accueil", "DptFicheList", "", "", Served.Node("lac", "Tour du lac", "VtkFicheRando", "VtkPromoteMenuItem", "\"pdf\": \"https://127.0.0.1:5443/lac.pdf\"", "")) + "] }";
+        using (Served k = new Served(new Dictionary<string, string> { { "departemental/flux_fr.json", lFlux }, { "departemental/styles.json", "[]" }, { "lac.pdf", MediaRun.Pdf(3, 595, 842) } }, "DepartementalApp"))
+        {
+            Kiosk.Execute("click " + cModule + "PdfButton");
+            Kiosk.Execute("click " + cModule + "PdfListing/Background/Scroll View/Viewport/Content/PDFThumbnails(Clone)");
+            Assert.Equal("1 / 3", PageNumber(cModule + "PDFViewer"));
+            Assert.DoesNotContain("ViewerPDFModule", k.Show);
+            Assert.Empty(k.Run.Errors);
         }
     }
 }
