@@ -40,7 +40,7 @@ public class DataTests
             Directory.CreateDirectory(lContent);
             File.WriteAllBytes(Path.Combine(lContent, "photo.png"), lPhoto);
             string lMedia = "file://" + Path.Combine(lContent, "photo.png");
-            JSONNode lConfig = JSON.Parse(File.ReadAllText(Path.Combine(Run.Root, "Assets/StreamingAssets/config/config.json")));
+            JSONNode lConfig = JSON.Parse(File.ReadAllText(Path.Combine(run.WorkDir, "config.json")));
             lConfig["data_urls_fr"] = FileUrl(Write(lContent, "flux_fr.json", Flux("Le parc", "Le lac", lMedia)));
             lConfig["data_urls_en"] = FileUrl(Write(lContent, "flux_en.json", Flux("The park", "The lake", lMedia)));
             lConfig["style_urls"] = FileUrl(Write(lContent, "styles.json", "[ { \"ref\": \"parc\", \"VtkFicheItem_TitleColor\": \"(0,94,140)\" } ]"));

@@ -45,7 +45,7 @@ public class ModulesTests
     // Starts the app on the settings of config.json changed by pSettings, with the flux pFlux in both languages.
     static void Start(Run pRun, string pFlux, Action<JSONNode> pSettings)
     {
-        JSONNode lConfig = JSON.Parse(File.ReadAllText(Path.Combine(Run.Root, "Assets/StreamingAssets/config/config.json")));
+        JSONNode lConfig = JSON.Parse(File.ReadAllText(Path.Combine(pRun.WorkDir, "config.json")));
         string lFlux = Path.Combine(pRun.WorkDir, "flux.json");
         File.WriteAllText(lFlux, pFlux);
         JSONArray lUrls = new JSONArray();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
@@ -27,6 +28,11 @@ public sealed class Run : IDisposable
         Directory.CreateDirectory(WorkDir);
         Directory.SetCurrentDirectory(WorkDir);
         Application.SetDataPath(Path.Combine(Root, "Assets"));
+        // The tests' contents have no compass image: the rotator that the Valvovo settings turn on stays off.
+        JSONNode lSettings = JSON.Parse(File.ReadAllText(Path.Combine(Root, "Assets/StreamingAssets/config/config.json")));
+        lSettings["RotatorModule"] = false;
+        File.WriteAllText(Path.Combine(WorkDir, "config.json"), lSettings.ToString());
+        Config.ChangeConfiguration(Path.Combine(WorkDir, "config.json"));
         Application.logMessageReceived += OnLog;
         App = Kiosk.Launch(appClass);
     }

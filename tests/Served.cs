@@ -40,7 +40,7 @@ public class Served : IDisposable
         if (pSettings != null)
         {
             string lTemplate = Path.Combine(Run.Root, "Assets/StreamingAssets/config", pAppClass.Replace("App", "").ToLowerInvariant() + ".json");
-            JSONNode lSettings = JSON.Parse(File.ReadAllText(File.Exists(lTemplate) ? lTemplate : Path.Combine(Run.Root, "Assets/StreamingAssets/config/config.json")));
+            JSONNode lSettings = JSON.Parse(File.ReadAllText(File.Exists(lTemplate) ? lTemplate : Path.Combine(Run.WorkDir, "config.json")));
             JSONNode lKeys = JSON.Parse(pSettings);
             foreach (string lKey in lKeys.Keys)
             {

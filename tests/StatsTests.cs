@@ -53,7 +53,7 @@ public class StatsTests
     {
         using (Run run = new Run())
         {
-            JSONNode lConfig = JSON.Parse(File.ReadAllText(Path.Combine(Run.Root, "Assets/StreamingAssets/config/config.json")));
+            JSONNode lConfig = JSON.Parse(File.ReadAllText(Path.Combine(run.WorkDir, "config.json")));
             lConfig["office_mail"] = "accueil";
             File.WriteAllText(Path.Combine(run.WorkDir, "config.json"), lConfig.ToString());
             Config.ChangeConfiguration(Path.Combine(run.WorkDir, "config.json"));
@@ -72,7 +72,7 @@ public class StatsTests
                 + ", { \"id\": \"satisfaction\", \"name\": \"Satisfaction\", \"questions\": [ { \"id\": \"q1\", \"question\": \"L'accueil ?\" }, { \"id\": \"q2\", \"question\": \"La borne ?\" } ] } ] }";
             File.WriteAllText(Path.Combine(run.WorkDir, "flux.json"), lFlux);
             File.WriteAllText(Path.Combine(run.WorkDir, "styles.json"), "[]");
-            JSONNode lConfig = JSON.Parse(File.ReadAllText(Path.Combine(Run.Root, "Assets/StreamingAssets/config/config.json")));
+            JSONNode lConfig = JSON.Parse(File.ReadAllText(Path.Combine(run.WorkDir, "config.json")));
             lConfig["template"] = "Departemental";
             lConfig["SatisfactionModule"] = true;
             lConfig["data_urls_fr"] = lConfig["data_urls_en"] = JSON.Parse("[\"file://" + Path.Combine(run.WorkDir, "flux.json") + "\"]");

@@ -127,4 +127,21 @@ public class ValvovoTests
             Assert.Empty(k.Run.Errors);
         }
     }
+
+    [Fact]
+    public void ADragOnTheRotatorTurnsTheCamera()
+    {
+        string lFlux = "{ \"menu\": [" + Served.Node("home", "Accueil", "", "", "\"medias\": [ { \"url\": \"file://" + System.IO.Path.Combine(Run.Root, "content/media/compass.png") + "\" } ]", "") + "] }";
+        string lStyles = "[ { \"ref\": \"RotatorModule\", \"CamRotatorModule_FrontImage\": \"compass.png\", \"CamRotatorModule_Size\": \"(600,0)\", \"CamRotatorModule_Position\": \"(0,60)\" } ]";
+        using (Served k = new Served(new Dictionary<string, string> { { "flux_fr.json", lFlux }, { "flux_en.json", lFlux }, { "styles.json", lStyles } }, "ValvovoApp", "{ \"RotatorModule\": true }"))
+        {
+            // The loading screen slides away.
+            EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<LoadingManager>() == null, 600);
+            Transform lCamera = k.Run.App.CameraMgr.transform;
+            float lYaw = lCamera.eulerAngles.y;
+            global::Kiosk.Execute("drag 440 120 640 120");
+            Assert.InRange(Mathf.DeltaAngle(lYaw, lCamera.eulerAngles.y), -30, -2);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
 }

@@ -41,7 +41,7 @@ public class WorldTests
             + " { \"id\": \"zone\", \"name\": \"Domaine\", \"behaviour\": { \"world\": { \"geometry\": " + cZone + " } } } ] }";
         string lFile = Path.Combine(pRun.WorkDir, "flux.json");
         File.WriteAllText(lFile, lFlux);
-        JSONNode lConfig = JSON.Parse(File.ReadAllText(Path.Combine(Run.Root, "Assets/StreamingAssets/config/config.json")));
+        JSONNode lConfig = JSON.Parse(File.ReadAllText(Path.Combine(pRun.WorkDir, "config.json")));
         lConfig["data_urls_fr"] = FileUrl(lFile);
         lConfig["data_urls_en"] = FileUrl(lFile);
         // Traces drawn as one line, as the content's default style has them.
