@@ -817,6 +817,11 @@ public static class Config
             return new string[0];
         }
 
+        public static string LandmarksUrl
+        {
+            get { return ((string)Config.GetValue(ConfigInfos.landmarks_url))?.Replace("http:", "https:"); }
+        }
+
         public static string[] GetSnowMenuIds()
         {
             JSONNode lIds = Config.GetValue(ConfigInfos.snow_menus);

@@ -35,6 +35,9 @@ public class ConfigInfos : InfosEnum
     public static ConfigInfos dpt_landmarks = new ConfigInfos("dpt_landmarks",
       InfosType.StringArray, "Liste des départements contenant les villes à afficher", notRequired);
 
+    public static ConfigInfos landmarks_url = new ConfigInfos("landmarks_url",
+      InfosType.String, "Adresse du serveur des fichiers de villes des départements (le serveur de médias par défaut)", notRequired);
+
     public static ConfigInfos office_mail = new ConfigInfos("office_mail",
                                                                InfosType.String,
                                                                "L’adresse courrielle à laquelle seront envoyé les pdf et gpx depuis le module d'envoi.",

@@ -416,7 +416,7 @@ public class MediaManager
         List<string> urls = new List<string>();
 
         string[] lDptLandmarks = Config.Modules.GetDptLandmarks();
-        string domain = "https://media.example/App/Projects/fullLandmark_v2/";
+        string domain = Config.Modules.LandmarksUrl ?? "https://media.example/App/Projects/fullLandmark_v2/";
         for (int i = 0; i < lDptLandmarks.Length; i++)
         {
             urls.Add(Path.Combine(domain, lDptLandmarks[i] + "_landmarks_texture.png"));

@@ -30,7 +30,9 @@ public class UIAnim_ChangeAlphaGroup : UIAnimation
             mRectTr.gameObject.SetActive(true);
         }
         yield return Tween(t => lGroup.alpha = lStart + (mAlpha - lStart) * t);
-        if (mAlpha <= 0)
+        // sauf celui dont le groupe est ajouté pour le fondu : il ne fait que changer d'alpha (la météo Departemental
+        // efface la barre des modules qui la contient, et doit pouvoir la faire revenir)
+        if (mAlpha <= 0 && !mAddCanvasGroup)
         {
             mRectTr.gameObject.SetActive(false);
         }

@@ -45,7 +45,7 @@ public class BrirelioTests
             Dictionary<string, string> lFiles = new Dictionary<string, string>
             {
                 { "brirelio/flux_fr.json", Flux(false, pMobility) }, { "brirelio/flux_en.json", Flux(true, pMobility) }, { "brirelio/styles.json", "[]" },
-                { "brirelio/dispos.json", "{ \"data\": { \"createdAt\": \"2026-01-01T00:00:00\", \"dispos\": { \"/home/liste/f1\": { \""
+                { "brirelio/dispos.json", "{ \"data\": { \"createdAt\": \"" + lToday + "T00:00:00\", \"dispos\": { \"/home/liste/f1\": { \""
                     + lToday + "\": \"Open\" }, \"/home/liste/f2\": { \"" + lToday + "\": \"Close\" }, \"/home/liste/f3\": { \"" + lTomorrow + "\": \"Open\" } } } }" }
             };
             foreach (KeyValuePair<string, string> lFile in pFiles ?? new Dictionary<string, string>())

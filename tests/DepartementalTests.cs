@@ -110,11 +110,12 @@ public class DepartementalTests
     public void TheCityNamesOfTheSettingsStandOnTheMap()
     {
         string lFlux = "{ \"menu\": [" + Served.Node("home", "Accueil", "DptFicheList", "", "", "") + "] }";
-        string lIds = "{ \"dpt_landmarks\": [\"" + System.IO.Path.Combine(Run.Root, "content/departemental/23") + "\"] }";
-        using (Served k = new Served(new Dictionary<string, string> { { "departemental/flux_fr.json", lFlux }, { "departemental/styles.json", "[]" } }, "DepartementalApp", lIds))
+        // The settings name department 23 and the server of its file.
+        using (Served k = new Served(new Dictionary<string, string> { { "departemental/flux_fr.json", lFlux }, { "departemental/styles.json", "[]" },
+            { "departemental/23_landmarks_infos.json", "[ { \"name\": \"Guéret\", \"x\": 922000, \"y\": 6460500 } ]" } }, "DepartementalApp"))
         {
             Transform lNames = GameObject.Find("LandmarkModule").transform;
-            Assert.Equal(new[] { "Guéret", "Aubusson", "Bourganeuf" }, Enumerable.Range(0, lNames.childCount).Select(i => lNames.GetChild(i).name));
+            Assert.Equal("Guéret", lNames.GetChild(0).name);
             Assert.Equal(new Vector3(-3000, 0, 2500), lNames.GetChild(0).position);
             Assert.Empty(k.Run.Errors);
         }

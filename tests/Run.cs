@@ -25,6 +25,15 @@ public sealed class Run : IDisposable
         DataManager.GetInstance().Reset();
         typeof(MediaManager).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         typeof(LanguageManager).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        // The GTFS tables, static lists that each start fills.
+        foreach (Type lTable in typeof(GTFSModule).GetNestedTypes())
+        {
+            foreach (FieldInfo lField in lTable.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+            {
+                (lField.GetValue(null) as System.Collections.IList)?.Clear();
+                (lField.GetValue(null) as System.Collections.IDictionary)?.Clear();
+            }
+        }
         Directory.CreateDirectory(WorkDir);
         Directory.SetCurrentDirectory(WorkDir);
         Application.SetDataPath(Path.Combine(Root, "Assets"));

@@ -29,7 +29,7 @@ public class ValvovoTests
             return new Dictionary<string, string>
             {
                 { "flux_fr.json", lFlux }, { "flux_en.json", lFlux }, { "styles.json", "[]" },
-                { "dispos.json", "{ \"data\": { \"createdAt\": \"2026-01-01T00:00:00\", \"dispos\": { \"/home/liste/f1\": { \""
+                { "dispos.json", "{ \"data\": { \"createdAt\": \"" + lToday + "T00:00:00\", \"dispos\": { \"/home/liste/f1\": { \""
                     + lToday + "\": \"Open\" }, \"/home/liste/f2\": { \"" + lToday + "\": \"Close\" }, \"/home/liste/f3\": { \"" + lTomorrow + "\": \"Open\" } } } }" }
             };
         }

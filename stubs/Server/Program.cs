@@ -41,6 +41,7 @@ app.MapMethods("/{**path}", new[] { "GET", "HEAD", "POST" }, context =>
 {
     string file = Path.GetFullPath(Path.Combine(root, context.Request.Path.Value.TrimStart('/')));
     IResult result = !file.StartsWith(root + Path.DirectorySeparatorChar) || !File.Exists(file) ? Results.NotFound()
+        : Path.GetFileName(file) == "dispos.json" ? Availability.Serve(file)
         : Results.File(file, types.TryGetContentType(file, out string type) ? type : "application/octet-stream", enableRangeProcessing: true);
     return result.ExecuteAsync(context);
 });
