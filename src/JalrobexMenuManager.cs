@@ -259,7 +259,7 @@ public class JalrobexMenuManager : MenuManager
 
     private void OnStartClick()
     {
-        TabControl tabControl = mTabs.First(tab => tab.AssociatedSeason == Season.selectedSeason && tab.Language == LanguageManager.CurrentLanguage);
+        TabControl tabControl = mTabs.First(tab => tab.AssociatedSeason == Season.selectedSeason && tab.Language == LanguageManager.CurrentLanguage && tab.RefData.Url.StartsWith(StartArbo));
         NavigateTo(tabControl.RefData.Url);
     }
 
