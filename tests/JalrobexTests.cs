@@ -7,9 +7,12 @@ using Xunit;
 // The Jalrobex menus, through JalrobexApp as the start example runs it, on a content the test serves.
 public class JalrobexTests
 {
+    const string cNetwork = "click JalrobexCanvas(Clone)/Jalrobex_Mobility(Clone)/Background/MenuZone/Jalrobex_NetworkMenu(Clone)/Scroll View/Viewport/";
+
     // Summer: a list of two popups (the lake open today, the waterfall closed today in the availability feed, the
     // lake's popup has a zone that opens the services) and a services list; winter: a ski list holding a ski-domain
-    // fiche with four slopes of four colours in two sectors.
+    // fiche with four slopes of four colours in two sectors; the network's line, as GTFSModule writes it, with its
+    // two stops and its return direction.
     sealed class JalrobexRun : Served
     {
         public JalrobexRun() : base(Content(), "JalrobexApp")
@@ -48,7 +51,11 @@ public class JalrobexTests
                 Placed(Node("lacs", "Secteur des Lacs", "StationPopup", "SimpleMenuItem", "\"city\": \"Valvovo\"", ""), "Point", "[926000, 6458500]"));
             string lDomain = Node("domaine", "Domaine des Aiguilles", "FicheDomaine", "SimpleMenuItem", "\"description\": \"Quatre pistes\", \"altMin\": \"1200\", \"altMax\": \"2400\", \"activities\": [\"Ski alpin\"]", lSlopes);
             string lWinter = Node("hiver", "Hiver", "", "", "", Node("ski", "Ski", "SimpleListMenu", "SimpleMenuItem", "", lDomain));
-            string lFlux = "{ \"menu\": [" + lSummer + "," + lWinter + "] }";
+            Func<string, string, string> lStops = (pFirst, pLast) => Node(pFirst, pFirst, "AlbStopPointPopup", "NoMenuItem", "", "") + "," + Node(pLast, pLast, "AlbStopPointPopup", "NoMenuItem", "", "");
+            string lLine = Node("J1", "Col - Lac", "FicheTransport_Mobility", "LineMenuItem", "\"sName\": \"J\", \"color\": \"005E8C\", \"textColor\": \"FFFFFF\"",
+                lStops("Col", "Le Lac") + "," + Node("J1_return", "Col - Lac", "FicheTransport_Mobility", "LineMenuItem", "", lStops("Le Lac", "Col").Replace("\"id\": \"", "\"id\": \"r")));
+            string lLines = "," + Node("mobility", "Mobilité", "", "", "", Node("mobility_lines", "Lignes", "SimpleListMenu", "", "", lLine));
+            string lFlux = "{ \"menu\": [" + lSummer + "," + lWinter + lLines + "] }";
             string lToday = DateTime.Now.ToString("yyyy-MM-dd");
             return new Dictionary<string, string>
             {
@@ -173,6 +180,52 @@ public class JalrobexTests
             EngineLoop.RunFrames(60);
             Assert.DoesNotContain("\"Une boucle facile\"", k.Show);
             Assert.Contains("\"Office de tourisme\"", k.Show);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheNetworkListsTheLinesAndALineShowsItsStopsInBothDirections()
+    {
+        using (JalrobexRun k = new JalrobexRun())
+        {
+            k.Click("Réseau");
+            Assert.Contains("ItemName \"Col - Lac\"", k.Show);
+            global::Kiosk.Execute(cNetwork + "SimpleListMenu(Clone)/LineMenuItem(Clone)/FakeButton");
+            string lShow = k.Show;
+            Assert.True(lShow.IndexOf("\"Col\"") > 0 && lShow.IndexOf("\"Col\"") < lShow.IndexOf("\"Le Lac\""));
+            global::Kiosk.Execute(cNetwork + "FicheTransport_Mobility(Clone)/Header/SwitchDirection");
+            lShow = k.Show;
+            Assert.True(lShow.IndexOf("\"Le Lac\"") > 0 && lShow.IndexOf("\"Le Lac\"") < lShow.IndexOf("\"Col\""));
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheDepartmentBranchComesFirstAndItsButtonSwitchesToTheOfficesWhereARedirectLeadsOn()
+    {
+        Func<string, string, string, string> lList = (pId, pName, pChildren) => Served.Node(pId, pName, "SimpleListMenu", "SimpleMenuItem", "", pChildren);
+        string lDepartment = Served.Node("office_dpt", "Département", "", "", "", Served.Node("ete_office", "Été", "", "", "",
+            lList("sites", "Sites", Served.Node("gorges", "Gorges", "ImageAndTextPopup", "SimpleMenuItem", "\"description\": \"Un canyon\"", ""))));
+        string lRedirect = "{ \"id\": \"vers\", \"name\": \"Vers les services\", \"redirect\": \"services\", \"behaviour\": { \"menu_item\": \"SimpleMenuItem\" }, \"menu\": [] }";
+        string lOffice = Served.Node("ete", "Été", "", "", "", lList("activites", "Activités", lRedirect) + "," + lList("services", "Services", lList("office", "Office", "")));
+        string lFlux = "{ \"menu\": [" + lDepartment + "," + lOffice + "] }";
+        using (Served k = new Served(new Dictionary<string, string> { { "jalrobex/flux_fr.json", lFlux }, { "jalrobex/flux_en.json", lFlux }, { "jalrobex/styles.json", "[]" } }, "JalrobexApp"))
+        {
+            Action<string> lAt = pUrl => { Assert.True(Served.Wait(() => k.Url == pUrl)); EngineLoop.RunFrames(180); };
+            lAt("/office_dpt/");
+            k.Click("Démarrer");
+            lAt("/office_dpt/ete_office/sites");
+            Assert.Contains("\"Gorges\"", k.Show);
+            k.Click("Accueil");
+            lAt("/office_dpt/");
+            global::Kiosk.Execute("click JalrobexCanvas(Clone)/MenuManager/Home/DptBouton");
+            lAt("/");
+            k.Click("Démarrer");
+            lAt("/ete/activites");
+            k.Click("Vers les services");
+            lAt("/ete/services");
+            Assert.Contains("\"Office\"", k.Show);
             Assert.Empty(k.Run.Errors);
         }
     }
