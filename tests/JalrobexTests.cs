@@ -60,7 +60,7 @@ public class JalrobexTests
             return new Dictionary<string, string>
             {
                 { "jalrobex/flux_fr.json", lFlux }, { "jalrobex/flux_en.json", lFlux }, { "jalrobex/styles.json", "[ { \"ref\": \"default\", \"Track_lineCount\": \"1\", \"ImageAndTextPopup_width\": \"900\", \"ImageAndTextPopup_height\": \"600\" } ]" },
-                { "jalrobex/dispos.json", "{ \"data\": { \"createdAt\": \"2026-01-01T00:00:00\", \"dispos\": { \"/ete/activites/lac\": { \"" + lToday + "\": \"Open\" }, \"/ete/activites/cascade\": { \"" + lToday + "\": \"Close\" } } } }" }
+                { "jalrobex/dispos.json", "{ \"data\": { \"createdAt\": \"" + lToday + "T00:00:00\", \"dispos\": { \"/ete/activites/lac\": { \"" + lToday + "\": \"Open\" }, \"/ete/activites/cascade\": { \"" + lToday + "\": \"Close\" } } } }" }
             };
         }
 
