@@ -19,8 +19,13 @@ public sealed class Run : IDisposable
     public Run(string appClass = "ValvovoApp")
     {
         EngineLoop.Reset();
-        // The program's own statics, as a fresh process has them.
-        Config.ChangeConfiguration(null);
+        // The program's own statics, as a fresh process has them, with the settings of config.json.
+        Directory.CreateDirectory(WorkDir);
+        // The tests' contents have no compass image: the rotator that the Valvovo settings turn on stays off.
+        JSONNode lSettings = JSON.Parse(File.ReadAllText(Path.Combine(Root, "Assets/StreamingAssets/config/config.json")));
+        lSettings["RotatorModule"] = false;
+        File.WriteAllText(Path.Combine(WorkDir, "config.json"), lSettings.ToString());
+        Config.ChangeConfiguration(Path.Combine(WorkDir, "config.json"));
         Style.Reset();
         DataManager.GetInstance().Reset();
         typeof(MediaManager).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
@@ -34,14 +39,8 @@ public sealed class Run : IDisposable
                 (lField.GetValue(null) as System.Collections.IDictionary)?.Clear();
             }
         }
-        Directory.CreateDirectory(WorkDir);
         Directory.SetCurrentDirectory(WorkDir);
         Application.SetDataPath(Path.Combine(Root, "Assets"));
-        // The tests' contents have no compass image: the rotator that the Valvovo settings turn on stays off.
-        JSONNode lSettings = JSON.Parse(File.ReadAllText(Path.Combine(Root, "Assets/StreamingAssets/config/config.json")));
-        lSettings["RotatorModule"] = false;
-        File.WriteAllText(Path.Combine(WorkDir, "config.json"), lSettings.ToString());
-        Config.ChangeConfiguration(Path.Combine(WorkDir, "config.json"));
         Application.logMessageReceived += OnLog;
         App = Kiosk.Launch(appClass);
     }
