@@ -88,6 +88,22 @@ public class MediaTests
         }
     }
 
+    // Their close buttons are the prefab's own (calls set in the inspector): the viewer's shows the catalogue again.
+    [Fact]
+    public void TheViewerThenTheCatalogueCloseByTheirButtons()
+    {
+        using (MediaRun k = new MediaRun())
+        {
+            Kiosk.Execute("click " + cViewer + "PdfButton");
+            k.Click("Tour du lac");
+            Kiosk.Execute("click " + cViewer + "PDFViewer/Close");
+            Assert.DoesNotContain("PDFViewer", k.Show);
+            Assert.Contains("PdfListing", k.Show);
+            Kiosk.Execute("click " + cViewer + "PdfListing/Close");
+            Assert.DoesNotContain("PdfListing", k.Show);
+        }
+    }
+
     [Fact]
     public void TheMediaFicheShowsItsPdf()
     {

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners.
+// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners, and the calls
+// that a prefab sets in the inspector.
 using System;
 using System.Collections.Generic;
 
@@ -30,13 +31,36 @@ namespace UnityEngine.Events
         protected TCall[] Calls => m_Calls.ToArray();
     }
 
+    // A call set in the inspector (a prefab's "persistentCalls"): a public method of an object, with one fixed argument
+    // or none.
+    [Serializable]
+    public class PersistentCall
+    {
+        public Object target;
+        public string method;
+        public object argument;
+
+        internal void Invoke()
+        {
+            object[] args = argument == null ? new object[0] : new[] { argument };
+            target.GetType().GetMethod(method, Array.ConvertAll(args, a => a.GetType())).Invoke(target, args);
+        }
+    }
+
     public class UnityEvent : UnityEventBase<UnityAction>
     {
+        // Invoked after the listeners that code adds, as Unity does.
+        List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
         public void Invoke()
         {
             foreach (UnityAction call in Calls)
             {
                 call();
+            }
+            foreach (PersistentCall call in persistentCalls)
+            {
+                call.Invoke();
             }
         }
     }
