@@ -166,9 +166,9 @@ public class ZoneModule : AMapModule, INodeUpdateListener
         if (IdByDataNode.ContainsKey(pNode))
         {
             SetZoneSelected(new ushort[] { IdByDataNode[pNode] }, true, false);
+            highlightedZoneIdent = IdByDataNode[pNode];
+            needBatching = true;
         }
-
-        highlightedZoneIdent = IdByDataNode[pNode];
     }
 
     public void RemoveZoneSelected(DataNode pNode)
@@ -179,6 +179,7 @@ public class ZoneModule : AMapModule, INodeUpdateListener
         }
 
         highlightedZoneIdent = -1;
+        needBatching = true;
     }
 
     EarcutDataFormat[] MultiPolygonToEarcutDataFormat(List<List<List<Vector3>>> zoneMultiPolygon)
@@ -489,7 +490,7 @@ public class ZoneModule : AMapModule, INodeUpdateListener
                 int key = baseZoneColorsIdxArray[i];
                 if (highlightedZoneIdent == i)
                 {
-                    key = -key;
+                    key = -key - 1;
                 }
 
                 if (colorToCombinedZone.ContainsKey(key) == false)
@@ -561,7 +562,7 @@ public class ZoneModule : AMapModule, INodeUpdateListener
                 int key = combinedZoneColorsIdxArray[i];
                 if (key < 0)
                 {
-                    stencilTesterMat.color = Color.Lerp(allColors[-key], Color.white, 0.5f + 0.5f*Mathf.Sin(Time.time*2));
+                    stencilTesterMat.color = Color.Lerp(allColors[-key - 1], Color.white, 0.5f + 0.5f*Mathf.Sin(Time.time*2));
                 }
                 else
                 {

@@ -84,6 +84,16 @@ public class WorldTests
 
             Zone lZone = Assert.IsType<Zone>(lNodes[2].MapObject);
             Assert.Equal(new Vector3(1000, 0, 1000), lZone.PointsList[0][0][2]);
+
+            // Shown and selected, the zone is drawn in its pulsing highlight; unselected, in its colour again.
+            run.App.Disp3D.ShowData(lNodes, null);
+            ZoneModule lZones = (ZoneModule)lZone.RefModule;
+            lZone.SetMode(MapObject.Mode.selected);
+            EngineLoop.RunFrame();
+            Assert.Contains(lZones.combinedZoneColorsIdxArray, k => k < 0);
+            lZone.SetMode(MapObject.Mode.normal);
+            EngineLoop.RunFrame();
+            Assert.DoesNotContain(lZones.combinedZoneColorsIdxArray, k => k < 0);
         }
     }
 
