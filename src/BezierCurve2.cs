@@ -3,7 +3,8 @@ using UnityEngine;
 
 public class BezierCurve2 : MonoBehaviour {
     public static List<Vector2> getCurvePoints(List<Vector2> controls, float detail) {
-        if (detail > 1 || detail < 0) { Debug.LogError("la valeur de «detail» doit être comprise entre [0, 1["); }
+        if (detail > 1 || detail <= 0) { Debug.LogError("la valeur de «detail» doit être comprise entre ]0, 1]"); }
+        if (detail <= 0) { return new List<Vector2>(); }
         List<Vector2> curvesP = new List<Vector2>(); List<Vector2> c = new List<Vector2>();
         for (int i = 1; i < (controls.Count - 1); i += 2) { //boucle qui crée les points a passer pour la courbe
             c.Add(center(controls[i - 1], controls[i]));
