@@ -224,7 +224,7 @@ public class SimulationModule : MonoBehaviour, IModule {
     {
         //Prepare Walker Object.
         string lPrefabName = "Arrow3D";
-        GameObject custom3DRep = mCurrentData.Behaviour.MainStyle.Get3DObject(TrackStyle.simulationObject);
+        GameObject custom3DRep = mCurrentData.Behaviour.MainStyle?.Get3DObject(TrackStyle.simulationObject);
         if (custom3DRep == null)
         {
             walker = Instantiate<GameObject>(Resources.Load<GameObject>(lPrefabName)).transform;

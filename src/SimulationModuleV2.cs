@@ -77,7 +77,7 @@ public class SimulationModuleV2 : MonoBehaviour, IModule {
     /// </summary>
     public void UnsetTrack(DataNode pNode)
     {
-        if(mCurrentData == pNode)
+        if(mCurrentData == pNode && mCurrentData != null)
         {
             Stop();
             mCurrentData.MapObject.SetMode(MapObject.Mode.Disabled);
@@ -248,7 +248,7 @@ public class SimulationModuleV2 : MonoBehaviour, IModule {
         }
 
 
-        GameObject lLoadedObject = mCurrentData.Behaviour.MainStyle.Get3DObject(TrackStyle.simulationObject);
+        GameObject lLoadedObject = mCurrentData.Behaviour.MainStyle?.Get3DObject(TrackStyle.simulationObject);
         if(lLoadedObject == null) {
             walker = Instantiate <GameObject>(Resources.Load <GameObject>(pObjectToInstanciate)).transform;
         } else {
