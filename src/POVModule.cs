@@ -94,7 +94,7 @@ public class POVModule : MonoBehaviour, IModule
     {
         if (mCamMng != null)
         {
-            return (int)mCamMng.transform.eulerAngles.y;
+            return Mathf.RoundToInt(mCamMng.transform.eulerAngles.y) % 360;
         }
         else return 0;
 
@@ -222,9 +222,12 @@ public class POVModule : MonoBehaviour, IModule
         {
             return;
         }
-        foreach (string url in camPositionsOverides[key].Keys)
+        foreach (int rotation in camPositionsOverides.Keys)
         {
-            datas.Add(url + " " + camPositionsOverides[key][url].x + " " + camPositionsOverides[key][url].y + " " + camPositionsOverides[key][url].z + " " + key);
+            foreach (string url in camPositionsOverides[rotation].Keys)
+            {
+                datas.Add(url + " " + camPositionsOverides[rotation][url].x + " " + camPositionsOverides[rotation][url].y + " " + camPositionsOverides[rotation][url].z + " " + rotation);
+            }
         }
 
         string result = string.Join("\n", datas.ToArray());
