@@ -105,7 +105,7 @@ public class ProfilElevationScript : ProfilElevationBase
         if (max - min <= 0)
         {
             min = Mathf.Max(0, lMin - margin);
-            max = lMax + margin;
+            max = Mathf.Max(lMax + margin, min + 50);
         }
         //I want divide altitude scale in 5 zones
         else if ((max - min) / 2 % 10 != 0)
