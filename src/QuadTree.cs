@@ -68,7 +68,7 @@ public class QuadTree
         for (int i = 1; i < ident.Length; ++i)
         {
             char c = ident[i];
-            offset = w * Mathf.Pow(0.5f, i);
+            offset = w * Mathf.Pow(0.5f, i + 1);
 
             if (c == '0')
             {
@@ -93,7 +93,7 @@ public class QuadTree
         }
 
         return new Bounds(
-                new Vector3(x * 0.5f, y * 0.5f, z * 0.5f),
+                new Vector3(x, y, z),
                 new Vector3(hW, rootAABB.size.y, hW)
                 );
     }
