@@ -20,10 +20,10 @@ public static class UtilsModule
         {
             for (int j = 0; j < bg.width; j++)
             {
-                Color pix = pin.GetPixel(i, j);
-                Color bkpix = bg.GetPixel(i, j);
+                Color pix = pin.GetPixel(j, i);
+                Color bkpix = bg.GetPixel(j, i);
                 bkpix = bkpix * (color * pix.a)  + bkpix * (1-pix.a);
-                newPic.SetPixel(i, j, bkpix);
+                newPic.SetPixel(j, i, bkpix);
             }
         }
 
