@@ -52,6 +52,18 @@ public class StartTests
             Assert.StartsWith("/ " + run.App.CameraMgr.GetPos().x + " ", File.ReadAllText(lFile));
             Kiosk.Execute("key Delete");
             Assert.Equal("", File.ReadAllText(lFile));
+
+            // A place saved for another rotation of the camera keeps the first one; Delete forgets the current one's.
+            Transform lCamera = run.App.CameraMgr.transform;
+            Kiosk.Execute("key Space");
+            lCamera.eulerAngles += new Vector3(0, 90, 0);
+            Kiosk.Execute("key Space");
+            Assert.Equal(2, File.ReadAllLines(lFile).Length);
+            Kiosk.Execute("key Delete");
+            lCamera.eulerAngles -= new Vector3(0, 90, 0);
+            Assert.Single(File.ReadAllLines(lFile));
+            Kiosk.Execute("key Delete");
+            Assert.Equal("", File.ReadAllText(lFile));
         }
     }
 }
