@@ -322,17 +322,20 @@ public static class TrackBuilder
 
     static void SetupNoLineTrackGeometry(GameObject trackGameObject, Vector3[] points, float deltaHeight, GameObject obj)
     {
-        //first create the line
-        Vector3 p1 = points[0];
-        Vector3 p2 = points[1];
+        //create each segment of the line
+        for (int i = 0; i < points.Length - 1; i++)
+        {
+            Vector3 p1 = points[i];
+            Vector3 p2 = points[i + 1];
 
-        float dist = (p2 - p1).magnitude;
-        float coordScale = BaseApplication.GetInstance().CoordSystem.Scale;
+            float dist = (p2 - p1).magnitude;
+            float coordScale = BaseApplication.GetInstance().CoordSystem.Scale;
 
-        GameObject newSegment = GameObject.Instantiate(obj, p1, Quaternion.LookRotation(p2 - p1));
-        newSegment.transform.SetParent(trackGameObject.transform);
-        newSegment.transform.localScale -= Vector3.forward * dist;
-        newSegment.transform.localScale = new Vector3(newSegment.transform.localScale.x * coordScale, newSegment.transform.localScale.y * coordScale, newSegment.transform.localScale.z);
+            GameObject newSegment = GameObject.Instantiate(obj, p1, Quaternion.LookRotation(p2 - p1));
+            newSegment.transform.SetParent(trackGameObject.transform);
+            newSegment.transform.localScale -= Vector3.forward * dist;
+            newSegment.transform.localScale = new Vector3(newSegment.transform.localScale.x * coordScale, newSegment.transform.localScale.y * coordScale, newSegment.transform.localScale.z);
+        }
     }
 
 
@@ -577,6 +580,10 @@ public static class TrackBuilder
             lineCount = pStyle.GetInteger(TrackStyle.lineCount);
             deltaHeight = pStyle.GetFloat(TrackStyle.deltaHeight);
             deltaWidth = pStyle.GetFloat(TrackStyle.deltaWidth);
+            if (lineCount == 0)
+            {
+                lPrefab = Style.Get3DObjectFromCompleteStyle(pStyle);
+            }
 
             if (pStyle.InfoExistAndNotNullOrEmpty(TrackStyle.startObj))
             {
@@ -642,6 +649,10 @@ public static class TrackBuilder
             if (MoveableObj != null)
             {
                 MoveableObj.Clean();
+            }
+            if (lPrefab != null)
+            {
+                UnityEngine.Object.Destroy(lPrefab);
             }
         }
     }

@@ -24,6 +24,8 @@ public class WorldTests
     // The kiosk is at the config's offset (925000, 6458000), the world origin: a zone around it, a point and a track in it.
     const string cPoint = "{\"type\":\"Point\",\"coordinates\":[925200,6458300]}";
     const string cTrack = "{\"type\":\"LineString\",\"coordinates\":[[924600,6457700],[924800,6457900]]}";
+    // A cable of object segments (style "Arrow3D", a prefab, zero lines) away from them.
+    const string cCable = "{\"type\":\"LineString\",\"coordinates\":[[925600,6457400],[925800,6457400],[925900,6457500]]}";
     const string cZone = "{\"type\":\"Polygon\",\"coordinates\":[[[924000,6457000],[926000,6457000],[926000,6459000],[924000,6459000],[924000,6457000]]]}";
 
     static JSONNode FileUrl(string pPath)
@@ -33,19 +35,20 @@ public class WorldTests
         return lUrls;
     }
 
-    // Starts the app on a flux of three nodes on the map: a point, a track and a zone.
+    // Starts the app on a flux of three nodes on the map: a point, a track and a zone (and the cable).
     static List<DataNode> StartWithNodes(Run pRun)
     {
         string lFlux = "{ \"menu\": [ { \"id\": \"poi\", \"name\": \"Belvédère\", \"behaviour\": { \"world\": { \"geometry\": " + cPoint + " } } },"
             + " { \"id\": \"trail\", \"name\": \"Sentier\", \"behaviour\": { \"world\": { \"geometry\": " + cTrack + " } } },"
-            + " { \"id\": \"zone\", \"name\": \"Domaine\", \"behaviour\": { \"world\": { \"geometry\": " + cZone + " } } } ] }";
+            + " { \"id\": \"zone\", \"name\": \"Domaine\", \"behaviour\": { \"world\": { \"geometry\": " + cZone + " } } },"
+            + " { \"id\": \"cable\", \"name\": \"Câble\", \"behaviour\": { \"style\": \"Arrow3D\", \"world\": { \"geometry\": " + cCable + " } } } ] }";
         string lFile = Path.Combine(pRun.WorkDir, "flux.json");
         File.WriteAllText(lFile, lFlux);
         JSONNode lConfig = JSON.Parse(File.ReadAllText(Path.Combine(pRun.WorkDir, "config.json")));
         lConfig["data_urls_fr"] = FileUrl(lFile);
         lConfig["data_urls_en"] = FileUrl(lFile);
         // Traces drawn as one line, as the content's default style has them.
-        File.WriteAllText(Path.Combine(pRun.WorkDir, "styles.json"), "[ { \"ref\": \"default\", \"Track_lineCount\": \"1\" } ]");
+        File.WriteAllText(Path.Combine(pRun.WorkDir, "styles.json"), "[ { \"ref\": \"default\", \"Track_lineCount\": \"1\" }, { \"ref\": \"Arrow3D\", \"Track_lineCount\": \"0\" } ]");
         lConfig["style_urls"] = FileUrl(Path.Combine(pRun.WorkDir, "styles.json"));
         File.WriteAllText(Path.Combine(pRun.WorkDir, "config.json"), lConfig.ToString());
         Config.ChangeConfiguration(Path.Combine(pRun.WorkDir, "config.json"));
@@ -81,6 +84,9 @@ public class WorldTests
             Assert.Equal(new[] { new Vector3(-400, 0, -300), new Vector3(-200, 0, -100) }, lTrack.Points);
             Assert.Equal(0.28284f, lTrack.Distance, 4);
             Assert.NotNull(lTrack.gameObject.GetComponent<BoxCollider>());
+            // The cable: one object for each of its two segments.
+            Track lCable = Assert.IsType<Track>(DataManager.GetInstance().GetNode("/cable").MapObject);
+            Assert.Equal(2, lCable.gameObject.transform.childCount);
 
             Zone lZone = Assert.IsType<Zone>(lNodes[2].MapObject);
             Assert.Equal(new Vector3(1000, 0, 1000), lZone.PointsList[0][0][2]);
