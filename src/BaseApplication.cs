@@ -102,7 +102,7 @@ public abstract class BaseApplication : MonoBehaviour
         LoadingManager.SetMainCompletion(0.25f, true);
         LoadingManager.SetSecondCompletion(0f, false);
 
-        lStopWatch.Start();
+        lStopWatch.Restart();
         //Create a new dataManager
         yield return StartCoroutine(DataManager.GetInstance().Setup());
         lStopWatch.Stop();
@@ -586,7 +586,7 @@ public abstract class BaseApplication : MonoBehaviour
         useTestTerrain = useTestTerrain || !System.IO.File.Exists(Config.Terrain.mntNodataFilePath);
         useTestTerrain = useTestTerrain || !System.IO.File.Exists(Config.Terrain.rgbNodataFilePath);
         //minmaxfilepath could be "" when using format WMTS and wmtsGenerateMinMaxJson == false
-        useTestTerrain = useTestTerrain || !System.IO.File.Exists(Config.Terrain.minmaxfilepath);
+        useTestTerrain = useTestTerrain || (Config.Terrain.minmaxfilepath != "" && !System.IO.File.Exists(Config.Terrain.minmaxfilepath));
 
         Terrain_AutoDDS.WorldModule worldModule = FindFirstObjectByType<Terrain_AutoDDS.WorldModule>();
         if (worldModule != null)

@@ -291,7 +291,7 @@ public static class Config
                                         rgbNodataFilePath = Path.GetFullPath(splittedLine[1].Trim());
                                         break;
                                     case "minmax_file_path":
-                                        minmaxfilepath = Path.GetFullPath(splittedLine[1].Trim());
+                                        minmaxfilepath = string.IsNullOrEmpty(splittedLine[1].Trim()) ? "" : Path.GetFullPath(splittedLine[1].Trim());
                                         break;
                                     case "boundaries_file_path":
                                         if (string.IsNullOrEmpty(splittedLine[1].Trim()))
