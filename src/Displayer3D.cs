@@ -96,6 +96,7 @@ public class Displayer3D
     public void AddGroup(string pGroup, List<DataNode> pNodes)
     {
         Group(pGroup);
+        ShowData(pNodes, pGroup);
     }
 
     public void RemoveGroup(string pGroup, List<DataNode> pNodes)
