@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 // Terrain posé à la main dans la scène (un modèle 3D) : ses colliders donnent le sol
@@ -10,10 +11,10 @@ public class ManualWorld : WorldManager_Test
         return RaycastOnTerrain(new Ray(new Vector3(pPosition.x, cSky, pPosition.z), Vector3.down), out Vector3 lPoint, out GameObject _) ? lPoint.y : 0;
     }
 
-    // Le premier collider touché qui n'est pas un objet de la carte
+    // Le plus proche des colliders touchés qui ne sont pas un objet de la carte
     public override bool RaycastOnTerrain(Ray pRay, out Vector3 pPoint, out GameObject pHit)
     {
-        foreach (RaycastHit lHit in Physics.RaycastAll(pRay))
+        foreach (RaycastHit lHit in Physics.RaycastAll(pRay).OrderBy(h => h.distance))
         {
             if (lHit.collider.GetComponentInParent<PritetroSelectable>() == null)
             {
