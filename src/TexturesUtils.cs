@@ -42,9 +42,12 @@ public static class TexturesUtils
         float lScale = Mathf.Min(1f, Mathf.Min(pMaxWidth / (float)lTexture.width, pMaxHeight / (float)lTexture.height));
         if (pResize && lScale < 1f)
         {
+            Texture2D lSource = lTexture;
             lTexture = Scale(lTexture, Mathf.RoundToInt(lTexture.width * lScale), Mathf.RoundToInt(lTexture.height * lScale));
+            UnityEngine.Object.Destroy(lSource);
         }
         Write(lTexture, pPath, pQuality);
+        UnityEngine.Object.Destroy(lTexture);
     }
 
     // Miniature qui couvre pWidth x pHeight en gardant les proportions de l'image.
@@ -52,7 +55,10 @@ public static class TexturesUtils
     {
         Texture2D lTexture = Read(pPath);
         float lScale = Mathf.Max(pWidth / (float)lTexture.width, pHeight / (float)lTexture.height);
-        Write(Scale(lTexture, Mathf.Max(1, Mathf.RoundToInt(lTexture.width * lScale)), Mathf.Max(1, Mathf.RoundToInt(lTexture.height * lScale))), pThumbnailPath, pQuality);
+        Texture2D lThumbnail = Scale(lTexture, Mathf.Max(1, Mathf.RoundToInt(lTexture.width * lScale)), Mathf.Max(1, Mathf.RoundToInt(lTexture.height * lScale)));
+        Write(lThumbnail, pThumbnailPath, pQuality);
+        UnityEngine.Object.Destroy(lTexture);
+        UnityEngine.Object.Destroy(lThumbnail);
     }
 
     static Texture2D Read(string pPath)
