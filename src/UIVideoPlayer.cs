@@ -8,6 +8,7 @@ public class UIVideoPlayer : MonoBehaviour
     #region Attributs
     private VideoPlayer mPlayer;
     private bool mAutoPlay;
+    private RenderTexture mTexture;
     #endregion
 
     #region Setup
@@ -20,7 +21,12 @@ public class UIVideoPlayer : MonoBehaviour
         }
         mPlayer.playOnAwake = false;
         mPlayer.renderMode = VideoRenderMode.RenderTexture;
-        mPlayer.targetTexture = new RenderTexture(1920, 1080, 0);
+        if (mTexture != null)
+        {
+            Destroy(mTexture);
+        }
+        mTexture = new RenderTexture(1920, 1080, 0);
+        mPlayer.targetTexture = mTexture;
         mPlayer.errorReceived += (pSource, pMessage) => { Debug.LogWarning("Lecture impossible de la vidéo " + pSource.url + " : " + pMessage); };
 
         if (!TryGetComponent(out RawImage lImage))
@@ -41,6 +47,15 @@ public class UIVideoPlayer : MonoBehaviour
         else
         {
             mPlayer.Prepare();
+        }
+    }
+
+    // La texture de rendu part avec le lecteur
+    void OnDestroy()
+    {
+        if (mTexture != null)
+        {
+            Destroy(mTexture);
         }
     }
     #endregion

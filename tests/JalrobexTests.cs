@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The Jalrobex menus, through JalrobexApp as the start example runs it, on a content the test serves.
@@ -10,9 +11,9 @@ public class JalrobexTests
     const string cNetwork = "click JalrobexCanvas(Clone)/Jalrobex_Mobility(Clone)/Background/MenuZone/Jalrobex_NetworkMenu(Clone)/Scroll View/Viewport/";
 
     // Summer: a list of two popups (the lake open today, the waterfall closed today in the availability feed, the
-    // lake's popup has a zone that opens the services) and a services list; winter: a ski list holding a ski-domain
-    // fiche with four slopes of four colours in two sectors; the network's line, as GTFSModule writes it, with its
-    // two stops and its return direction.
+    // lake's popup has a zone that opens the services, the waterfall's shows a video) and a services list; winter: a
+    // ski list holding a ski-domain fiche with four slopes of four colours in two sectors; the network's line, as
+    // GTFSModule writes it, with its two stops and its return direction.
     sealed class JalrobexRun : Served
     {
         public JalrobexRun() : base(Content(), "JalrobexApp")
@@ -42,7 +43,7 @@ public class JalrobexTests
         {
             Season.selectedSeason = SeasonEnum.SUMMER;
             string lActivities = Node("activites", "Activités", "SimpleListMenu", "SimpleMenuItem", "",
-                Popup("lac", "Tour du lac", "Une boucle facile", "{ \"offset\": \"(0,0,0,0)\", \"targetId\": \"services\", \"closePopup\": \"true\" }") + "," + Popup("cascade", "La cascade", "Trente mètres de chute"),
+                Popup("lac", "Tour du lac", "Une boucle facile", "{ \"offset\": \"(0,0,0,0)\", \"targetId\": \"services\", \"closePopup\": \"true\" }") + "," + Popup("cascade", "La cascade", "Trente mètres de chute").Replace("\"clickableZones\"", "\"medias\": [ { \"url\": \"https://127.0.0.1:5443/jalrobex/cascade.mp4\" } ], \"clickableZones\""),
                 "\"dispos\": [\"https://127.0.0.1:5443/jalrobex/dispos.json\"]");
             string lSummer = Node("ete", "Été", "", "", "", lActivities + "," + Node("services", "Services", "SimpleListMenu", "SimpleMenuItem", "", Popup("office", "Office de tourisme", "Place de la mairie")));
             string lSlopes = string.Join(",", Slope("marmottes", "Les Marmottes", "verte", "col", 925000), Slope("chamois", "Le Chamois", "bleue", "col", 925200),
@@ -60,6 +61,7 @@ public class JalrobexTests
             return new Dictionary<string, string>
             {
                 { "jalrobex/flux_fr.json", lFlux }, { "jalrobex/flux_en.json", lFlux }, { "jalrobex/styles.json", "[ { \"ref\": \"default\", \"Track_lineCount\": \"1\", \"ImageAndTextPopup_width\": \"900\", \"ImageAndTextPopup_height\": \"600\" } ]" },
+                { "jalrobex/cascade.mp4", "vidéo" },
                 { "jalrobex/dispos.json", "{ \"data\": { \"createdAt\": \"" + lToday + "T00:00:00\", \"dispos\": { \"/ete/activites/lac\": { \"" + lToday + "\": \"Open\" }, \"/ete/activites/cascade\": { \"" + lToday + "\": \"Close\" } } } }" }
             };
         }
@@ -181,6 +183,22 @@ public class JalrobexTests
             Assert.DoesNotContain("\"Une boucle facile\"", k.Show);
             Assert.Contains("\"Office de tourisme\"", k.Show);
             Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    // The video's render texture goes with the popup that shows it.
+    [Fact]
+    public void AVideoPopupReleasesItsRenderTextureWhenItCloses()
+    {
+        using (JalrobexRun k = new JalrobexRun())
+        {
+            k.ClickTo("Démarrer", "/ete/activites");
+            k.Click("La cascade");
+            Texture lTexture = GameObject.Find("JalrobexCanvas(Clone)/ImageAndTextPopup(Clone)/Background/VideoPlayer").GetComponent<RawImage>().texture;
+            Assert.IsType<RenderTexture>(lTexture);
+            global::Kiosk.Execute("click JalrobexCanvas(Clone)/ImageAndTextPopup(Clone)/Background/TitleImage/CrossButton");
+            Assert.Null(UnityEngine.Object.FindObjectOfType<ImageAndTextPopup>());
+            Assert.True(lTexture == null);
         }
     }
 
