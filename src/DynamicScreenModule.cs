@@ -30,6 +30,7 @@ public class DynamicScreenModule : MonoBehaviour, IModule
     private RawImage displayVideo;
 
     private VideoPlayer player;
+    private RenderTexture videoTexture;
 
     private Sprite[] mIconSprites;
     private int currentIcon;
@@ -112,7 +113,13 @@ public class DynamicScreenModule : MonoBehaviour, IModule
     {
         displayVideo.gameObject.SetActive(true);
 
+        // La texture de la vidéo précédente est libérée
+        if (videoTexture != null)
+        {
+            Destroy(videoTexture);
+        }
         RenderTexture texture = new RenderTexture((int)displayVideo.rectTransform.rect.width  , (int )displayVideo.rectTransform.rect.height , 24);
+        videoTexture = texture;
         player.targetTexture = texture;
 
         player.renderMode = VideoRenderMode.RenderTexture;
