@@ -284,7 +284,7 @@ public class Carto2DModule : MonoBehaviour, IModule
         yield return new WaitForSecondsRealtime(1.0f);
         if (Physics.Raycast(PerspCamera.gameObject.transform.Find("ZoneModule").GetComponent<Camera>().ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2, Mathf.Infinity)), out RaycastHit lHit, Mathf.Infinity))
         {
-            GPSCoords lgps = lManualWorld.WorldToGPS(lHit.transform.position);
+            GPSCoords lgps = lManualWorld.WorldToGPS(lHit.point);
             SetZoomAfterDisplay2D(lgps, -1);
         }
     }
