@@ -213,7 +213,7 @@ public class DynamicCompassModule : MonoBehaviour , IModule, IBeginDragHandler, 
         labels[11] = AddLabel(GetSouthWest() + GetWest(), "", 100);
         labels[12] = AddLabel(GetWest(), "O", 50, true);
         labels[13] = AddLabel(GetWest() + GetNorthWest(), "", 100);
-        labels[14] = AddLabel(GetNorthWest(), "NO", 100);
+        labels[14] = AddLabel(GetNorthWest(), "NO", 50);
         labels[15] = AddLabel(GetNorthWest() + GetNorth(), "", 100);
 
         

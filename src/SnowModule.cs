@@ -100,14 +100,14 @@ public class SnowModule : MonoBehaviour, IModule {
         if(snowOn){
             worldModule.SetMode(2);
             snowOn = false;
-            buttonTxt.text = "Neige";
+            buttonTxt.text = LanguageManager.GetValue("SnowModule");
             SliderPart.SetActive(false);
             iconColor.color = Color.white;
         }
         else{
             snowOn = true;
             worldModule.SetMode(3);
-            buttonTxt.text = "Neige";
+            buttonTxt.text = LanguageManager.GetValue("SnowModule");
             SliderPart.SetActive(true);
 
             iconColor.color = new Color(140/255f, 248/255f, 1f);
