@@ -226,7 +226,7 @@ public class Carto2DModule : MonoBehaviour, IModule
             ym.cam = PerspCamera.GetCamera();
 
 
-            if (simMdl.isPlaying == false)
+            if (simMdl == null || simMdl.isPlaying == false)
             {
                 if (Physics.Raycast(OrthoCamera.ScreenPointToRay(new Vector3(Screen.width/4*3, Screen.height, Mathf.Infinity)), out RaycastHit lHit, Mathf.Infinity))
                 {

@@ -156,6 +156,23 @@ public class ModulesTests
     }
 
     [Fact]
+    public void The2DMapReturnsTo3DWithoutTheWalkSimulation()
+    {
+        using (Run run = new Run())
+        using (new TerrainFiles())
+        {
+            Start(run, "{ \"menu\": [] }", c => { c["SimulationModuleV2"] = false; });
+            Assert.True(BaseApplication.GetModule(out Carto2DModule lCarto));
+            Click("Carto2DInterface(Clone)/Background/Toggle");
+            Kiosk.Execute("wait 2");
+            Click("Carto2DInterface(Clone)/Background/Toggle");
+            EngineLoop.RunFrames(120);
+            Assert.False(lCarto.IsDisplaying2D || lCarto.Viewer.gameObject.activeSelf);
+            Assert.Empty(run.Errors);
+        }
+    }
+
+    [Fact]
     public void TheUsefulInformationButtonShowsAndHidesItsPoints()
     {
         using (Run run = new Run())
