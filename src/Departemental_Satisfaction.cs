@@ -229,6 +229,13 @@ public class Departemental_Satisfaction : MonoBehaviour, IStatisfactionMenu
             }
             else if (!canHighlight)
             {
+                if (highlighting)
+                {
+                    StopAllCoroutines();
+                    Color f = main;
+                    f.a = 0;
+                    Highlight.color = f;
+                }
                 continueHighlight = true;
                 highlighting = false;
                 lastOpenTime = float.MaxValue;

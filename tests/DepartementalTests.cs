@@ -107,6 +107,31 @@ public class DepartementalTests
     }
 
     [Fact]
+    public void TheSurveyButtonsHighlightStopsAtHome()
+    {
+        string lFlux = "{ \"menu\": [" + Served.Node("home", "Accueil", "DptFicheList", "", "", Served.Node("liste", "Randonnées", "DptFicheList", "VtkPromoteMenuItem", "", ""))
+            + ", { \"id\": \"satisfaction\", \"name\": \"Satisfaction\", \"questions\": [ { \"id\": \"accueil\", \"question\": \"Satisfait ?\" } ] } ] }";
+        using (Served k = new Served(new Dictionary<string, string> { { "departemental/flux_fr.json", lFlux }, { "departemental/styles.json", "[]" } }, "DepartementalApp", "{ \"Satisfaction_timeBeforeHighlight\": 1 }"))
+        {
+            EngineLoop.RunFrames(60);
+            k.Click("Randonnées");
+            Image lHighlight = Object.FindObjectOfType<Departemental_Satisfaction>().Highlight;
+            // The highlight blinks on a page, then stays off at home.
+            Assert.True(Served.Wait(() => lHighlight.color.a < 0.5f));
+            global::Kiosk.Execute("click " + cCanvas + "Header/Home");
+            Assert.True(Served.Wait(() => k.Url == "/"));
+            float lMax = 0;
+            for (int i = 0; i < 600; i++)
+            {
+                EngineLoop.RunFrame();
+                lMax = Mathf.Max(lMax, lHighlight.color.a);
+            }
+            Assert.Equal(0f, lMax);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
     public void TheCityNamesOfTheSettingsStandOnTheMap()
     {
         string lFlux = "{ \"menu\": [" + Served.Node("home", "Accueil", "DptFicheList", "", "", "") + "] }";
