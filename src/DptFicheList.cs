@@ -70,6 +70,7 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
     private bool isFiltering = false;
 
     protected List<IMenu<InfosEnum, InfosEnum>> mCurrentItems = new List<IMenu<InfosEnum, InfosEnum>>();
+    Dictionary<IMenu<InfosEnum, InfosEnum>, Coroutine> mItemOpenings = new Dictionary<IMenu<InfosEnum, InfosEnum>, Coroutine>();
 
     List<DataNode> nodeFiltered = new List<DataNode>();
 
@@ -147,7 +148,7 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
 
     private List<DataNode> FilterAvailableNode(List<DataNode> children)
     {
-        nodeFiltered = (children);
+        nodeFiltered = new List<DataNode>(children);
 
         var test = !(CurrentData.Behaviour.ModulesNode["dispos"] == null);
         dispo.gameObject.SetActive(test);
@@ -189,15 +190,15 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
                 {
                     nodeFiltered.Clear();
 
-                    for (int i = 0; i < CurrentData.Children.Count; i++)
+                    for (int i = 0; i < children.Count; i++)
                     {
-                        var date = availabilityModule.GetAvailablity(CurrentData.Children[i]);
+                        var date = availabilityModule.GetAvailablity(children[i]);
 
                         if (date != null)
                         {
                             if (date.statusByDate.GetValueOrDefault(DateTime.Now.ToString("yyyy-MM-dd"), AvailabilityModule.Status.Unknown) == AvailabilityModule.Status.Open)
                             {
-                                nodeFiltered.Add(CurrentData.Children[i]);
+                                nodeFiltered.Add(children[i]);
                             }
                         }
                     }
@@ -227,7 +228,8 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
 
         for (int i = 0; i < mCurrentItems.Count; i++)
         {
-            StopCoroutine(mCurrentItems[i].OnOpen());
+            if (mItemOpenings.TryGetValue(mCurrentItems[i], out Coroutine opening) && opening != null)
+                StopCoroutine(opening);
             mCurrentItems[i].CurrentData = null;
             mCurrentItems[i].RectTr.SetParent(BaseApplication.GetInstance().MenuMgr.Trash);
         }
@@ -266,7 +268,7 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
 
         for (int i = 0; i < mCurrentItems.Count; i++)
         {
-            StartCoroutine(mCurrentItems[i].OnOpen());
+            mItemOpenings[mCurrentItems[i]] = StartCoroutine(mCurrentItems[i].OnOpen());
         }
 
         UIAnim_Sequence seq = new UIAnim_Sequence(false, 0f);
@@ -304,7 +306,8 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
 
         for (int i = 0; i < mCurrentItems.Count; i++)
         {
-            StopCoroutine(mCurrentItems[i].OnOpen());
+            if (mItemOpenings.TryGetValue(mCurrentItems[i], out Coroutine opening) && opening != null)
+                StopCoroutine(opening);
             yield return mCurrentItems[i].OnClose();
             RemoveItem(mCurrentItems[i]);
         }
@@ -393,7 +396,7 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
 
         if (mPaging != null)
         {
-            mPaging.SetPages(RectTr.parent as RectTransform, scroll, Mathf.CeilToInt(CurrentData.Children.Count/(float)maxItemByPage), currentStyle.GetSprite(PagedListMenuStyle.PageChip), currentStyle.GetColor(DptFicheListStyle.Color));
+            mPaging.SetPages(RectTr.parent as RectTransform, scroll, Mathf.CeilToInt(nodeFiltered.Count/(float)maxItemByPage), currentStyle.GetSprite(PagedListMenuStyle.PageChip), currentStyle.GetColor(DptFicheListStyle.Color));
         }
     }
 
@@ -401,7 +404,7 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
     {
         return new Vector2(targetSize.x, 0)
         {
-            y = Mathf.Max(menuHeight, menuHeight * Mathf.CeilToInt((float)CurrentData.Children.Count / (float)maxItemByPage))
+            y = Mathf.Max(menuHeight, menuHeight * Mathf.CeilToInt((float)nodeFiltered.Count / (float)maxItemByPage))
         };
     }
 

@@ -107,6 +107,28 @@ public class DepartementalTests
     }
 
     [Fact]
+    public void TheAvailabilityFilterKeepsTheListsOrderOnOnePage()
+    {
+        // 13 hikes sorted by name; "Chemin 9" and "Chemin 12" open today.
+        string lHikes = string.Join(",", Enumerable.Range(1, 13).Select(i => Served.Node("r" + i, "Chemin " + i, "VtkFicheRando", "VtkPromoteMenuItem", "", "")));
+        string lFlux = "{ \"menu\": [" + Served.Node("home", "Accueil", "DptFicheList", "", "", Served.Node("liste", "Randonnées", "DptFicheList", "VtkPromoteMenuItem", "", lHikes,
+            "\"sort\": \"name\", \"dispos\": [\"https://127.0.0.1:5443/departemental/dispos.json\"]")) + "] }";
+        string lToday = System.DateTime.Now.ToString("yyyy-MM-dd");
+        string lDispos = "{ \"data\": { \"createdAt\": \"" + lToday + "T00:00:00\", \"dispos\": { \"/home/liste/r9\": { \"" + lToday + "\": \"Open\" }, \"/home/liste/r12\": { \"" + lToday + "\": \"Open\" } } } }";
+        using (Served k = new Served(new Dictionary<string, string> { { "departemental/flux_fr.json", lFlux }, { "departemental/styles.json", "[]" }, { "departemental/dispos.json", lDispos } }, "DepartementalApp"))
+        {
+            EngineLoop.RunFrames(60);
+            k.Click("Randonnées");
+            Assert.NotNull(Object.FindObjectOfType<DptPaging>());
+            k.Click("Disponibles aujourd'hui");
+            Assert.Equal(new[] { "Chemin 12", "Chemin 9" }, Object.FindObjectOfType<DptFicheList>().GetComponentsInChildren<VtkPromoteMenuItem>()
+                .OrderBy(i => ((RectTransform)i.transform).anchoredPosition.x).Select(i => i.GetComponentInChildren<Text>().text));
+            Assert.Null(Object.FindObjectOfType<DptPaging>());
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
     public void TheSurveyButtonsHighlightStopsAtHome()
     {
         string lFlux = "{ \"menu\": [" + Served.Node("home", "Accueil", "DptFicheList", "", "", Served.Node("liste", "Randonnées", "DptFicheList", "VtkPromoteMenuItem", "", ""))
