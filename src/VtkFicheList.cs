@@ -170,14 +170,15 @@ public class VtkFicheList : BaseListBehavior, IMenu<VtkFicheListStyle, VtkFicheL
             if (!availableFiltersOn.ContainsKey(CurrentData)) availableFiltersOn.Add(CurrentData, false);
             if (availableFiltersOn[CurrentData])
             {
+                List<DataNode> children = new List<DataNode>(nodeFiltered);
                 nodeFiltered.Clear();
-                for (int i = 0; i < CurrentData.Children.Count; i++)
+                for (int i = 0; i < children.Count; i++)
                 {
-                    AvailabilityModule.AvailableInfos infos = availableModule.GetAvailablity(CurrentData.Children[i]);
+                    AvailabilityModule.AvailableInfos infos = availableModule.GetAvailablity(children[i]);
                     if (infos != null)
                     {
                         if (infos.statusByDate.GetValueOrDefault(DateTime.Now.ToString("yyyy-MM-dd"), AvailabilityModule.Status.Unknown) == AvailabilityModule.Status.Open)
-                            nodeFiltered.Add(CurrentData.Children[i]);
+                            nodeFiltered.Add(children[i]);
                     }
                 }
             }
@@ -329,10 +330,9 @@ public class VtkFicheList : BaseListBehavior, IMenu<VtkFicheListStyle, VtkFicheL
                     menu.RectTr.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, gridParams.cellSize.x);
                     menu.RectTr.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, gridParams.cellSize.y);
                     menu.RectTr.anchoredPosition = positions[i % itemByPage];
+                    itemsByPages[mPages[currentPage]].Add(menu);
+                    mCurrentItems.Add(menu);
                 }
-
-                itemsByPages[mPages[currentPage]].Add(menu);
-                mCurrentItems.Add(menu);
             }
             if (!newPages.Contains(currentPage))
             {
@@ -458,7 +458,7 @@ public class VtkFicheList : BaseListBehavior, IMenu<VtkFicheListStyle, VtkFicheL
                 Debug.LogWarning("Animation VtkFicheList annulée : item null");
                 continue;
             }
-            group.AddAnimation(new UIAnim_GoToPosition(animDuration, mCurrentItems[i].RectTr, positions[i % itemByPage]));
+            group.AddAnimation(new UIAnim_GoToPosition(animDuration, mCurrentItems[i].RectTr, positions[nodeFiltered.IndexOf(mCurrentItems[i].CurrentData) % itemByPage]));
             group.AddAnimation(new UIAnim_ChangeSize(animDuration, mCurrentItems[i].RectTr, gridParams.cellSize, ignoreWhenStop: true));
             if (mCurrentItems[i] is IResizable)
                 group.AddAnimation(new UIAnim_CallCoroutine((mCurrentItems[i] as IResizable).Resize(targetSize, animDuration)));

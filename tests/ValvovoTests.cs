@@ -117,6 +117,28 @@ public class ValvovoTests
     }
 
     [Fact]
+    public void TheAvailabilityFilterKeepsTheListsOrderBesideANodeWithoutItem()
+    {
+        // Sorted by name: "Col" (open today), "Lac" (open today), and a node without list item.
+        string lFiches = Served.Node("lac", "Lac", "VtkFicheService", "VtkFicheItem", "", "") + "," + Served.Node("col", "Col", "VtkFicheService", "VtkFicheItem", "", "")
+            + "," + Served.Node("parking", "Parking", "VtkFicheService", "", "", "");
+        string lFlux = "{ \"menu\": [" + Served.Node("home", "Accueil", "", "", "", Served.Node("liste", "Sorties", "VtkFicheList", "VtkPromoteMenuItem", "", lFiches,
+            "\"sort\": \"name\", \"dispos\": [\"https://127.0.0.1:5443/dispos.json\"]")) + "] }";
+        string lToday = DateTime.Now.ToString("yyyy-MM-dd");
+        string lDispos = "{ \"data\": { \"createdAt\": \"" + lToday + "T00:00:00\", \"dispos\": { \"/home/liste/lac\": { \"" + lToday + "\": \"Open\" }, \"/home/liste/col\": { \"" + lToday + "\": \"Open\" } } } }";
+        using (Served k = new Served(new Dictionary<string, string> { { "flux_fr.json", lFlux }, { "flux_en.json", lFlux }, { "styles.json", "[]" }, { "dispos.json", lDispos } }))
+        {
+            k.Go("/home/liste");
+            k.Click("Disponible");
+            Assert.Contains("\"2 résultats\"", k.Show);
+            Assert.Equal(new[] { "Col", "Lac" }, UnityEngine.Object.FindObjectOfType<VtkFicheList>().GetComponentsInChildren<VtkFicheItem>().OrderBy(i => ((RectTransform)i.transform).anchoredPosition.x)
+                .Select(i => i.CurrentData.Name));
+            k.Go("/");
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
     public void BackAndHomeReturn()
     {
         using (ValvovoRun k = new ValvovoRun())
