@@ -192,7 +192,7 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
     private void AvailableClicked()
     {
 
-        availableFiltersOn[CurrentData] = !availableFiltersOn[CurrentData];
+        availableFiltersOn[CurrentData] = !availableFiltersOn.GetValueOrDefault(CurrentData);
         dispo.transform.Find("Block/dispoButtonON").gameObject.SetActive(availableFiltersOn[CurrentData]);
         dispo.transform.Find("Block/dispoButtonOff").gameObject.SetActive(!availableFiltersOn[CurrentData]);
 

@@ -168,6 +168,27 @@ public class MenuTests
     }
 
     [Fact]
+    public void AListsAvailabilityFilterWorksWithNoItemClosedToday()
+    {
+        Season.selectedSeason = SeasonEnum.SUMMER;
+        string lList = Served.Node("activites", "Activités", "SimpleListMenu", "SimpleMenuItem", "", Served.Node("lac", "Tour du lac", "ImageAndTextPopup", "SimpleMenuItem", "\"clickableZones\": []", ""),
+            "\"dispos\": [\"https://127.0.0.1:5443/jalrobex/dispos.json\"]");
+        string lFlux = "{ \"menu\": [" + Served.Node("ete", "Été", "", "", "", lList) + "," + Served.Node("hiver", "Hiver", "", "", "", "") + "] }";
+        string lToday = System.DateTime.Now.ToString("yyyy-MM-dd");
+        using (Served k = new Served(new Dictionary<string, string> { { "jalrobex/flux_fr.json", lFlux }, { "jalrobex/flux_en.json", lFlux }, { "jalrobex/styles.json", "[]" },
+            { "jalrobex/dispos.json", "{ \"data\": { \"createdAt\": \"" + lToday + "T00:00:00\", \"dispos\": { \"/ete/activites/lac\": { \"" + lToday + "\": \"Open\" } } } }" } }, "JalrobexApp"))
+        {
+            EngineLoop.RunFrames(180);
+            k.Click("Démarrer");
+            Assert.True(Served.Wait(() => k.Url == "/ete/activites"));
+            EngineLoop.RunFrames(180);
+            k.Click("Disponible aujourd'hui");
+            Assert.Contains("\"Tour du lac\"", k.Show);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
     public void VectorsAreReadFromTheirTextWhateverTheCulture()
     {
         CultureInfo culture = CultureInfo.CurrentCulture;
