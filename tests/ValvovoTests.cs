@@ -48,6 +48,11 @@ public class ValvovoTests
             Assert.Contains("\"Tour du lac\"", lShow);
             Assert.Contains("\"Service 13\"", lShow);
             Assert.Equal(2, k.Run.App.MenuMgr.GetComponentsInChildren<Button>().Count(b => b.name.StartsWith("VtkPage")));
+
+            // A list of one page: its chip has a size.
+            k.Go("/home/infos");
+            RectTransform lChip = (RectTransform)k.Run.App.MenuMgr.GetComponentsInChildren<Button>().Single(b => b.name.StartsWith("VtkPage")).transform;
+            Assert.False(float.IsNaN(lChip.rect.width));
         }
     }
 
