@@ -496,6 +496,10 @@ public class VtkFicheService : MonoBehaviour, IMenu<VtkFicheServiceStyle, VtkFic
             mediaView.transform.SetParent(RectTr);
             mediaView.anchoredPosition3D = new Vector3(0, -220);
             TabsButton[2].gameObject.SetActive(false);
+            if (TabsContent[2].activeSelf)
+            {
+                OnTabsButtonClick(0);
+            }
         }));
         seq.AddAnimation(new UIAnim_ChangeAlphaGroup(animTime / 2, mediaView, 1f, false));
         group.AddAnimation(seq);

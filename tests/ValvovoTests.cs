@@ -18,11 +18,14 @@ public class ValvovoTests
         {
         }
 
+        // Service 4 has a photo.
+        static readonly string Photo = ", \"medias\": [ { \"url\": \"file://" + System.IO.Path.Combine(Run.Root, "content/media/compass.png") + "\" } ]";
+
         static Dictionary<string, string> Content()
         {
             string lFiches = string.Join(",", Enumerable.Range(1, 13).Select(i => i == 1
                 ? Node("f1", "Tour du lac", "VtkFicheRando", "VtkFicheItem", "\"description\": \"Une boucle au bord de l'eau\", \"distance\": \"7.5\", \"durationStr\": \"2h30\", \"pdf\": \"https://127.0.0.1:5443/lac.pdf\"", "")
-                : Node("f" + i, "Service " + i, "VtkFicheService", "VtkFicheItem", "\"phone\": \"04 00 00 00 0" + (i % 10) + "\"", "")));
+                : Node("f" + i, "Service " + i, "VtkFicheService", "VtkFicheItem", "\"phone\": \"04 00 00 00 0" + (i % 10) + "\"" + (i == 4 ? Photo : ""), "")));
             string lList = Node("liste", "Randonnées", "VtkFicheList", "VtkPromoteMenuItem", "", lFiches, "\"dispos\": [\"https://127.0.0.1:5443/dispos.json\"]");
             string lFlux = "{ \"menu\": [" + Node("home", "Accueil", "", "", "", lList + "," + Node("infos", "Infos", "VtkFicheList", "VtkImageMenuItem", "", Node("plan", "Plan des pistes", "VtkFicheList", "VtkImageMenuItem", "", ""))) + "] }";
             string lToday = DateTime.Now.ToString("yyyy-MM-dd"), lTomorrow = DateTime.Now.AddDays(1).ToString("yyyy-MM-dd");
@@ -101,6 +104,24 @@ public class ValvovoTests
             k.Go("/home/liste/f2");
             Assert.Contains("\"04 00 00 00 02\"", k.Show);
             Assert.DoesNotContain("Tour du lac", k.Show);
+        }
+    }
+
+    [Fact]
+    public void AServiceFicheLeavesItsPhotosTabForTheFullView()
+    {
+        using (ValvovoRun k = new ValvovoRun())
+        {
+            k.Go("/home/liste/f4");
+            const string cFiche = "click ValvovoCanvas(Clone)/MenuManager/MenuPart/VtkFicheService(Clone)/";
+            global::Kiosk.Execute(cFiche + "SwitchMap");
+            global::Kiosk.Execute(cFiche + "Tabs/TabsButtons/Photos");
+            global::Kiosk.Execute(cFiche + "SwitchMap");
+            VtkFicheService lFiche = UnityEngine.Object.FindObjectOfType<VtkFicheService>();
+            Assert.False(lFiche.TabsContent[2].activeSelf);
+            Assert.True(lFiche.TabsContent[0].activeSelf);
+            Assert.InRange(lFiche.border_bottomRight.rect.width, 0, 950);
+            Assert.Empty(k.Run.Errors);
         }
     }
 
