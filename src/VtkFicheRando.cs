@@ -487,6 +487,7 @@ public class VtkFicheRando : MonoBehaviour, IMenu<VtkFicheRandoStyle, VtkFicheRa
 		if (CurrentData.MapObject != null && BaseApplication.GetModule<SimulationModuleV2>(out simMod))
 		{
 			simMod.UnsetTrack(CurrentData);
+			simMod.simulationEnded -= SimMod_simulationEnded;
 		}
 		BaseApplication.GetInstance().Disp3D.HideData(CurrentData, animate: true);
 		CurrentData.MapObject?.SetMode(MapObject.Highlight.NONE);
