@@ -279,7 +279,7 @@ public abstract class MenuManager : MonoBehaviour
             if (Input.touchCount > 0 || Input.GetMouseButton(0))
                 lastInteractionTime = Time.time;
 
-            if (Time.time - lastInteractionTime > Config.Other.Timeout)
+            if (Time.time - lastInteractionTime > Config.Other.Timeout && _app.inactivityHide3D.gameObject.activeInHierarchy)
             {
                 if (CurrentUrl != StartArbo)
                 {
@@ -310,13 +310,15 @@ public abstract class MenuManager : MonoBehaviour
 
                     yield return new WaitForSeconds(waitDuration);
 
-                    Graphics.Blit(CaptureScreen(Screen.width, Screen.height, false), _rttInactiveScreen);
+                    RenderTexture lCapture = CaptureScreen(Screen.width, Screen.height, false);
+                    Graphics.Blit(lCapture, _rttInactiveScreen);
+                    RenderTexture.ReleaseTemporary(lCapture);
 
                     _imageInactiveScreen.gameObject.SetActive(true);
                     _app.inactivityHide3D.gameObject.SetActive(false);
                 }
             }
-            else if (!_app.inactivityHide3D.gameObject.activeInHierarchy)
+            else if (Time.time - lastInteractionTime <= Config.Other.Timeout && !_app.inactivityHide3D.gameObject.activeInHierarchy)
             {
                 _app.inactivityHide3D.gameObject.SetActive(true);
                 _imageInactiveScreen.gameObject.SetActive(false);

@@ -189,6 +189,26 @@ public class MenuTests
     }
 
     [Fact]
+    public void TheIntroScreenClosedAfterTheTimeoutAtTheStartUrlStaysClosed()
+    {
+        string lIntro = "{ \"id\": \"dynamic_screen\", \"name\": \"Veille\", \"content\": { \"images\": [\"file://" + Path.Combine(Run.Root, "content/media/compass.png") + "\"], \"times\": [8] }, \"modules\": {} }";
+        string lFlux = "{ \"menu\": [" + lIntro + "," + Served.Node("home", "Accueil", "", "", "", "") + "] }";
+        using (Served k = new Served(new Dictionary<string, string> { { "flux_fr.json", lFlux }, { "flux_en.json", lFlux }, { "styles.json", "[]" } }))
+        {
+            const string cClose = "click DynamicScreenCanvas(Clone)/Background/TransparentButton";
+            GameObject intro = GameObject.Find("DynamicScreenCanvas(Clone)");
+            global::Kiosk.Execute(cClose);
+            Assert.False(intro.activeSelf);
+            // The timeout at the start url shows it again, once.
+            RunFor(Config.Other.Timeout + 3);
+            Assert.True(intro.activeSelf);
+            global::Kiosk.Execute(cClose);
+            Assert.False(intro.activeSelf);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
     public void VectorsAreReadFromTheirTextWhateverTheCulture()
     {
         CultureInfo culture = CultureInfo.CurrentCulture;
