@@ -18,14 +18,16 @@ public class ScrollWithSwipe : ScrollRect, IBeginDragHandler, IEndDragHandler
     int mStartIndex;
     Vector2 mStartPosition;
 
-    public void OnBeginDrag(PointerEventData pEventData)
+    public override void OnBeginDrag(PointerEventData pEventData)
     {
+        base.OnBeginDrag(pEventData);
         mStartIndex = Index;
         mStartPosition = pEventData.position;
     }
 
-    public void OnEndDrag(PointerEventData pEventData)
+    public override void OnEndDrag(PointerEventData pEventData)
     {
+        base.OnEndDrag(pEventData);
         float lDelta = pEventData.position.x - mStartPosition.x;
         int lPage = Mathf.Abs(lDelta) < cSwipeDistance ? Index : mStartIndex + (lDelta < 0 ? 1 : -1);
         GoToPage(lPage);

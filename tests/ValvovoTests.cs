@@ -165,6 +165,25 @@ public class ValvovoTests
     }
 
     [Fact]
+    public void TheListsPagesFollowTheFingerDuringADrag()
+    {
+        using (ValvovoRun k = new ValvovoRun())
+        {
+            k.Go("/home/liste");
+            ScrollWithSwipe lScroll = UnityEngine.Object.FindObjectOfType<VtkFicheList>().GetComponentInChildren<ScrollWithSwipe>();
+            float lStart = lScroll.content.position.x;
+            PointerEventData lFinger = new PointerEventData(EventSystem.current) { position = new Vector2(540, 1000) };
+            ExecuteEvents.Execute(lScroll.gameObject, lFinger, ExecuteEvents.beginDragHandler);
+            lFinger.delta = new Vector2(-30, 0);
+            lFinger.position += lFinger.delta;
+            ExecuteEvents.Execute(lScroll.gameObject, lFinger, ExecuteEvents.dragHandler);
+            Assert.Equal(lStart - 30, lScroll.content.position.x, 0.01f);
+            ExecuteEvents.Execute(lScroll.gameObject, lFinger, ExecuteEvents.endDragHandler);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
     public void BackAndHomeReturn()
     {
         using (ValvovoRun k = new ValvovoRun())

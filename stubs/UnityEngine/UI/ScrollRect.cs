@@ -1,11 +1,11 @@
 // Stand-in for Unity's UI ScrollRect (UnityEngine.UI): settings, the normalized scroll position and
-// dragging (the content follows the finger within its bounds), no inertia.
+// dragging (between the begin and the end of a drag, the content follows the finger within its bounds), no inertia.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class ScrollRect : UIBehaviour, IDragHandler
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public enum MovementType
         {
@@ -49,10 +49,23 @@ namespace UnityEngine.UI
             set => SetNormalized(value, false);
         }
 
-        // The content follows the finger along the scrolled axes, and stays within its bounds unless Unrestricted.
+        bool m_Dragging;
+
+        public virtual void OnBeginDrag(PointerEventData eventData)
+        {
+            m_Dragging = true;
+        }
+
+        public virtual void OnEndDrag(PointerEventData eventData)
+        {
+            m_Dragging = false;
+        }
+
+        // While dragged, the content follows the finger along the scrolled axes, and stays within its bounds unless
+        // Unrestricted.
         public virtual void OnDrag(PointerEventData eventData)
         {
-            if (content == null)
+            if (!m_Dragging || content == null)
             {
                 return;
             }
