@@ -47,7 +47,7 @@ public class IconAndTextCenter : MonoBehaviour
             for (int i = 0; i < lWords.Length; i++)
             {
                 float lWordWidth = lGenerator.GetPreferredWidth(" " + lWords[i], lSettings);
-                if (lLineWidth + lWordWidth > maxTextWidth)
+                if (lLineWidth + lWordWidth > maxTextWidth && i != 0)
                 {
                     text = text + "\n" + lWords[i];
                     lLineWidth = lWordWidth;
