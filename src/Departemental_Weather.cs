@@ -105,7 +105,7 @@ public class Departemental_Weather : MonoBehaviour, IWeatherMenu
                 DateTime date = DateTime.Now.AddDays(i + 1);
                 WeatherInfos.Weather w = WeatherInfos.CurrentWeather.GetClosestWeather(date);
 
-                forecastInfo[i].Day.text = date.ToString("ddd \n d").Replace(".", "");
+                forecastInfo[i].Day.text = date.ToString("ddd \n d", CultureInfo.GetCultureInfo(LanguageManager.CurrentLanguage)).Replace(".", "");
                 forecastInfo[i].Day.text = CultureInfo.GetCultureInfo(LanguageManager.CurrentLanguage).TextInfo.ToTitleCase(forecastInfo[i].Day.text);
                 forecastInfo[i].Icon.sprite = WeatherInfos.GetIcon(w);
 
