@@ -98,6 +98,8 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
         for (int i = 0; i < children.Count; i++)
         {
             IMenu<InfosEnum, InfosEnum> item = CreateItem(children[i], parent, "");
+            if (item == null)
+                continue;
             mCurrentItems.Add(item);
             item.RectTr.pivot = new Vector2(0f, 1f);
             item.RectTr.anchorMin = new Vector2(0f, 1f);

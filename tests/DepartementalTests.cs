@@ -109,8 +109,9 @@ public class DepartementalTests
     [Fact]
     public void TheAvailabilityFilterKeepsTheListsOrderOnOnePage()
     {
-        // 13 hikes sorted by name; "Chemin 9" and "Chemin 12" open today.
-        string lHikes = string.Join(",", Enumerable.Range(1, 13).Select(i => Served.Node("r" + i, "Chemin " + i, "VtkFicheRando", "VtkPromoteMenuItem", "", "")));
+        // 13 hikes sorted by name, "Chemin 9" and "Chemin 12" open today, and a node without list item.
+        string lHikes = string.Join(",", Enumerable.Range(1, 13).Select(i => Served.Node("r" + i, "Chemin " + i, "VtkFicheRando", "VtkPromoteMenuItem", "", "")))
+            + "," + Served.Node("parking", "Parking", "VtkFicheService", "", "", "");
         string lFlux = "{ \"menu\": [" + Served.Node("home", "Accueil", "DptFicheList", "", "", Served.Node("liste", "Randonnées", "DptFicheList", "VtkPromoteMenuItem", "", lHikes,
             "\"sort\": \"name\", \"dispos\": [\"https://127.0.0.1:5443/departemental/dispos.json\"]")) + "] }";
         string lToday = System.DateTime.Now.ToString("yyyy-MM-dd");
