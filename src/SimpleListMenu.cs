@@ -175,6 +175,8 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
                 else
                 {
                     var itemMenu = CreateItem(lItemData, RectTr, "", null);
+                    if (itemMenu == null)
+                        continue;
 
                     mCurrentItemsByData.Add(lItemData, itemMenu);
                     mCurrentItems.Add(itemMenu);

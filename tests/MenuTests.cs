@@ -171,7 +171,9 @@ public class MenuTests
     public void AListsAvailabilityFilterWorksWithNoItemClosedToday()
     {
         Season.selectedSeason = SeasonEnum.SUMMER;
-        string lList = Served.Node("activites", "Activités", "SimpleListMenu", "SimpleMenuItem", "", Served.Node("lac", "Tour du lac", "ImageAndTextPopup", "SimpleMenuItem", "\"clickableZones\": []", ""),
+        // A node without list item, then the lake, open today.
+        string lList = Served.Node("activites", "Activités", "SimpleListMenu", "SimpleMenuItem", "", Served.Node("parking", "Parking", "ImageAndTextPopup", "", "", "") + ","
+            + Served.Node("lac", "Tour du lac", "ImageAndTextPopup", "SimpleMenuItem", "\"clickableZones\": []", ""),
             "\"dispos\": [\"https://127.0.0.1:5443/jalrobex/dispos.json\"]");
         string lFlux = "{ \"menu\": [" + Served.Node("ete", "Été", "", "", "", lList) + "," + Served.Node("hiver", "Hiver", "", "", "", "") + "] }";
         string lToday = System.DateTime.Now.ToString("yyyy-MM-dd");
