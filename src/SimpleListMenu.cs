@@ -175,6 +175,8 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
                 else
                 {
                     var itemMenu = CreateItem(lItemData, RectTr, "", null);
+                    if (itemMenu == null)
+                        continue;
 
                     mCurrentItemsByData.Add(lItemData, itemMenu);
                     mCurrentItems.Add(itemMenu);
@@ -192,7 +194,7 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
     private void AvailableClicked()
     {
 
-        availableFiltersOn[CurrentData] = !availableFiltersOn[CurrentData];
+        availableFiltersOn[CurrentData] = !availableFiltersOn.GetValueOrDefault(CurrentData);
         dispo.transform.Find("Block/dispoButtonON").gameObject.SetActive(availableFiltersOn[CurrentData]);
         dispo.transform.Find("Block/dispoButtonOff").gameObject.SetActive(!availableFiltersOn[CurrentData]);
 

@@ -107,6 +107,54 @@ public class DepartementalTests
     }
 
     [Fact]
+    public void TheAvailabilityFilterKeepsTheListsOrderOnOnePage()
+    {
+        // 13 hikes sorted by name, "Chemin 9" and "Chemin 12" open today, and a node without list item.
+        string lHikes = string.Join(",", Enumerable.Range(1, 13).Select(i => Served.Node("r" + i, "Chemin " + i, "VtkFicheRando", "VtkPromoteMenuItem", "", "")))
+            + "," + Served.Node("parking", "Parking", "VtkFicheService", "", "", "");
+        string lFlux = "{ \"menu\": [" + Served.Node("home", "Accueil", "DptFicheList", "", "", Served.Node("liste", "Randonnées", "DptFicheList", "VtkPromoteMenuItem", "", lHikes,
+            "\"sort\": \"name\", \"dispos\": [\"https://127.0.0.1:5443/departemental/dispos.json\"]")) + "] }";
+        string lToday = System.DateTime.Now.ToString("yyyy-MM-dd");
+        string lDispos = "{ \"data\": { \"createdAt\": \"" + lToday + "T00:00:00\", \"dispos\": { \"/home/liste/r9\": { \"" + lToday + "\": \"Open\" }, \"/home/liste/r12\": { \"" + lToday + "\": \"Open\" } } } }";
+        using (Served k = new Served(new Dictionary<string, string> { { "departemental/flux_fr.json", lFlux }, { "departemental/styles.json", "[]" }, { "departemental/dispos.json", lDispos } }, "DepartementalApp"))
+        {
+            EngineLoop.RunFrames(60);
+            k.Click("Randonnées");
+            Assert.NotNull(Object.FindObjectOfType<DptPaging>());
+            k.Click("Disponibles aujourd'hui");
+            Assert.Equal(new[] { "Chemin 12", "Chemin 9" }, Object.FindObjectOfType<DptFicheList>().GetComponentsInChildren<VtkPromoteMenuItem>()
+                .OrderBy(i => ((RectTransform)i.transform).anchoredPosition.x).Select(i => i.GetComponentInChildren<Text>().text));
+            Assert.Null(Object.FindObjectOfType<DptPaging>());
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheSurveyButtonsHighlightStopsAtHome()
+    {
+        string lFlux = "{ \"menu\": [" + Served.Node("home", "Accueil", "DptFicheList", "", "", Served.Node("liste", "Randonnées", "DptFicheList", "VtkPromoteMenuItem", "", ""))
+            + ", { \"id\": \"satisfaction\", \"name\": \"Satisfaction\", \"questions\": [ { \"id\": \"accueil\", \"question\": \"Satisfait ?\" } ] } ] }";
+        using (Served k = new Served(new Dictionary<string, string> { { "departemental/flux_fr.json", lFlux }, { "departemental/styles.json", "[]" } }, "DepartementalApp", "{ \"Satisfaction_timeBeforeHighlight\": 1 }"))
+        {
+            EngineLoop.RunFrames(60);
+            k.Click("Randonnées");
+            Image lHighlight = Object.FindObjectOfType<Departemental_Satisfaction>().Highlight;
+            // The highlight blinks on a page, then stays off at home.
+            Assert.True(Served.Wait(() => lHighlight.color.a < 0.5f));
+            global::Kiosk.Execute("click " + cCanvas + "Header/Home");
+            Assert.True(Served.Wait(() => k.Url == "/"));
+            float lMax = 0;
+            for (int i = 0; i < 600; i++)
+            {
+                EngineLoop.RunFrame();
+                lMax = Mathf.Max(lMax, lHighlight.color.a);
+            }
+            Assert.Equal(0f, lMax);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
     public void TheCityNamesOfTheSettingsStandOnTheMap()
     {
         string lFlux = "{ \"menu\": [" + Served.Node("home", "Accueil", "DptFicheList", "", "", "") + "] }";

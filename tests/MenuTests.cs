@@ -168,6 +168,49 @@ public class MenuTests
     }
 
     [Fact]
+    public void AListsAvailabilityFilterWorksWithNoItemClosedToday()
+    {
+        Season.selectedSeason = SeasonEnum.SUMMER;
+        // A node without list item, then the lake, open today.
+        string lList = Served.Node("activites", "Activités", "SimpleListMenu", "SimpleMenuItem", "", Served.Node("parking", "Parking", "ImageAndTextPopup", "", "", "") + ","
+            + Served.Node("lac", "Tour du lac", "ImageAndTextPopup", "SimpleMenuItem", "\"clickableZones\": []", ""),
+            "\"dispos\": [\"https://127.0.0.1:5443/jalrobex/dispos.json\"]");
+        string lFlux = "{ \"menu\": [" + Served.Node("ete", "Été", "", "", "", lList) + "," + Served.Node("hiver", "Hiver", "", "", "", "") + "] }";
+        string lToday = System.DateTime.Now.ToString("yyyy-MM-dd");
+        using (Served k = new Served(new Dictionary<string, string> { { "jalrobex/flux_fr.json", lFlux }, { "jalrobex/flux_en.json", lFlux }, { "jalrobex/styles.json", "[]" },
+            { "jalrobex/dispos.json", "{ \"data\": { \"createdAt\": \"" + lToday + "T00:00:00\", \"dispos\": { \"/ete/activites/lac\": { \"" + lToday + "\": \"Open\" } } } }" } }, "JalrobexApp"))
+        {
+            EngineLoop.RunFrames(180);
+            k.Click("Démarrer");
+            Assert.True(Served.Wait(() => k.Url == "/ete/activites"));
+            EngineLoop.RunFrames(180);
+            k.Click("Disponible aujourd'hui");
+            Assert.Contains("\"Tour du lac\"", k.Show);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheIntroScreenClosedAfterTheTimeoutAtTheStartUrlStaysClosed()
+    {
+        string lIntro = "{ \"id\": \"dynamic_screen\", \"name\": \"Veille\", \"content\": { \"images\": [\"file://" + Path.Combine(Run.Root, "content/media/compass.png") + "\"], \"times\": [8] }, \"modules\": {} }";
+        string lFlux = "{ \"menu\": [" + lIntro + "," + Served.Node("home", "Accueil", "", "", "", "") + "] }";
+        using (Served k = new Served(new Dictionary<string, string> { { "flux_fr.json", lFlux }, { "flux_en.json", lFlux }, { "styles.json", "[]" } }))
+        {
+            const string cClose = "click DynamicScreenCanvas(Clone)/Background/TransparentButton";
+            GameObject intro = GameObject.Find("DynamicScreenCanvas(Clone)");
+            global::Kiosk.Execute(cClose);
+            Assert.False(intro.activeSelf);
+            // The timeout at the start url shows it again, once.
+            RunFor(Config.Other.Timeout + 3);
+            Assert.True(intro.activeSelf);
+            global::Kiosk.Execute(cClose);
+            Assert.False(intro.activeSelf);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
     public void VectorsAreReadFromTheirTextWhateverTheCulture()
     {
         CultureInfo culture = CultureInfo.CurrentCulture;

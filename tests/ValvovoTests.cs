@@ -18,11 +18,14 @@ public class ValvovoTests
         {
         }
 
+        // Service 4 has a photo.
+        static readonly string Photo = ", \"medias\": [ { \"url\": \"file://" + System.IO.Path.Combine(Run.Root, "content/media/compass.png") + "\" } ]";
+
         static Dictionary<string, string> Content()
         {
             string lFiches = string.Join(",", Enumerable.Range(1, 13).Select(i => i == 1
                 ? Node("f1", "Tour du lac", "VtkFicheRando", "VtkFicheItem", "\"description\": \"Une boucle au bord de l'eau\", \"distance\": \"7.5\", \"durationStr\": \"2h30\", \"pdf\": \"https://127.0.0.1:5443/lac.pdf\"", "")
-                : Node("f" + i, "Service " + i, "VtkFicheService", "VtkFicheItem", "\"phone\": \"04 00 00 00 0" + (i % 10) + "\"", "")));
+                : Node("f" + i, "Service " + i, "VtkFicheService", "VtkFicheItem", "\"phone\": \"04 00 00 00 0" + (i % 10) + "\"" + (i == 4 ? Photo : ""), "")));
             string lList = Node("liste", "Randonnées", "VtkFicheList", "VtkPromoteMenuItem", "", lFiches, "\"dispos\": [\"https://127.0.0.1:5443/dispos.json\"]");
             string lFlux = "{ \"menu\": [" + Node("home", "Accueil", "", "", "", lList + "," + Node("infos", "Infos", "VtkFicheList", "VtkImageMenuItem", "", Node("plan", "Plan des pistes", "VtkFicheList", "VtkImageMenuItem", "", ""))) + "] }";
             string lToday = DateTime.Now.ToString("yyyy-MM-dd"), lTomorrow = DateTime.Now.AddDays(1).ToString("yyyy-MM-dd");
@@ -48,6 +51,11 @@ public class ValvovoTests
             Assert.Contains("\"Tour du lac\"", lShow);
             Assert.Contains("\"Service 13\"", lShow);
             Assert.Equal(2, k.Run.App.MenuMgr.GetComponentsInChildren<Button>().Count(b => b.name.StartsWith("VtkPage")));
+
+            // A list of one page: its chip has a size.
+            k.Go("/home/infos");
+            RectTransform lChip = (RectTransform)k.Run.App.MenuMgr.GetComponentsInChildren<Button>().Single(b => b.name.StartsWith("VtkPage")).transform;
+            Assert.False(float.IsNaN(lChip.rect.width));
         }
     }
 
@@ -100,6 +108,24 @@ public class ValvovoTests
     }
 
     [Fact]
+    public void AServiceFicheLeavesItsPhotosTabForTheFullView()
+    {
+        using (ValvovoRun k = new ValvovoRun())
+        {
+            k.Go("/home/liste/f4");
+            const string cFiche = "click ValvovoCanvas(Clone)/MenuManager/MenuPart/VtkFicheService(Clone)/";
+            global::Kiosk.Execute(cFiche + "SwitchMap");
+            global::Kiosk.Execute(cFiche + "Tabs/TabsButtons/Photos");
+            global::Kiosk.Execute(cFiche + "SwitchMap");
+            VtkFicheService lFiche = UnityEngine.Object.FindObjectOfType<VtkFicheService>();
+            Assert.False(lFiche.TabsContent[2].activeSelf);
+            Assert.True(lFiche.TabsContent[0].activeSelf);
+            Assert.InRange(lFiche.border_bottomRight.rect.width, 0, 950);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
     public void TheAvailabilityFilterKeepsOnlyTodaysOpenItems()
     {
         using (ValvovoRun k = new ValvovoRun())
@@ -113,6 +139,47 @@ public class ValvovoTests
             Assert.DoesNotContain("\"Service 3\"", lShow);
             k.Click("Disponible");
             Assert.Contains("\"13 résultats\"", k.Show);
+        }
+    }
+
+    [Fact]
+    public void TheAvailabilityFilterKeepsTheListsOrderBesideANodeWithoutItem()
+    {
+        // Sorted by name: "Col" (open today), "Lac" (open today), and a node without list item.
+        string lFiches = Served.Node("lac", "Lac", "VtkFicheService", "VtkFicheItem", "", "") + "," + Served.Node("col", "Col", "VtkFicheService", "VtkFicheItem", "", "")
+            + "," + Served.Node("parking", "Parking", "VtkFicheService", "", "", "");
+        string lFlux = "{ \"menu\": [" + Served.Node("home", "Accueil", "", "", "", Served.Node("liste", "Sorties", "VtkFicheList", "VtkPromoteMenuItem", "", lFiches,
+            "\"sort\": \"name\", \"dispos\": [\"https://127.0.0.1:5443/dispos.json\"]")) + "] }";
+        string lToday = DateTime.Now.ToString("yyyy-MM-dd");
+        string lDispos = "{ \"data\": { \"createdAt\": \"" + lToday + "T00:00:00\", \"dispos\": { \"/home/liste/lac\": { \"" + lToday + "\": \"Open\" }, \"/home/liste/col\": { \"" + lToday + "\": \"Open\" } } } }";
+        using (Served k = new Served(new Dictionary<string, string> { { "flux_fr.json", lFlux }, { "flux_en.json", lFlux }, { "styles.json", "[]" }, { "dispos.json", lDispos } }))
+        {
+            k.Go("/home/liste");
+            k.Click("Disponible");
+            Assert.Contains("\"2 résultats\"", k.Show);
+            Assert.Equal(new[] { "Col", "Lac" }, UnityEngine.Object.FindObjectOfType<VtkFicheList>().GetComponentsInChildren<VtkFicheItem>().OrderBy(i => ((RectTransform)i.transform).anchoredPosition.x)
+                .Select(i => i.CurrentData.Name));
+            k.Go("/");
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheListsPagesFollowTheFingerDuringADrag()
+    {
+        using (ValvovoRun k = new ValvovoRun())
+        {
+            k.Go("/home/liste");
+            ScrollWithSwipe lScroll = UnityEngine.Object.FindObjectOfType<VtkFicheList>().GetComponentInChildren<ScrollWithSwipe>();
+            float lStart = lScroll.content.position.x;
+            PointerEventData lFinger = new PointerEventData(EventSystem.current) { position = new Vector2(540, 1000) };
+            ExecuteEvents.Execute(lScroll.gameObject, lFinger, ExecuteEvents.beginDragHandler);
+            lFinger.delta = new Vector2(-30, 0);
+            lFinger.position += lFinger.delta;
+            ExecuteEvents.Execute(lScroll.gameObject, lFinger, ExecuteEvents.dragHandler);
+            Assert.Equal(lStart - 30, lScroll.content.position.x, 0.01f);
+            ExecuteEvents.Execute(lScroll.gameObject, lFinger, ExecuteEvents.endDragHandler);
+            Assert.Empty(k.Run.Errors);
         }
     }
 
