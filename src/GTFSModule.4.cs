@@ -70,7 +70,7 @@ public partial class GTFSModule
 
         public static IEnumerator InitAllStopTimes()
         {
-            float lastYieldStartTime = UnityEngine.Time.time;
+            float lastYieldStartTime = UnityEngine.Time.realtimeSinceStartup;
             for (int i = 0; i < All.Count; i++)
             {
                 string tripId = All[i].TripId;
@@ -89,9 +89,9 @@ public partial class GTFSModule
 
                 LoadingManager.SetSecondCompletion((float)i / (float)All.Count);
 
-                if (UnityEngine.Time.time - lastYieldStartTime > GTFSModule.maxYieldDuration)
+                if (UnityEngine.Time.realtimeSinceStartup - lastYieldStartTime > GTFSModule.maxYieldDuration)
                 {
-                    lastYieldStartTime = UnityEngine.Time.time;
+                    lastYieldStartTime = UnityEngine.Time.realtimeSinceStartup;
                     yield return null;
                 }
             }

@@ -68,7 +68,7 @@ public partial class GTFSModule
         public static IEnumerator InitAllRoutes()
         {
             List<Routes> sortedAll = All.OrderBy(route => route.SortOrder).ToList();
-            float lastYieldStartTime = UnityEngine.Time.time;
+            float lastYieldStartTime = UnityEngine.Time.realtimeSinceStartup;
             for (int i = 0; i < sortedAll.Count; i++)
             {
                 Routes r = sortedAll[i];
@@ -79,9 +79,9 @@ public partial class GTFSModule
                 }
                 routeById[r.Id] = r;
                 r.GetStops(0);
-                if (UnityEngine.Time.time - lastYieldStartTime > GTFSModule.maxYieldDuration)
+                if (UnityEngine.Time.realtimeSinceStartup - lastYieldStartTime > GTFSModule.maxYieldDuration)
                 {
-                    lastYieldStartTime = UnityEngine.Time.time;
+                    lastYieldStartTime = UnityEngine.Time.realtimeSinceStartup;
                     yield return null;
                 }
             }
@@ -224,7 +224,7 @@ public partial class GTFSModule
         public static IEnumerator BuildAllData(List<List<string>> csvTable)
         {
             List<string> labels = csvTable[0];
-            float lastYieldStartTime = UnityEngine.Time.time;
+            float lastYieldStartTime = UnityEngine.Time.realtimeSinceStartup;
             for (int i = 1; i < csvTable.Count; i++)
             {
                 Dictionary<string, string> keyValuePairs = new Dictionary<string, string>();
@@ -283,9 +283,9 @@ public partial class GTFSModule
                     ""
                     );
 
-                if (UnityEngine.Time.time - lastYieldStartTime > GTFSModule.maxYieldDuration)
+                if (UnityEngine.Time.realtimeSinceStartup - lastYieldStartTime > GTFSModule.maxYieldDuration)
                 {
-                    lastYieldStartTime = UnityEngine.Time.time;
+                    lastYieldStartTime = UnityEngine.Time.realtimeSinceStartup;
                     yield return null;
                 }
             }

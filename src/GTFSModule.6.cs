@@ -36,7 +36,7 @@ public partial class GTFSModule
         public static IEnumerator BuildAllData(List<List<string>> csvTable)
         {
             List<string> labels = csvTable[0];
-            float lastYieldStartTime = UnityEngine.Time.time;
+            float lastYieldStartTime = UnityEngine.Time.realtimeSinceStartup;
             for (int i = 1; i < csvTable.Count; i++)
             {
                 Dictionary<string, string> keyValuePairs = new Dictionary<string, string>();
@@ -84,9 +84,9 @@ public partial class GTFSModule
                         bikesAllowed
                     );
 
-                if (UnityEngine.Time.time - lastYieldStartTime > GTFSModule.maxYieldDuration)
+                if (UnityEngine.Time.realtimeSinceStartup - lastYieldStartTime > GTFSModule.maxYieldDuration)
                 {
-                    lastYieldStartTime = UnityEngine.Time.time;
+                    lastYieldStartTime = UnityEngine.Time.realtimeSinceStartup;
                     yield return null;
                 }
             }

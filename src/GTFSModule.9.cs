@@ -25,7 +25,7 @@ public partial class GTFSModule
         public static IEnumerator BuildAllData(List<List<string>> csvTable)
         {
             List<string> labels = csvTable[0];
-            float lastYieldStartTime = UnityEngine.Time.time;
+            float lastYieldStartTime = UnityEngine.Time.realtimeSinceStartup;
             for (int i = 1; i < csvTable.Count; i++)
             {
                 Dictionary<string, string> keyValuePairs = new Dictionary<string, string>();
@@ -49,9 +49,9 @@ public partial class GTFSModule
                     exceptionType
                 );
 
-                if (UnityEngine.Time.time - lastYieldStartTime > GTFSModule.maxYieldDuration)
+                if (UnityEngine.Time.realtimeSinceStartup - lastYieldStartTime > GTFSModule.maxYieldDuration)
                 {
-                    lastYieldStartTime = UnityEngine.Time.time;
+                    lastYieldStartTime = UnityEngine.Time.realtimeSinceStartup;
                     yield return null;
                 }
             }
