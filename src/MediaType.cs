@@ -36,7 +36,7 @@ public static class MediaType
         {
             strReturn = "image/png";
         }
-        else if (file.Take(8).SequenceEqual(MP4))
+        else if (file.Skip(4).Take(8).SequenceEqual(MP4))
         {
             strReturn = "video/mp4";
         }
