@@ -36,7 +36,7 @@ public class AvailabilityModule : MonoBehaviour, IModule
     public IEnumerator Setup(Style pStyle, List<DataNode> nodes = null, string pLanguage = "fr")
     {
         Debug.Log("setup availablity");
-        foreach (DataNode node in nodes)
+        foreach (DataNode node in nodes ?? new List<DataNode>())
         {
             JSONNode behaviourArray = node?.Behaviour?.ModulesNode?[jsonKeyForAvailabilityModule];
             if (behaviourArray != null)

@@ -11,7 +11,7 @@ public class CitizModule : MonoBehaviour, IModule
 {
     public IEnumerator Setup(Style pStyle, List<DataNode> pNode = null, string pLanguage = "fr")
 	{
-		for (int i = 0; i < pNode.Count; i++)
+		for (int i = 0; pNode != null && i < pNode.Count; i++)
 		{
 			var citiz = pNode[i].ModulesNode["citiz"];
 			if (citiz != null)

@@ -19,7 +19,7 @@ public partial class GTFSModule : MonoBehaviour, IModule
     {
         Debug.Log("Setup GTFS");
         List<DataNode> GTFSNode = new List<DataNode>();
-        for(int i = 0; i < pNode.Count; i++)
+        for(int i = 0; pNode != null && i < pNode.Count; i++)
         {
             if(pNode[i].ModulesNode["gtfs"] != null && !string.IsNullOrEmpty(pNode[i].ModulesNode["gtfs"]["url"]))
             {

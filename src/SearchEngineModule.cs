@@ -27,7 +27,7 @@ public class SearchEngineModule : MonoBehaviour, IModule
     }
     public IEnumerator Setup(Style pStyle, List<DataNode> pNode = null, string pLanguage = "fr")
     {
-        mNode = new List<DataNode>(pNode);
+        mNode = new List<DataNode>(pNode ?? new List<DataNode>());
         SearchEngineController searchControoller = FindObjectOfType<SearchEngineController>(true);
         if (searchControoller != null)
         {
