@@ -75,27 +75,29 @@ public class AvailabilityModule : MonoBehaviour, IModule
             Debug.LogError("Erreur lors du chargement du fichier de disponibilité " + refURL + " : " + lWWW.error);
         }
         var messageJson = JSON.Parse(lWWW.downloadHandler.text);
-        var jsonData = messageJson["data"];
+        var jsonData = messageJson?["data"];
         try
         {
-            if (jsonData == null || String.IsNullOrEmpty(jsonData["createdAt"])) yield break;
-            DateTime time = DateTime.Parse(jsonData["createdAt"]);
-
-            Debug.Log(refURL + " createdTime : " + time.ToString());
-            JSONNode availabilityJsonNode = jsonData[jsonKeyForAvailabilityModule];
-            foreach (KeyValuePair<string, JSONNode> node in availabilityJsonNode)
+            if (jsonData != null && !String.IsNullOrEmpty(jsonData["createdAt"]))
             {
-                DataNode currentDataNode = DataManager.GetInstance().GetNode(node.Key);
-                if (currentDataNode != null)
+                DateTime time = DateTime.Parse(jsonData["createdAt"]);
+
+                Debug.Log(refURL + " createdTime : " + time.ToString());
+                JSONNode availabilityJsonNode = jsonData[jsonKeyForAvailabilityModule];
+                foreach (KeyValuePair<string, JSONNode> node in availabilityJsonNode)
                 {
-                    AvailableInfos availableInfos = new AvailableInfos(time);
-                    foreach (KeyValuePair<string, JSONNode> child in node.Value)
+                    DataNode currentDataNode = DataManager.GetInstance().GetNode(node.Key);
+                    if (currentDataNode != null)
                     {
-                        string date = child.Key;
-                        Status status =  ParseStatus(child.Value);
-                        availableInfos.statusByDate.Add(date, status);
+                        AvailableInfos availableInfos = new AvailableInfos(time);
+                        foreach (KeyValuePair<string, JSONNode> child in node.Value)
+                        {
+                            string date = child.Key;
+                            Status status =  ParseStatus(child.Value);
+                            availableInfos.statusByDate.Add(date, status);
+                        }
+                        allInfos[currentDataNode] = availableInfos;
                     }
-                    allInfos[currentDataNode] = availableInfos;
                 }
             }
 

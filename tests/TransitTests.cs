@@ -115,6 +115,23 @@ public class TransitTests
         }
     }
 
+    // An availability feed that the server lacks at the start is read at the hourly refresh.
+    [Fact]
+    public void AnAvailabilityFeedMissingAtTheStartIsReadAtTheNextRefresh()
+    {
+        string lFlux = "{ \"menu\": [" + Served.Node("home", "Accueil", "", "", "", Served.Node("lac", "Le lac", "", "", "", ""), "\"dispos\": [\"https://127.0.0.1:5443/dispos.json\"]") + "] }";
+        using (Served k = new Served(new Dictionary<string, string> { { "flux_fr.json", lFlux }, { "flux_en.json", lFlux }, { "styles.json", "[]" } }))
+        {
+            Assert.True(BaseApplication.GetModule(out AvailabilityModule lModule));
+            DataNode lLake = DataManager.GetInstance().GetNode("/home/lac");
+            File.WriteAllText(Path.Combine(k.Content, "dispos.json"), "{ \"data\": { \"createdAt\": \"2030-01-01T00:00:00\", \"dispos\": { \"/home/lac\": { \"2030-01-01\": \"Open\" } } } }");
+            Assert.Null(lModule.GetAvailablity(lLake));
+            EngineLoop.RunFrames(3600 * 60);
+            Assert.True(Served.Wait(() => lModule.GetAvailablity(lLake) != null));
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
     // The kiosk (config coord 925000, 6458000) has the stop PRES 180 m away and LOIN 2 km away; the server stand-in
     // gives the stop times of its GTFS folder in the file's order.
     sealed class TransitRun : Served
