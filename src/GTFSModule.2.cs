@@ -42,7 +42,7 @@ public partial class GTFSModule
                     string value = csvTable[i][j];
                     keyValuePairs[label] = value;
                 }
-                _ = new Agency(keyValuePairs["agency_id"],
+                _ = new Agency(keyValuePairs.TryGetValue("agency_id", out string id) ? id : "",
                     keyValuePairs["agency_name"],
                     keyValuePairs["agency_url"],
                     keyValuePairs["agency_timezone"],

@@ -31,6 +31,8 @@ public class TransitTests
         string lZip = Path.Combine(Path.GetTempPath(), "kiosk-gtfs-" + Guid.NewGuid().ToString("N") + ".zip");
         var lGtfs = new Dictionary<string, string>
         {
+            // One agency, without the optional agency_id.
+            { "agency.txt", "agency_name,agency_url,agency_timezone\nTAG,https://127.0.0.1:5443/,Europe/Paris\n" },
             { "stops.txt", "stop_id,stop_name,stop_lat,stop_lon\nGARE,Gare,45.185415,5.867374\nLAC,Le Lac,45.194871,5.885063\n" },
             { "routes.txt", "route_id,route_short_name,route_long_name,route_type,route_color\nL1,1,Gare - Lac,3,005E8C\n" },
             { "shapes.txt", "shape_id,shape_pt_lat,shape_pt_lon,shape_pt_sequence\nS1,45.185415,5.867374,1\nS1,45.194871,5.885063,2\nS2,45.194871,5.885063,1\nS2,45.185415,5.867374,2\n" },
