@@ -95,7 +95,7 @@ public class OpenCloseModule : MonoBehaviour, IModule
             string[] lList = lText.Split(',');
             foreach(string l in lList)
             {
-                string[] lValues = l.Replace("\"", "").Replace("\n","").Replace("\r","").Split(':');
+                string[] lValues = Array.ConvertAll(l.Replace("\"", "").Replace("\n","").Replace("\r","").Split(':'), v => v.Trim());
 
                 if (lValues.Length != 2)
                     continue;

@@ -154,7 +154,8 @@ public class TransitTests
             return new Dictionary<string, string>
             {
                 { "flux_fr.json", lFlux }, { "flux_en.json", lFlux }, { "styles.json", "[]" },
-                { "openclose.json", "{\"lac\":\"ouvert\",\"cascade\":\"ferme\",\"refuge\":\"en prevision\"}" },
+                // The open/closed feed, with and without blanks after its commas and colons.
+                { "openclose.json", "{\"lac\":\"ouvert\", \"cascade\": \"ferme\", \"refuge\" : \"en prevision\"}" },
                 { "instantsystem/stops.txt", "stop_id,stop_name,stop_lat,stop_lon\nPRES,Gare,45.185415,5.867374\nLOIN,Le Lac,45.194871,5.885063\n" },
                 { "instantsystem/routes.txt", "route_id,route_short_name,route_long_name,route_type,route_color,route_text_color\nL1,1,Gare - Lac,3,005E8C,FFFFFF\n" },
                 { "instantsystem/trips.txt", "route_id,service_id,trip_id,trip_headsign\nL1,S,T1,Le Lac\nL1,S,T2,Le Lac\nL1,S,T3,Col\n" },
