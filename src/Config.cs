@@ -506,7 +506,7 @@ public static class Config
 
             // Case from old confis
             var langNode = Config.GetValue(ConfigInfos.flux_urls, language);
-            for (int i = 0; i < langNode.Count; ++i)
+            for (int i = 0; langNode != null && i < langNode.Count; ++i)
             {
                 lUrls.Add(langNode[i].Value.Replace("http:", "https:"));
             }

@@ -66,6 +66,25 @@ public class DataTests
         }
     }
 
+    // Settings without the flux urls of each language: the custom flux stands for every language.
+    [Fact]
+    public void TheCustomFluxAloneMakesTheTreeOfEachLanguage()
+    {
+        using (Run run = new Run())
+        {
+            string lContent = Path.Combine(run.WorkDir, "content");
+            JSONNode lConfig = JSON.Parse(File.ReadAllText(Path.Combine(run.WorkDir, "config.json")).Replace("\"data_urls_", "\"old_data_urls_"));
+            lConfig["flux_custom"] = FileUrl(Write(lContent, "flux.json", Flux("Le parc", "Le lac", "")));
+            lConfig["style_urls"] = FileUrl(Write(lContent, "styles.json", "[]"));
+            Config.ChangeConfiguration(Write(run.WorkDir, "config.json", lConfig.ToString()));
+
+            Assert.True(Kiosk.RunUntilLoaded(run.App));
+            Assert.Equal("Le lac", DataManager.GetInstance().GetNode("/parc/lac", "fr").Name);
+            Assert.Equal("Le lac", DataManager.GetInstance().GetNode("/parc/lac", "en").Name);
+            Assert.Empty(run.Errors);
+        }
+    }
+
     // The files that the GTFS and Citiz modules write: the chain of parents, then the new nodes under the last one.
     [Fact]
     public void NodesAreFoundByUrlOrIdAndModuleFilesJoinTheirParents()
