@@ -7,6 +7,7 @@ using UnityEngine.Networking;
 using System.Linq;
 using System;
 using Microsoft.Win32;
+using System.Globalization;
 
 public static class Config
 {
@@ -410,7 +411,7 @@ public static class Config
                 return null;
             }
 
-            if (float.TryParse(node.Value.Replace(".", ","), out float value))
+            if (float.TryParse(node.Value.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
                 return value;
             else
                 Debug.LogError("fields snowGradientLength in config.json was not successfully parsed => using shader default value...");
@@ -428,7 +429,7 @@ public static class Config
                 return null;
             }
 
-            if (float.TryParse(node.Value.Replace(".", ","), out float value))
+            if (float.TryParse(node.Value.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
                 return value;
             else
                 Debug.LogError("fields snowHeightThreshold in config.json was not successfully parsed => using shader default value...");
@@ -446,7 +447,7 @@ public static class Config
                 return null;
             }
 
-            if (float.TryParse(node.Value.Replace(".", ","), out float value))
+            if (float.TryParse(node.Value.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
                 return value;
             else
                 Debug.LogError("fields snowDarkness in config.json was not successfully parsed => using shader default value...");
@@ -570,12 +571,12 @@ public static class Config
 
         public static float FarPlane
         {
-            get { return float.Parse(Config.GetValue(ConfigInfos.camera_far).Value.Replace(".", ",")); }
+            get { return float.Parse(Config.GetValue(ConfigInfos.camera_far).Value.Replace(",", "."), CultureInfo.InvariantCulture); }
         }
 
         public static float NearPlane
         {
-            get { return float.Parse(Config.GetValue(ConfigInfos.camera_near).Value.Replace(".", ",")); }
+            get { return float.Parse(Config.GetValue(ConfigInfos.camera_near).Value.Replace(",", "."), CultureInfo.InvariantCulture); }
         }
 
         public static float MinAltAboveTerrain
