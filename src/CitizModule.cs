@@ -30,7 +30,7 @@ public class CitizModule : MonoBehaviour, IModule
 		var lRoot = CreateParentStructure(pNode, out nodeMenu);
         var bhv = citiz["childBhv"];
 		var url = (string)citiz["url_stations"];
-		var request = new UnityWebRequest(url);
+		using var request = new UnityWebRequest(url);
 
 		//download
 		request.downloadHandler = new DownloadHandlerBuffer();

@@ -260,7 +260,7 @@ public partial class GTFSModule : MonoBehaviour, IModule
 
         string lPath = Path.Combine(MediaManager.GetInstance().MediaFolder, nodeName + "_GTFS.zip");
         
-        UnityWebRequest lrequest = new UnityWebRequest(url)
+        using UnityWebRequest lrequest = new UnityWebRequest(url)
         {
             downloadHandler = new DownloadHandlerFile(lPath)
         };

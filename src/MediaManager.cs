@@ -281,7 +281,7 @@ public class MediaManager
 
         if (!File.Exists(path))
         {
-            var request = new UnityWebRequest(url);
+            using var request = new UnityWebRequest(url);
             try
             {
                 request.downloadHandler = new DownloadHandlerFile(path);

@@ -120,6 +120,7 @@ public class StatisticModule : MonoBehaviour, IModule
     public IEnumerator SendStats()
     {
         string lLastTimeSend = UtilsProd.GetKey(UtilsProd.RegistryKeys.LastStatsSend, "Software\\Evlarel\\Kelmis");
+        string lSendTime = DateTime.Now.ToString("yyyy/MM/dd-HH:mm:ss");
 
         DateTime lLastSendDate;
         if (String.IsNullOrEmpty(lLastTimeSend))
@@ -168,7 +169,7 @@ public class StatisticModule : MonoBehaviour, IModule
             WWWForm lForm = new WWWForm();
             lForm.AddField("data", lEntry);
 
-            UnityWebRequest lRequest = UnityWebRequest.Post(lUrl, lForm);
+            using UnityWebRequest lRequest = UnityWebRequest.Post(lUrl, lForm);
 
             Debug.Log("send to : " + lUrl + " -> " + lForm);
             yield return lRequest.SendWebRequest();
@@ -176,7 +177,7 @@ public class StatisticModule : MonoBehaviour, IModule
             if (lRequest.result == UnityWebRequest.Result.Success)
             {
                 Debug.Log("stats send");
-                UtilsProd.SetKey(UtilsProd.RegistryKeys.LastStatsSend, DateTime.Now.ToString("yyyy/MM/dd-HH:mm:ss"), "Software\\Evlarel\\Kelmis");
+                UtilsProd.SetKey(UtilsProd.RegistryKeys.LastStatsSend, lSendTime, "Software\\Evlarel\\Kelmis");
             }
             else
             {
