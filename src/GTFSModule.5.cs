@@ -53,7 +53,10 @@ public partial class GTFSModule
             ContinuousDropOff = continuousDropOff;
             NetworkId = networkId;
             All.Add(this);
-            AllById[id] = this;
+            if (!AllById.ContainsKey(id))
+            {
+                AllById[id] = this;
+            }
         }
 
         public static Routes GetRoute(string id)
