@@ -144,7 +144,7 @@ public class IsochroneModule : MonoBehaviour, IModule
                 if (val < 1000)
                     sb.Append(" " + val.ToString() + "m");
                 else
-                    sb.Append(" " + (val / 1000).ToString() + "km");
+                    sb.Append(" " + (val / 1000f).ToString() + "km");
             }
         }
         else
