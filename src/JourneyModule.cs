@@ -121,8 +121,9 @@ public class JourneyModule : MonoBehaviour, IModule
             lTrack.SetActive(false);
             return new Journey(lTrack, points, lDir);
         }
-        catch (Exception)
+        catch (Exception e)
         {
+            Debug.LogError("Échec de la création du trajet : " + e);
         }
 
         return null;

@@ -49,6 +49,7 @@ public abstract class MapObject{
 				catch
 				{
 					Debug.LogError("Fail to load map object : "+pAssociatedData.Name);
+					return null;
 				}
 				o.mStyle = pStyle;
 				return o;
