@@ -11,7 +11,7 @@ public class CitizModule : MonoBehaviour, IModule
 {
     public IEnumerator Setup(Style pStyle, List<DataNode> pNode = null, string pLanguage = "fr")
 	{
-		for (int i = 0; i < pNode.Count; i++)
+		for (int i = 0; pNode != null && i < pNode.Count; i++)
 		{
 			var citiz = pNode[i].ModulesNode["citiz"];
 			if (citiz != null)
@@ -30,7 +30,7 @@ public class CitizModule : MonoBehaviour, IModule
 		var lRoot = CreateParentStructure(pNode, out nodeMenu);
         var bhv = citiz["childBhv"];
 		var url = (string)citiz["url_stations"];
-		var request = new UnityWebRequest(url);
+		using var request = new UnityWebRequest(url);
 
 		//download
 		request.downloadHandler = new DownloadHandlerBuffer();

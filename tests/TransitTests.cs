@@ -31,6 +31,8 @@ public class TransitTests
         string lZip = Path.Combine(Path.GetTempPath(), "kiosk-gtfs-" + Guid.NewGuid().ToString("N") + ".zip");
         var lGtfs = new Dictionary<string, string>
         {
+            // One agency, without the optional agency_id.
+            { "agency.txt", "agency_name,agency_url,agency_timezone\nTAG,https://127.0.0.1:5443/,Europe/Paris\n" },
             { "stops.txt", "stop_id,stop_name,stop_lat,stop_lon\nGARE,Gare,45.185415,5.867374\nLAC,Le Lac,45.194871,5.885063\n" },
             { "routes.txt", "route_id,route_short_name,route_long_name,route_type,route_color\nL1,1,Gare - Lac,3,005E8C\n" },
             { "shapes.txt", "shape_id,shape_pt_lat,shape_pt_lon,shape_pt_sequence\nS1,45.185415,5.867374,1\nS1,45.194871,5.885063,2\nS2,45.194871,5.885063,1\nS2,45.185415,5.867374,2\n" },
@@ -115,6 +117,23 @@ public class TransitTests
         }
     }
 
+    // An availability feed that the server lacks at the start is read at the hourly refresh.
+    [Fact]
+    public void AnAvailabilityFeedMissingAtTheStartIsReadAtTheNextRefresh()
+    {
+        string lFlux = "{ \"menu\": [" + Served.Node("home", "Accueil", "", "", "", Served.Node("lac", "Le lac", "", "", "", ""), "\"dispos\": [\"https://127.0.0.1:5443/dispos.json\"]") + "] }";
+        using (Served k = new Served(new Dictionary<string, string> { { "flux_fr.json", lFlux }, { "flux_en.json", lFlux }, { "styles.json", "[]" } }))
+        {
+            Assert.True(BaseApplication.GetModule(out AvailabilityModule lModule));
+            DataNode lLake = DataManager.GetInstance().GetNode("/home/lac");
+            File.WriteAllText(Path.Combine(k.Content, "dispos.json"), "{ \"data\": { \"createdAt\": \"2030-01-01T00:00:00\", \"dispos\": { \"/home/lac\": { \"2030-01-01\": \"Open\" } } } }");
+            Assert.Null(lModule.GetAvailablity(lLake));
+            EngineLoop.RunFrames(3600 * 60);
+            Assert.True(Served.Wait(() => lModule.GetAvailablity(lLake) != null));
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
     // The kiosk (config coord 925000, 6458000) has the stop PRES 180 m away and LOIN 2 km away; the server stand-in
     // gives the stop times of its GTFS folder in the file's order.
     sealed class TransitRun : Served
@@ -135,7 +154,8 @@ public class TransitTests
             return new Dictionary<string, string>
             {
                 { "flux_fr.json", lFlux }, { "flux_en.json", lFlux }, { "styles.json", "[]" },
-                { "openclose.json", "{\"lac\":\"ouvert\",\"cascade\":\"ferme\",\"refuge\":\"en prevision\"}" },
+                // The open/closed feed, with and without blanks after its commas and colons.
+                { "openclose.json", "{\"lac\":\"ouvert\", \"cascade\": \"ferme\", \"refuge\" : \"en prevision\"}" },
                 { "instantsystem/stops.txt", "stop_id,stop_name,stop_lat,stop_lon\nPRES,Gare,45.185415,5.867374\nLOIN,Le Lac,45.194871,5.885063\n" },
                 { "instantsystem/routes.txt", "route_id,route_short_name,route_long_name,route_type,route_color,route_text_color\nL1,1,Gare - Lac,3,005E8C,FFFFFF\n" },
                 { "instantsystem/trips.txt", "route_id,service_id,trip_id,trip_headsign\nL1,S,T1,Le Lac\nL1,S,T2,Le Lac\nL1,S,T3,Col\n" },
