@@ -195,6 +195,11 @@ public class BrirelioMenuManager : MenuManager
 
         //redirect si node contient redirect donc renvoie
         var lNode = lData.GetNode(url);
+        if (lNode == null)
+        {
+            _isNavigating = false;
+            yield break;
+        }
 
         if (lNode != null && !string.IsNullOrEmpty(lNode.ModulesNode["redirect"]))
         {
@@ -400,7 +405,7 @@ public class BrirelioMenuManager : MenuManager
                         lAnimation.AddAnimation(new UIAnim_CallCoroutine(_currentMenus[lIndexPopup].OnClose()));
                     }
                 }
-                if (lIndexPopup != -1) _currentMenus.RemoveAt(lIndexPopup);
+                if (lIndexPopup != -1) _currentMenus.RemoveAll((m) => lParentNode.Children.Contains(m.CurrentData));
             }
 
             IMenu<InfosEnum, InfosEnum> lNewPopup = CreateMenu(node, MenuPart, "");
