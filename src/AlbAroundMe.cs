@@ -310,7 +310,7 @@ public class AlbAroundMe : BaseListBehavior, IMenu<AlbAroundMeStyle, AlbAroundMe
         }
         else if (menuCount == 1)
         {
-            offset = 720;
+            offset = 1080;
             if (menuCount <= 5)
             {
                 gridItemsMenus.constraintCount = 1;
