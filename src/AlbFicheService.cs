@@ -97,7 +97,7 @@ public class AlbFicheService : MonoBehaviour, IMenu<AlbFicheServiceStyle,AlbFich
             mobilityModule.ItineraryComputed = ItineraryComputed;
         }
 
-        if (Config.Modules.Mobility.Mobility_IS_Key != null &&
+        if (mobilityModule != null && Config.Modules.Mobility.Mobility_IS_Key != null &&
             Config.Modules.Mobility.Mobility_IS_Url != null)
             //On retire le bouton GO si le module n'a pas les infos de géoloc.
             GotoButton.gameObject.SetActive(CurrentData.MapObject != null && !(CurrentData.MapObject is Zone));
@@ -118,8 +118,8 @@ public class AlbFicheService : MonoBehaviour, IMenu<AlbFicheServiceStyle,AlbFich
         WebsiteTitle.text = LanguageManager.GetValue("AlbServiceWebSite");
         MailTitle.text = LanguageManager.GetValue("AlbServiceMail");
         CallTitle.text = LanguageManager.GetValue("AlbServiceCall");
-        InfoTitle.text = LanguageManager.GetValue("AlbServiceMail");
-        EquipementTitle.text = LanguageManager.GetValue("AlbServiceInfo");
+        InfoTitle.text = LanguageManager.GetValue("AlbServiceInfo");
+        EquipementTitle.text = LanguageManager.GetValue("AlbServiceEquipments");
         GoTitle.text = LanguageManager.GetValue("AlbServiceGo");
         ServiceTitle.text = LanguageManager.GetValue("AlbServiceService");
         EquipementBisTitle.text = LanguageManager.GetValue("AlbServiceEquipments");
