@@ -63,8 +63,8 @@ public class AlbFullMenuItem : MonoBehaviour, IMenu<AlbFullMenuItemStyle,AlbFull
         RectTr.SetParent(pParent);
 
         GetComponentInChildren<Text>().text = CurrentData.Name;
-        GetComponent<Image>().color = pStyle.GetColor(AlbMenuItemStyle.BackgroundColor);
-        RectTr.Find("IconWrapper/Icon").GetComponent<Image>().sprite = pStyle.GetSprite(AlbMenuItemStyle.Icon);
+        GetComponent<Image>().color = pStyle.GetColor(AlbFullMenuItemStyle.BackgroundColor);
+        RectTr.Find("IconWrapper/Icon").GetComponent<Image>().sprite = pStyle.GetSprite(AlbFullMenuItemStyle.Icon);
     }
 
     public IEnumerator OnOpen()
