@@ -10,13 +10,14 @@ public class AlbMediaViewer : MonoBehaviour
     FullScreenImages fullscreen;
 
     List<Texture> _loadedTextures = new List<Texture>();
+    Coroutine _settingImages;
 
     public void Init(List<MediaInfo> medias)
     {
         _medias = medias;
         Content = (RectTransform)transform.Find("Scroll View/Viewport/Content");
         GetComponentInChildren<ScrollWithSwipe>().PagesCount = medias.Count;
-        CoroutineObject.GetInstance().StartCoroutine(SettingImages(medias));
+        _settingImages = CoroutineObject.GetInstance().StartCoroutine(SettingImages(medias));
         ((Button)GetComponent<UnityEngine.UI.Button>()).onClick.AddListener(OnImageClicked);
     }
 
@@ -39,7 +40,7 @@ public class AlbMediaViewer : MonoBehaviour
         for (int i = 0; i < medias.Count; ++i)
         {
             RectTransform rectTransform = Instantiate(MediaViewerItem).GetComponent<RectTransform>();
-            rectTransform.SetParent(Content);
+            rectTransform.SetParent(Content, false);
             lItems.Add(rectTransform);
         }
 
@@ -112,6 +113,8 @@ public class AlbMediaViewer : MonoBehaviour
 
     public void OnClose()
     {
+        if (_settingImages != null)
+            CoroutineObject.GetInstance().StopCoroutine(_settingImages);
         foreach (Texture lTexture in _loadedTextures)
         {
             Destroy(lTexture);

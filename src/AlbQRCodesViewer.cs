@@ -40,8 +40,8 @@ public class AlbQRCodesViewer : MonoBehaviour
     private void Init(string cardName, List<AlbQRCodeInfo> infos, Style pSyle, int selectedIndex)
     {
         Title.text = cardName;
-        QRCode.sprite = Utils.StringToQRCode(infos[0].qrcode_text, Color.white, Color.black,512);
-        Description.text = infos[0].description;
+        QRCode.sprite = Utils.StringToQRCode(infos[selectedIndex].qrcode_text, Color.white, Color.black,512);
+        Description.text = infos[selectedIndex].description;
         ContentText.SetText(LanguageManager.GetValue("AlbQRContent"));
 
 

@@ -31,7 +31,7 @@ public class FullScreenImages : MonoBehaviour
         for (int i = 0; i < pMedias.Count; i++)
         {
             RawImage lImage = new GameObject("Image" + i).AddComponent<RawImage>();
-            lImage.rectTransform.SetParent(lScroll.content);
+            lImage.rectTransform.SetParent(lScroll.content, false);
             string lPath = pMedias[i].LocalUrl;
             if (System.IO.File.Exists(lPath))
             {
