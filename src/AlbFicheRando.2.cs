@@ -111,7 +111,7 @@ public class AlbFicheRando : MonoBehaviour, IMenu<AlbFicheRandoStyle, AlbFicheRa
             simuView.gameObject.SetActive(false);
             simuView.OnBack = BackFromSimulation;
         }
-        if (Config.Modules.Mobility.Mobility_IS_Key != null && Config.Modules.Mobility.Mobility_IS_Url != null)
+        if (module != null && Config.Modules.Mobility.Mobility_IS_Key != null && Config.Modules.Mobility.Mobility_IS_Url != null)
         {
             GotoButton.gameObject.SetActive(CurrentData.MapObject != null && !(CurrentData.MapObject is Zone));
         }
@@ -414,7 +414,7 @@ public class AlbFicheRando : MonoBehaviour, IMenu<AlbFicheRandoStyle, AlbFicheRa
         }
         yield return search.OnClose();
         yield return results.OnClose();
-        if (simuView != null)
+        if (simuView != null && simuView.gameObject.activeSelf)
             yield return SwitchingToFiche();
 
         Vector2 pos = new Vector2(-580, 0);

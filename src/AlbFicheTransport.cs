@@ -107,10 +107,10 @@ public class AlbFicheTransport : MonoBehaviour, IMenu<AlbFicheTransportStyle, Al
         yield return lAnim.DoAnimation();
         AlbStopPointPopup.CloseAll();
         BaseApplication app = BaseApplication.GetInstance();
+        app.Disp3D.HideData(CurrentData.Children);
+        app.Disp3D.HideData(CurrentData);
         if (_returnNode != null)
         {
-            app.Disp3D.HideData(CurrentData.Children);
-            app.Disp3D.HideData(CurrentData);
             app.Disp3D.HideData(_returnNode);
             app.Disp3D.HideData(_returnNode.Children);
         }

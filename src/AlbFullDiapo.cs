@@ -138,6 +138,7 @@ public class AlbFullDiapo : MonoBehaviour, IMenu<AlbFullDiapoStyle, AlbFullDiapo
 
                     yield return null;
                 }
+                pdf.Dispose();
             }
         }
 

@@ -24,6 +24,8 @@ public class ItineraryMenuItem : MonoBehaviour
         BusFI.GetComponent<Image>().color = deactivatedColor;
         WalkFI.GetComponent<Image>().color = deactivatedColor;
         BikeFI.GetComponent<Image>().color = deactivatedColor;
+        TaxiFI.GetComponent<Image>().color = deactivatedColor;
+        CovoitFI.GetComponent<Image>().color = deactivatedColor;
 
         // move camera
         CameraManager cam = BaseApplication.GetInstance().CameraMgr;
@@ -49,6 +51,8 @@ public class ItineraryMenuItem : MonoBehaviour
         BusFI.GetComponent<Image>().color = activatedColor;
         WalkFI.GetComponent<Image>().color = activatedColor;
         BikeFI.GetComponent<Image>().color = activatedColor;
+        TaxiFI.GetComponent<Image>().color = activatedColor;
+        CovoitFI.GetComponent<Image>().color = activatedColor;
 
         if (isOpen)
         {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace Paroxe.PdfRenderer
 {
-    public class PDFDocument
+    public class PDFDocument : IDisposable
     {
         readonly List<PDFPage> mPages = new List<PDFPage>();
         PDFRenderer mRenderer;
@@ -28,6 +28,11 @@ namespace Paroxe.PdfRenderer
         public PDFRenderer Renderer
         {
             get { return mRenderer ?? (mRenderer = new PDFRenderer()); }
+        }
+
+        // The pages are read at construction: there is no native handle to free.
+        public void Dispose()
+        {
         }
 
         public int GetPageCount()
