@@ -114,6 +114,10 @@ public class BrirelioTests
             // Another fiche of the list takes the fiche's place; its phone is a QR code too
             k.Click("Office");
             Assert.Null(UnityEngine.Object.FindObjectOfType<AlbFicheRando>());
+            AlbFicheService lService = UnityEngine.Object.FindObjectOfType<AlbFicheService>();
+            Assert.Equal("Informations", lService.InfosButton.GetComponentInChildren<Text>(true).text);
+            Assert.Equal("Équipements", lService.EquipmentsButton.GetComponentInChildren<Text>(true).text);
+            Assert.Equal("Équipements", lService.EquipmentsTitle.GetComponent<Text>().text);
             k.Click("Appeler");
             Assert.Equal("Office", UnityEngine.Object.FindObjectOfType<AlbQRCodesViewer>().Title.text);
             Assert.Empty(k.Run.Errors);
@@ -140,6 +144,11 @@ public class BrirelioTests
             Assert.True(Served.Wait(() => k.Url == "/home"));
             EngineLoop.RunFrames(60);
             Assert.Contains("\"Mobilité\"", k.Show);
+
+            // An url of no node leaves the navigation free
+            k.Run.App.MenuMgr.NavigateTo("/home/ailleurs");
+            EngineLoop.RunFrames(60);
+            k.Go("/home/liste");
             Assert.Empty(k.Run.Errors);
         }
     }
@@ -192,13 +201,21 @@ public class BrirelioTests
     public void APinDroppedOnTheMapIsTheItineraryDestination()
     {
         using (BrirelioRun k = new BrirelioRun(M("itin", "Itinéraire", "AlbFicheItinerary"),
-            new Dictionary<string, string> { { "brirelio/styles.json", "[ { \"ref\": \"MobilityModule\", \"Track_lineCount\": \"1\" } ]" } }))
+            new Dictionary<string, string> { { "brirelio/styles.json", "[ { \"ref\": \"MobilityModule\", \"Track_lineCount\": \"1\" }, { \"ref\": \"default\", \"AlbFullMenuItem_color\": \"(200,60,0)\" } ]" } }))
         {
-            k.Go("/home/autre/itin");
+            // The Mobilité page's item takes the colour of the full menu items
+            k.Go("/home/autre");
+            Assert.Equal(new Color(200 / 255f, 60 / 255f, 0), UnityEngine.Object.FindObjectOfType<AlbFullMenuItem>().GetComponent<Image>().color);
+            k.Click("Itinéraire");
+            Assert.Equal("/home/autre/itin", k.Url);
             global::Kiosk.Execute("drag 440 930 1500 300");
             Assert.Contains("Text \"Point sur la carte\"", k.Show);
             k.Click("Calculer");
             Assert.True(Served.Wait(() => UnityEngine.Object.FindObjectsOfType<ItineraryMenuItem>().Length == 3));
+
+            // Back to the search, the dropped pin shows again at its place
+            global::Kiosk.Execute("click " + cPrefix + "NavButtons/fakeReturn");
+            Assert.All(UnityEngine.Object.FindObjectsOfType<AlbDragAndDropPin>(), p => Assert.Equal(1, p.GetComponent<Image>().color.a));
             Assert.Empty(k.Run.Errors);
         }
     }
@@ -207,7 +224,8 @@ public class BrirelioTests
     public void AroundMeShowsTheNextDeparturesNearTheKioskAndTheNearPointsOfItsMenus()
     {
         string lNear = M("pres", "Près", "AlbFicheService").Replace("AlbFullMenuItem", "AlbFicheItem").Replace("\"style\"", "\"world\": { \"geometry\": { \"type\": \"Point\", \"coordinates\": [925100, 6458100] } }, \"style\"");
-        using (BrirelioRun k = new BrirelioRun(M("autour", "Autour", "AlbAroundMe", "\"menusToDisplayOnMap\": [\"pres\"]") + "," + lNear,
+        string lPark = M("parc", "Parc", "AlbMainList").Replace("AlbFullMenuItem", "AlbMenuItem").Replace("\"style\"", "\"world\": { \"geometry\": { \"type\": \"Point\", \"coordinates\": [925150, 6458150] } }, \"style\"");
+        using (BrirelioRun k = new BrirelioRun(M("autour", "Autour", "AlbAroundMe", "\"menusToDisplayOnMap\": [\"pres\", \"parc\"]") + "," + lNear + "," + lPark,
             new Dictionary<string, string>
             {
                 { "instantsystem/stops.txt", "stop_id,stop_name,stop_lat,stop_lon\nGARE,Gare,45.185415,5.867374\n" },
@@ -222,6 +240,13 @@ public class BrirelioTests
             Assert.Contains("Text \"Gare\"", lShow);
             Assert.Contains("Direction \"Le Lac\"", lShow);
             Assert.Contains("Name \"Près\"", lShow);
+
+            // The menu item's grid (one item) is beside the fiches' one, not over it
+            AlbAroundMe lAround = UnityEngine.Object.FindObjectOfType<AlbAroundMe>();
+            Vector3[] lFiches = new Vector3[4], lMenus = new Vector3[4];
+            ((RectTransform)lAround.gridItemsScroll.transform).GetWorldCorners(lFiches);
+            ((RectTransform)lAround.gridItemsMenus.transform).GetWorldCorners(lMenus);
+            Assert.True(lFiches[2].x <= lMenus[0].x);
             Assert.Empty(k.Run.Errors);
         }
     }
