@@ -106,7 +106,7 @@ public class FicheDomaine : BaseListBehavior, IMenu<FicheDomaineStyle, FicheDoma
         RectTr = GetComponent<RectTransform>();
         CurrentData = pDesc;
         disp3D = BaseApplication.GetInstance().Disp3D;
-        if (!(CurrentData.Children[0].MapObject is Track))
+        if (CurrentData.Children.Count == 0 || !(CurrentData.Children[0].MapObject is Track))
         {
             disp3D.AddGroup(CurrentData.Name, DataManager.GetInstance().GetNodeAndChildren(CurrentData.Url));
         }
@@ -186,8 +186,11 @@ public class FicheDomaine : BaseListBehavior, IMenu<FicheDomaineStyle, FicheDoma
                 }
             }
 
-            Vector3 CenteringPos = CameraManager.CenteringCoordsOn(points.ToArray());
-            CameraManager.GoTo(CenteringPos);
+            if (points.Count > 0)
+            {
+                Vector3 CenteringPos = CameraManager.CenteringCoordsOn(points.ToArray());
+                CameraManager.GoTo(CenteringPos);
+            }
         }
     }
 
@@ -256,8 +259,7 @@ public class FicheDomaine : BaseListBehavior, IMenu<FicheDomaineStyle, FicheDoma
         if (toggle.name == "OpenToggle")
         {
             OpenCloseModule openModule;
-            BaseApplication.GetModule<OpenCloseModule>(out openModule);
-            openToggle.gameObject.SetActive(openModule.AreDataAvailable);
+            openToggle.gameObject.SetActive(BaseApplication.GetModule<OpenCloseModule>(out openModule) && openModule.AreDataAvailable);
         }
     }
 
