@@ -132,7 +132,8 @@ public class ImageAndTextPopup : MonoBehaviour, IMenu<ImageAndTextPopupStyle,Ima
         Image image = transform.Find("Background/Image").GetComponent<Image>();
 
         JSONNode lMedias = CurrentData.ContentNode[ImageAndTextPopupData.Medias.Value];
-        for (int i = 0; lMedias != null && i < lMedias.Count; ++i)
+        // Seul le premier média est affiché
+        for (int i = 0; lMedias != null && i < lMedias.Count && i < 1; ++i)
         {
             JSONNode lNode = CurrentData.ContentNode[ImageAndTextPopupData.Medias.Value][i][ImageAndTextPopupData.Medias_Url.Value];
             if (MediaManager.GetInstance().IsVideo(lNode))
