@@ -804,7 +804,7 @@ public class JalrobexMenuManager : MenuManager
             Sprite sp = lStyle.GetSprite(JalrobexMenuStyle.partners);
             partnersMask.GetChild(0).GetComponent<Image>().sprite = sp;
 
-            if (sp.texture.height % 145 == 0) // <= one row
+            if (sp.texture.height <= 145) // <= one row
             {
                 // hide show partners button
                 partnersButton.gameObject.SetActive(false);
