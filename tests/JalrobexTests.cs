@@ -10,12 +10,13 @@ public class JalrobexTests
     const string cNetwork = "click JalrobexCanvas(Clone)/Jalrobex_Mobility(Clone)/Background/MenuZone/Jalrobex_NetworkMenu(Clone)/Scroll View/Viewport/";
 
     // Summer: a list of two popups (the lake open today, the waterfall closed today in the availability feed, the
-    // lake's popup has a zone that opens the services) and a services list; winter: a ski list holding a ski-domain
-    // fiche with four slopes of four colours in two sectors; the network's line, as GTFSModule writes it, with its
-    // two stops and its return direction.
+    // lake's popup has a zone that opens the services, an image and a film) and a services list; winter: a ski list
+    // holding a ski-domain fiche with four slopes of four colours in two sectors and a domain without slopes; the
+    // network's line, as GTFSModule writes it, with its two stops and its return direction; a partners image of two
+    // rows on the home.
     sealed class JalrobexRun : Served
     {
-        public JalrobexRun() : base(Content(), "JalrobexApp")
+        public JalrobexRun(string pSettings = null) : base(Content(), "JalrobexApp", pSettings)
         {
             Assert.True(Wait(() => Url == "/"));
             EngineLoop.RunFrames(180);
@@ -41,16 +42,19 @@ public class JalrobexTests
         static Dictionary<string, string> Content()
         {
             Season.selectedSeason = SeasonEnum.SUMMER;
+            string lPartners = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "kiosk-jalrobex-partenaires.png");
+            System.IO.File.WriteAllBytes(lPartners, new Texture2D(500, 290).EncodeToPNG());
+            string lMedias = "\"medias\": [ { \"url\": \"file://" + System.IO.Path.Combine(Run.Root, "content/media/lac.png") + "\" }, { \"url\": \"file://" + System.IO.Path.Combine(Run.Root, "content/jalrobex/film.mp4") + "\" } ], ";
             string lActivities = Node("activites", "Activités", "SimpleListMenu", "SimpleMenuItem", "",
-                Popup("lac", "Tour du lac", "Une boucle facile", "{ \"offset\": \"(0,0,0,0)\", \"targetId\": \"services\", \"closePopup\": \"true\" }") + "," + Popup("cascade", "La cascade", "Trente mètres de chute"),
+                Popup("lac", "Tour du lac", "Une boucle facile", "{ \"offset\": \"(0,0,0,0)\", \"targetId\": \"services\", \"closePopup\": \"true\" }").Replace("\"clickableZones\"", lMedias + "\"clickableZones\"") + "," + Popup("cascade", "La cascade", "Trente mètres de chute"),
                 "\"dispos\": [\"https://127.0.0.1:5443/jalrobex/dispos.json\"]");
-            string lSummer = Node("ete", "Été", "", "", "", lActivities + "," + Node("services", "Services", "SimpleListMenu", "SimpleMenuItem", "", Popup("office", "Office de tourisme", "Place de la mairie")));
+            string lSummer = Node("ete", "Été", "", "", "\"medias\": [ { \"url\": \"file://" + lPartners + "\" } ]", lActivities + "," + Node("services", "Services", "SimpleListMenu", "SimpleMenuItem", "", Popup("office", "Office de tourisme", "Place de la mairie")));
             string lSlopes = string.Join(",", Slope("marmottes", "Les Marmottes", "verte", "col", 925000), Slope("chamois", "Le Chamois", "bleue", "col", 925200),
                 Slope("combe", "La Combe", "rouge", "lacs", 925400), Slope("mur", "Le Mur", "noire", "lacs", 925600),
                 Placed(Node("col", "Secteur du Col", "StationPopup", "SimpleMenuItem", "\"city\": \"Valvovo\", \"phone\": \"04 00 00 00 01\", \"mails\": \"col@example.org\"", ""), "Point", "[925500, 6458500]"),
                 Placed(Node("lacs", "Secteur des Lacs", "StationPopup", "SimpleMenuItem", "\"city\": \"Valvovo\"", ""), "Point", "[926000, 6458500]"));
             string lDomain = Node("domaine", "Domaine des Aiguilles", "FicheDomaine", "SimpleMenuItem", "\"description\": \"Quatre pistes\", \"altMin\": \"1200\", \"altMax\": \"2400\", \"activities\": [\"Ski alpin\"]", lSlopes);
-            string lWinter = Node("hiver", "Hiver", "", "", "", Node("ski", "Ski", "SimpleListMenu", "SimpleMenuItem", "", lDomain));
+            string lWinter = Node("hiver", "Hiver", "", "", "", Node("ski", "Ski", "SimpleListMenu", "SimpleMenuItem", "", lDomain + "," + Node("blanc", "Domaine du Lac Blanc", "FicheDomaine", "SimpleMenuItem", "\"description\": \"Sans pistes\"", "")));
             Func<string, string, string> lStops = (pFirst, pLast) => Node(pFirst, pFirst, "AlbStopPointPopup", "NoMenuItem", "", "") + "," + Node(pLast, pLast, "AlbStopPointPopup", "NoMenuItem", "", "");
             string lLine = Node("J1", "Col - Lac", "FicheTransport_Mobility", "LineMenuItem", "\"sName\": \"J\", \"color\": \"005E8C\", \"textColor\": \"FFFFFF\"",
                 lStops("Col", "Le Lac") + "," + Node("J1_return", "Col - Lac", "FicheTransport_Mobility", "LineMenuItem", "", lStops("Le Lac", "Col").Replace("\"id\": \"", "\"id\": \"r")));
@@ -59,7 +63,7 @@ public class JalrobexTests
             string lToday = DateTime.Now.ToString("yyyy-MM-dd");
             return new Dictionary<string, string>
             {
-                { "jalrobex/flux_fr.json", lFlux }, { "jalrobex/flux_en.json", lFlux }, { "jalrobex/styles.json", "[ { \"ref\": \"default\", \"Track_lineCount\": \"1\", \"ImageAndTextPopup_width\": \"900\", \"ImageAndTextPopup_height\": \"600\" } ]" },
+                { "jalrobex/flux_fr.json", lFlux }, { "jalrobex/flux_en.json", lFlux }, { "jalrobex/styles.json", "[ { \"ref\": \"default\", \"Track_lineCount\": \"1\", \"ImageAndTextPopup_width\": \"900\", \"ImageAndTextPopup_height\": \"600\" }, { \"ref\": \"JalrobexMenu\", \"JalrobexMenu_partners\": \"kiosk-jalrobex-partenaires.png\" } ]" },
                 { "jalrobex/dispos.json", "{ \"data\": { \"createdAt\": \"" + lToday + "T00:00:00\", \"dispos\": { \"/ete/activites/lac\": { \"" + lToday + "\": \"Open\" }, \"/ete/activites/cascade\": { \"" + lToday + "\": \"Close\" } } } }" }
             };
         }
@@ -82,6 +86,8 @@ public class JalrobexTests
             Assert.Contains("\"Activités\"", lShow);
             Assert.Contains("\"Services\"", lShow);
             Assert.DoesNotContain("\"Ski\"", lShow);
+            // The partners' two rows: their button unfolds them
+            Assert.Contains("\"Partenaires\"", lShow);
 
             k.ClickTo("Démarrer", "/ete/activites");
             lShow = k.Show;
@@ -166,6 +172,23 @@ public class JalrobexTests
     }
 
     [Fact]
+    public void TheSkiDomainFichesOpenWithoutTheOpenCloseModuleAndWithoutSlopes()
+    {
+        using (JalrobexRun k = new JalrobexRun("{ \"OpenCloseModule\": false }"))
+        {
+            k.Click("HIVER");
+            k.ClickTo("Démarrer", "/hiver/ski");
+            k.ClickTo("Domaine des Aiguilles", "/hiver/ski/domaine");
+            Assert.Contains("\"Voir les pistes\"", k.Show);
+            k.ClickTo("Retour", "/hiver/ski");
+            k.ClickTo("Domaine du Lac Blanc", "/hiver/ski/blanc");
+            Assert.Contains("\"Sans pistes\"", k.Show);
+            Assert.DoesNotContain("\"Voir les pistes\"", k.Show);
+            Assert.Empty(k.Run.Errors);
+        }
+    }
+
+    [Fact]
     public void APopupShowsItsNodeAndItsZoneOpensTheTarget()
     {
         using (JalrobexRun k = new JalrobexRun())
@@ -173,6 +196,10 @@ public class JalrobexTests
             k.ClickTo("Démarrer", "/ete/activites");
             k.Click("Tour du lac");
             Assert.Contains("\"Une boucle facile\"", k.Show);
+            // Its first media, the image, and not the film
+            Transform lPopup = UnityEngine.Object.FindObjectOfType<ImageAndTextPopup>().transform;
+            Assert.True(lPopup.Find("Background/Image").gameObject.activeSelf);
+            Assert.False(lPopup.Find("Background/VideoPlayer").gameObject.activeSelf);
             Assert.Equal("/ete/activites", k.Url);
 
             global::Kiosk.Execute("click JalrobexCanvas(Clone)/ImageAndTextPopup(Clone)/ClickableZone/Fake_services");
@@ -210,6 +237,7 @@ public class JalrobexTests
         string lRedirect = "{ \"id\": \"vers\", \"name\": \"Vers les services\", \"redirect\": \"services\", \"behaviour\": { \"menu_item\": \"SimpleMenuItem\" }, \"menu\": [] }";
         string lOffice = Served.Node("ete", "Été", "", "", "", lList("activites", "Activités", lRedirect) + "," + lList("services", "Services", lList("office", "Office", "")));
         string lFlux = "{ \"menu\": [" + lDepartment + "," + lOffice + "] }";
+        Season.selectedSeason = SeasonEnum.SUMMER;
         using (Served k = new Served(new Dictionary<string, string> { { "jalrobex/flux_fr.json", lFlux }, { "jalrobex/flux_en.json", lFlux }, { "jalrobex/styles.json", "[]" } }, "JalrobexApp"))
         {
             Action<string> lAt = pUrl => { Assert.True(Served.Wait(() => k.Url == pUrl)); EngineLoop.RunFrames(180); };
