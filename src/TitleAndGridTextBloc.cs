@@ -19,6 +19,7 @@ public class TitleAndGridTextBloc : MonoBehaviour
         {
             Destroy(lGrid.GetChild(i).gameObject);
         }
+        lModel.SetActive(pTexts.Count > 0);
         for (int i = 0; i < pTexts.Count; i++)
         {
             GameObject lItem = i == 0 ? lModel : Instantiate(lModel, lGrid);
@@ -26,7 +27,6 @@ public class TitleAndGridTextBloc : MonoBehaviour
             lText.text = pTexts[i];
             Style.ApplyOnText(pTextStyle, lText);
         }
-        lModel.SetActive(pTexts.Count > 0);
     }
     #endregion
 }
