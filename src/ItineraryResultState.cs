@@ -16,6 +16,7 @@ public class ItineraryResultState : Jalrobex_Mobility.IState
     private List<MobilityModule.Itinerary> mItineraries = new List<MobilityModule.Itinerary>();
 
     private RectTransform menu;
+    private Coroutine mCreation;
     public IEnumerator Init(RectTransform menuSpace, string url)
     {
         GameObject lMenu = GameObject.Instantiate(Resources.Load<GameObject>("Jalrobex_ResultsItinerary"));
@@ -28,7 +29,7 @@ public class ItineraryResultState : Jalrobex_Mobility.IState
 
         InitModesButtons();
 
-        CoroutineObject.GetInstance().StartCoroutine(CreateItineraryButtonAndTrack());
+        mCreation = CoroutineObject.GetInstance().StartCoroutine(CreateItineraryButtonAndTrack());
 
         UIAnimation lAnim = new UIAnim_ChangeAlphaGroup(0.2f, menu, 1, false);
         yield return lAnim.DoAnimation();
@@ -203,6 +204,7 @@ public class ItineraryResultState : Jalrobex_Mobility.IState
 
     public IEnumerator Closing()
     {
+        CoroutineObject.GetInstance().StopCoroutine(mCreation);
         for(int i = 0; i < this.mItineraries.Count; i++)
         {
             mItineraries[i].Destroy();
