@@ -104,6 +104,7 @@ public class Jalrobex_Weather : MonoBehaviour, IWeatherMenu
         for (int i = 0; i < forecastInfo.Count; ++i)
         {
             forecastInfo[i].Day.text = (DateTime.Now.AddDays(i + 1).ToString("dddd d", CultureInfo.GetCultureInfo(LanguageManager.CurrentLanguage)));
+            forecastInfo[i].Day.text = CultureInfo.GetCultureInfo(LanguageManager.CurrentLanguage).TextInfo.ToTitleCase(forecastInfo[i].Day.text.ToLower());
         }
     }
 
