@@ -23,7 +23,7 @@ public class FicheMedia : MonoBehaviour, IMenu<FicheMediaStyle, FicheMediaData>
     public void Init(DataNode pDesc, Transform pParent, Style pStyle)
     {
         if (currentFiche != null)
-            GameObject.Destroy(currentFiche.gameObject);
+            currentFiche.Close();
 
         RectTr = GetComponent<RectTransform>();
         CurrentData = pDesc;
