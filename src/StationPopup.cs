@@ -83,6 +83,11 @@ public class StationPopup : MonoBehaviour, IMenu<StationPopupStyle, StationPopup
         }
     }
 
+    void OnDestroy()
+    {
+        currentOpen.Remove(CurrentData);
+    }
+
     bool close;
     void Close()
     {
