@@ -71,6 +71,8 @@ public class PDFModule : MonoBehaviour, IModule
                 }
 
                 Texture2D textureToApply = renderer.RenderPageToTexture(document.GetPage(0), (int)size.x, (int)size.y);
+                renderer.Dispose();
+                document.Dispose();
                 textureToApply.filterMode = FilterMode.Bilinear;
                 textureToApply.anisoLevel = 8;
                 thumbnails.Add(pdfName, textureToApply);

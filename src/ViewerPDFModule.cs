@@ -71,6 +71,8 @@ public class ViewerPDFModule : MonoBehaviour, IModule
                 }
 
                 Texture2D tex = ren.RenderPageToTexture(doc.GetPage(0), (int)goalSize.x, (int)goalSize.y);
+                ren.Dispose();
+                doc.Dispose();
                 tex.filterMode = FilterMode.Bilinear;
                 tex.anisoLevel = 8;
                 this.thumbnails.Add(key, tex);

@@ -4,8 +4,13 @@ using UnityEngine;
 
 namespace Paroxe.PdfRenderer
 {
-    public class PDFRenderer
+    public class PDFRenderer : System.IDisposable
     {
+        // Nothing native is held: there is nothing to free.
+        public void Dispose()
+        {
+        }
+
         public Texture2D RenderPageToTexture(PDFPage page, int width, int height)
         {
             Texture2D lTexture = new Texture2D(width, height);
