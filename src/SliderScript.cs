@@ -8,8 +8,8 @@ public class SliderScript : MonoBehaviour {
 
 	void Awake () {
 		slider = GetComponent<UnityEngine.UI.Slider>();
-		altitudeLabel = GameObject.Find("Altitude").gameObject.GetComponent<UnityEngine.UI.Text> () as UnityEngine.UI.Text;
-		distanceLabel = GameObject.Find("Distance").gameObject.GetComponent<UnityEngine.UI.Text> () as UnityEngine.UI.Text;
+		altitudeLabel = GameObject.Find("Altitude").gameObject.GetComponent<UnityEngine.UI.Text> ();
+		distanceLabel = GameObject.Find("Distance").gameObject.GetComponent<UnityEngine.UI.Text> ();
 		hideSlider();
 	}
 

@@ -270,8 +270,8 @@ public static class TrackBuilder
         for (int i = 1; i < nbToPlace; i++)
         {
             Vector3 tangent;
-            Vector3 position = u.GetPosOnTrack((float)(i) / (float)(nbToPlace), out tangent);
-            AddObjectOnTrack(trackGameObject, points, position, position + tangent, trackObject, i > (nbToPlace / 2), (float)i / (float)nbToPlace);
+            Vector3 position = u.GetPosOnTrack((float)(i) / nbToPlace, out tangent);
+            AddObjectOnTrack(trackGameObject, points, position, position + tangent, trackObject, i > (nbToPlace / 2), (float)i / nbToPlace);
             trackObject.nbPoints++;
         }
 

@@ -63,7 +63,7 @@ public class TrackModule : AMapModule
 
                 Unselect(pNodes[i]);
             
-                LoadingManager.SetSecondCompletion((float)i / (float)pNodes.Count);
+                LoadingManager.SetSecondCompletion((float)i / pNodes.Count);
                 yield return null;
             }
         }

@@ -633,13 +633,13 @@ public class ZoneModule : AMapModule, INodeUpdateListener
         {
             Color color = oldColors[0];
 
-            if (zones[i].Data.Behaviour.WorldStyle.InfoExist((InfosEnum)ZoneStyle.colorIndex))
+            if (zones[i].Data.Behaviour.WorldStyle.InfoExist(ZoneStyle.colorIndex))
             {
                 color = oldColors[zones[i].Data.Behaviour.WorldStyle.GetInteger(ZoneStyle.colorIndex)];
             }
 
             // Override the First Style we found with the Custom One
-            if (zones[i].Data.Behaviour.WorldStyle.InfoExist((InfosEnum)ZoneStyle.zoneColor))
+            if (zones[i].Data.Behaviour.WorldStyle.InfoExist(ZoneStyle.zoneColor))
             {
                 color = zones[i].Data.Behaviour.MainStyle.GetColor(ZoneStyle.zoneColor);
             }
