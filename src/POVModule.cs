@@ -52,10 +52,10 @@ public class POVModule : MonoBehaviour, IModule
     {
         switch (pMode)
         {
-            case 0:
+            case (int)ModuleMode.Enable:
                 Activate();
                 return true;
-            case 1:
+            case (int)ModuleMode.Disable:
                 Deactivate();
                 return true;
             default:

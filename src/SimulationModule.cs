@@ -250,8 +250,8 @@ public class SimulationModule : MonoBehaviour, IModule {
     {
         switch (pMode)
         {
-            case 0: Activate(); break;
-            case 1: Deactivate(); break;
+            case (int)ModuleMode.Enable: Activate(); break;
+            case (int)ModuleMode.Disable: Deactivate(); break;
         }
         return true;
     }

@@ -11,7 +11,7 @@ public class TrackModule : AMapModule
     {
         if (pNode.MapObject as Track != null)
         {
-            pNode.MapObject.SetMode(1);
+            pNode.MapObject.SetMode(MapObject.Mode.selected);
         }
 
         return true;
@@ -33,7 +33,7 @@ public class TrackModule : AMapModule
 
     public override bool Unselect(DataNode pNode)
     {
-        pNode.MapObject.SetMode(0);
+        pNode.MapObject.SetMode(MapObject.Mode.normal);
         return true;
     }
 
@@ -91,7 +91,7 @@ public class TrackModule : AMapModule
 
                 if (pNode != null && pNode.MapObject != null)
                 {
-                    pNode.MapObject.SetMode(0);
+                    pNode.MapObject.SetMode(MapObject.Mode.normal);
                 }
 
                 return true;
