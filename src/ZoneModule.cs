@@ -521,13 +521,13 @@ public class ZoneModule : AMapModule, INodeUpdateListener
 
     public int zoneRenderFreqencyInFrames = 1;
 
-    int f;
+    int frameCounter;
 
     private void Update()
     {
-        f = (f + 1) % zoneRenderFreqencyInFrames;
+        frameCounter = (frameCounter + 1) % zoneRenderFreqencyInFrames;
 
-        if (cameraRigReady && f == 0)
+        if (cameraRigReady && frameCounter == 0)
         {
             ClearOutRenderTexture(wipRT);
             ClearOutRenderTexture(finalRT);
