@@ -55,7 +55,7 @@ public class PDFModule : MonoBehaviour, IModule
         int itemPointer = 0;
         foreach (var pdfName in pdfUrlByName.Keys)
         {
-            LoadingManager.SetSecondCompletion((float)itemPointer / (float)pdfUrlByName.Count);
+            LoadingManager.SetSecondCompletion((float)itemPointer / pdfUrlByName.Count);
 
             var pdfUrl = pdfUrlByName[pdfName];
             var url = MediaManager.GetInstance().GetRawFile(pdfUrl);

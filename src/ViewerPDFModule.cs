@@ -56,7 +56,7 @@ public class ViewerPDFModule : MonoBehaviour, IModule
         int i = 0;
         foreach (string key in pdfUrlByName.Keys)
         {
-            LoadingManager.SetSecondCompletion((float)i / (float)pdfUrlByName.Count);
+            LoadingManager.SetSecondCompletion((float)i / pdfUrlByName.Count);
             string lUrl = pdfUrlByName[key];
             string lFile = MediaManager.GetInstance().GetRawFile(lUrl);
             if (File.Exists(lFile))
@@ -88,13 +88,13 @@ public class ViewerPDFModule : MonoBehaviour, IModule
 
                 RectTransform rt = (RectTransform)go.transform;
                 rt.anchoredPosition3D = pos[i++];
-                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (float)lParams.cellSize.x);
-                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (float)lParams.cellSize.y);
+                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, lParams.cellSize.x);
+                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, lParams.cellSize.y);
 
                 RawImage im = go.GetComponentInChildren<RawImage>(true);
                 im.texture = tex;
-                im.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (float)goalSize.x);
-                im.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (float)goalSize.y);
+                im.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, goalSize.x);
+                im.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, goalSize.y);
 
                 Text text = go.GetComponentInChildren<Text>(true);
                 text.text = key;
