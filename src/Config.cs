@@ -615,16 +615,16 @@ public static class Config
                     return mLimits;
 
                 // Test limit
-                var mTerrainLimits = Config.Terrain.TerrainBoundaries;
+                var lTerrainLimits = Config.Terrain.TerrainBoundaries;
                 var lZoneLimits = new List<Vector3>();
-                if (mTerrainLimits.HasValue && !BaseApplication.GetInstance().useTestTerrain)
+                if (lTerrainLimits.HasValue && !BaseApplication.GetInstance().useTestTerrain)
                 {
                     var lCoordSystem = BaseApplication.GetInstance().CoordSystem;
-                    lZoneLimits.Add(lCoordSystem.GPSToWorld(new GPSCoords(mTerrainLimits.Value.xmin, 0, mTerrainLimits.Value.ymin)));
-                    lZoneLimits.Add(lCoordSystem.GPSToWorld(new GPSCoords(mTerrainLimits.Value.xmin, 0, mTerrainLimits.Value.ymax)));
-                    lZoneLimits.Add(lCoordSystem.GPSToWorld(new GPSCoords(mTerrainLimits.Value.xmax, 0, mTerrainLimits.Value.ymax)));
-                    lZoneLimits.Add(lCoordSystem.GPSToWorld(new GPSCoords(mTerrainLimits.Value.xmax, 0, mTerrainLimits.Value.ymin)));
-                    lZoneLimits.Add(lCoordSystem.GPSToWorld(new GPSCoords(mTerrainLimits.Value.xmin, 0, mTerrainLimits.Value.ymin)));
+                    lZoneLimits.Add(lCoordSystem.GPSToWorld(new GPSCoords(lTerrainLimits.Value.xmin, 0, lTerrainLimits.Value.ymin)));
+                    lZoneLimits.Add(lCoordSystem.GPSToWorld(new GPSCoords(lTerrainLimits.Value.xmin, 0, lTerrainLimits.Value.ymax)));
+                    lZoneLimits.Add(lCoordSystem.GPSToWorld(new GPSCoords(lTerrainLimits.Value.xmax, 0, lTerrainLimits.Value.ymax)));
+                    lZoneLimits.Add(lCoordSystem.GPSToWorld(new GPSCoords(lTerrainLimits.Value.xmax, 0, lTerrainLimits.Value.ymin)));
+                    lZoneLimits.Add(lCoordSystem.GPSToWorld(new GPSCoords(lTerrainLimits.Value.xmin, 0, lTerrainLimits.Value.ymin)));
                 }
                 else
                 {

@@ -73,12 +73,12 @@ public class MediaManager
     {
         Stopwatch timer = new Stopwatch();
         timer.Start();
-        HashSet<string> pUrlsToForceUpdate = new HashSet<string>();
+        HashSet<string> lUrlsToForceUpdate = new HashSet<string>();
 
-        HashSet<string> pUrlsToDownload = new HashSet<string> ();
+        HashSet<string> lUrlsToDownload = new HashSet<string> ();
         Dictionary<string, DataNode> associatedNode = new Dictionary<string, DataNode>();
 
-        pUrlsToDownload.UnionWith(GetLandmarksFiles());
+        lUrlsToDownload.UnionWith(GetLandmarksFiles());
 
         urlsToResize = new List<string>();
 
@@ -91,7 +91,7 @@ public class MediaManager
                 for (int i = 0; i < lDataNode.ContentNode["images"].Count; i++)
                 {
                     var url = ((string)lDataNode.ContentNode["images"][i]).Replace("http:", "https:");
-                    pUrlsToDownload.Add(url);
+                    lUrlsToDownload.Add(url);
                     urlsToResize.Add(url);
                     associatedNode[url] = lDataNode;
                 }
@@ -110,10 +110,10 @@ public class MediaManager
 
                     if (lDataNode.ContentNode["medias"][i]["update"].AsBool)
                     {
-                        pUrlsToForceUpdate.Add(url);
+                        lUrlsToForceUpdate.Add(url);
                     }
 
-                    pUrlsToDownload.Add(url);
+                    lUrlsToDownload.Add(url);
                     associatedNode[url] = lDataNode;
 
                     if (url.ToLower().Contains(".jpg") || url.ToLower().Contains(".jpeg") || url.ToLower().Contains(".png") || url.ToLower().Contains(".bmp"))
@@ -127,7 +127,7 @@ public class MediaManager
             {
                 string lUrl = ((string)lDataNode.ContentNode["video"]).Replace("http:", "https:");
                 
-                pUrlsToDownload.Add(lUrl);
+                lUrlsToDownload.Add(lUrl);
                 associatedNode[lUrl] = lDataNode;
             }
 
@@ -135,7 +135,7 @@ public class MediaManager
             {
                 string lUrl = ((string)lDataNode.ContentNode["pdf"]).Replace("http:", "https:");
 
-                pUrlsToDownload.Add(lUrl);
+                lUrlsToDownload.Add(lUrl);
                 associatedNode[lUrl] = lDataNode;
             }
         }
@@ -151,16 +151,16 @@ public class MediaManager
                 if (urls[j].StartsWith("http"))
                 {
                     string url = urls[j].Replace("http:", "https:");
-                    pUrlsToDownload.Add(url);
+                    lUrlsToDownload.Add(url);
                 }
             }
         }
-        pUrlsToDownload.UnionWith(Config.GetURLs());
+        lUrlsToDownload.UnionWith(Config.GetURLs());
         UnityEngine.Debug.Log(timer.ElapsedMilliseconds + " : end download  all 2");
 
         //On vérifie que les url ne pointe pas sur des dossiers
         string debugURL = "";
-        foreach (string url in pUrlsToDownload)
+        foreach (string url in lUrlsToDownload)
         {
             if (Path.GetFileName(url) == "")
             {
@@ -175,12 +175,12 @@ public class MediaManager
             }
         }
         //L'invalidité est vérifiée, maintenant on peut clean la liste et c'est assez performant.
-        int removeCount = pUrlsToDownload.RemoveWhere(url => Path.GetFileName(url) == "");
+        int removeCount = lUrlsToDownload.RemoveWhere(url => Path.GetFileName(url) == "");
         if (removeCount > 0)
         {
             UnityEngine.Debug.LogError(string.Format("MediaManager.DownloadAllMedia : présence de {0} url(s)", removeCount) + "pointant vers un dossier au lieu de pointer vers un ficher.\n"+debugURL);
         }
-        yield return CoroutineObject.GetInstance().StartCoroutine(Downloading(pUrlsToDownload.ToList(), pUrlsToForceUpdate.ToList()));
+        yield return CoroutineObject.GetInstance().StartCoroutine(Downloading(lUrlsToDownload.ToList(), lUrlsToForceUpdate.ToList()));
 
     }
     #endregion

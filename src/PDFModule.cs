@@ -26,18 +26,18 @@ public class PDFModule : MonoBehaviour, IModule
 
         yield return null;
 
-        var mPdfGo = Instantiate(Resources.Load<GameObject>("PDFModule"), BaseApplication.GetInstance().MainCanvas.transform);
+        var pdfGo = Instantiate(Resources.Load<GameObject>("PDFModule"), BaseApplication.GetInstance().MainCanvas.transform);
 
-        Button pdfButton = mPdfGo.transform.Find("PdfButton").GetComponent<Button>();
-        GameObject PdfListing = mPdfGo.transform.Find("PdfListing").gameObject;
+        Button pdfButton = pdfGo.transform.Find("PdfButton").GetComponent<Button>();
+        GameObject PdfListing = pdfGo.transform.Find("PdfListing").gameObject;
         pdfButton.onClick.AddListener(() =>
         {
             PdfListing.gameObject.SetActive(true);
         });
         PdfListing.gameObject.SetActive(false);
-        mContent = mPdfGo.transform.Find("PdfListing/Background/Scroll View/Viewport/Content");
+        mContent = pdfGo.transform.Find("PdfListing/Background/Scroll View/Viewport/Content");
 
-        viewer = mPdfGo.GetComponentInChildren<PDFViewer>();
+        viewer = pdfGo.GetComponentInChildren<PDFViewer>();
         viewer.gameObject.SetActive(false);
         QRCode = viewer.transform.Find("QRCode").GetComponent<Image>();
         pdfButton.gameObject.SetActive(Config.GetModuleActivation("PDFModule", false));
