@@ -132,7 +132,7 @@ public class StatisticModule : MonoBehaviour, IModule
         List<string> lStats = new List<string>();
         for(int i=0;i < lFilesPaths.Length; i++)
         {
-            if (DateTime.TryParseExact(Path.GetFileNameWithoutExtension(lFilesPaths[i]).Replace("stats_", ""), "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime lFilleDate) && lFilleDate >= lLastSendDate.AddDays(-1))
+            if (DateTime.TryParseExact(Path.GetFileNameWithoutExtension(lFilesPaths[i]).Replace("stats_", ""), "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime lFileDate) && lFileDate >= lLastSendDate.AddDays(-1))
             { 
                 string[] lLines = File.ReadAllLines(lFilesPaths[i]);
 
@@ -213,8 +213,8 @@ public class StatisticModule : MonoBehaviour, IModule
         if (lNode != null && lFicheTypes.Contains(lNode.Behaviour.MainTemplate))
             return "fiche";
 
-        var lDiezCount = url.Substring(url.LastIndexOf('/')).Count(c => c == '_');
-        if (lDiezCount == 2)
+        var lUnderscoreCount = url.Substring(url.LastIndexOf('/')).Count(c => c == '_');
+        if (lUnderscoreCount == 2)
             return "fiche";
         return "item";
     }
