@@ -107,17 +107,17 @@ public abstract class MenuManager : MonoBehaviour
         bool hitOnDetected = false;
         for (int i = 0; i < hits.Length; i++)
         {
-            PritetroSelectable ks = hits[i].collider.gameObject.GetComponentInChildren<PritetroSelectable>();
+            PritetroSelectable selectable = hits[i].collider.gameObject.GetComponentInChildren<PritetroSelectable>();
 
 
-            if (ks !=null)
+            if (selectable !=null)
             {
-                if (ks.GetComponent<ClusterClick>() != null)
+                if (selectable.GetComponent<ClusterClick>() != null)
                 {
-                    ks.GetComponent<ClusterClick>().OnSelection();
+                    selectable.GetComponent<ClusterClick>().OnSelection();
                     return;
                 }
-                listHit.Add(ks.mapObj);
+                listHit.Add(selectable.mapObj);
             }
         }
        
@@ -131,14 +131,14 @@ public abstract class MenuManager : MonoBehaviour
                 // sauf si un stretch est dans ces hits
                 List<Track> listStretch = new List<Track>();
 
-                bool aPointWasTouched = true;
+                bool noPointWasTouched = true;
                 foreach (MapObject mo in listHit)
                 {
                     // si un Point est touché il est prioritaire par rapport aux caches des Track
                     if (mo is Point && mo.gameObject != null && mo.gameObject.GetComponentInChildren<PritetroSelectable>().isClickable)
                     {
                         hitObj = mo;
-                        aPointWasTouched = false;
+                        noPointWasTouched = false;
                         break;
                     }
 
@@ -153,7 +153,7 @@ public abstract class MenuManager : MonoBehaviour
                     }
                 }
 
-                if (aPointWasTouched && listStretch.Count > 0)
+                if (noPointWasTouched && listStretch.Count > 0)
                 {
                     // si on touch une trace proche on calcul la distance de la trace la plus proche
                     Vector3 wpTouched;
