@@ -113,7 +113,7 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
         if (!BaseApplication.GetModule(out OpenCloseModule openCloseModule))
             return;
 
-        bool hasClosedProviders = false;
+        bool hasOpenProviders = false;
         try
         {
 
@@ -121,7 +121,7 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
             for (int i = 0; i < CurrentData.Children.Count; i++)
             {
                 if (openCloseModule.GetInfoIfExists(CurrentData.Children[i].ContentNode[SkiMenuItemData.OpenCloseId.Value].Value, out OpenCloseModule.OpenState state))
-                    hasClosedProviders |= state == OpenCloseModule.OpenState.OPEN;
+                    hasOpenProviders |= state == OpenCloseModule.OpenState.OPEN;
             }
         }
         catch
@@ -129,10 +129,10 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
 
         }
         
-        if (!hasClosedProviders)
+        if (!hasOpenProviders)
             return;
 
-        dispo.gameObject.SetActive(hasClosedProviders);
+        dispo.gameObject.SetActive(hasOpenProviders);
 
         dispo.GetComponentInChildren<Text>().text = LanguageManager.GetValue("AvailableJalrobex_OpenClose");
         Style.ApplyOnText("FicheList_buttons", dispo.GetComponentInChildren<Text>());
@@ -140,7 +140,7 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
         dispo.onClick.RemoveAllListeners();
         dispo.onClick.AddListener(AvailableClicked);
 
-        if (hasClosedProviders)
+        if (hasOpenProviders)
         {
             if (!availableFiltersOn.ContainsKey(CurrentData))
                 availableFiltersOn.Add(CurrentData, false);
@@ -200,7 +200,7 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
 
         bool usableDispos = CurrentData.Behaviour.ModulesNode["dispos"] != null;
 
-        bool hasClosedProviders = false;
+        bool hasOpenProviders = false;
         List<DataNode> close = new List<DataNode>();
         List<DataNode> open = new List<DataNode>();
 
@@ -209,7 +209,7 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
             for (int i = 0; i < CurrentData.Children.Count; i++)
             {
                 if (openCloseModule.GetInfoIfExists(CurrentData.Children[i].ContentNode[SkiMenuItemData.OpenCloseId.Value].Value, out OpenCloseModule.OpenState state))
-                    hasClosedProviders |= state == OpenCloseModule.OpenState.OPEN;
+                    hasOpenProviders |= state == OpenCloseModule.OpenState.OPEN;
             }
         }
 
@@ -240,7 +240,7 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
                 }
             }
         }
-        else if(availableFiltersOn[CurrentData] && hasClosedProviders)
+        else if(availableFiltersOn[CurrentData] && hasOpenProviders)
         {
             for (int i = 0; i < mCurrentItems.Count; i++)
             {
