@@ -28,10 +28,10 @@ public class SearchEngineModule : MonoBehaviour, IModule
     public IEnumerator Setup(Style pStyle, List<DataNode> pNode = null, string pLanguage = "fr")
     {
         mNode = new List<DataNode>(pNode ?? new List<DataNode>());
-        SearchEngineController searchControoller = FindObjectOfType<SearchEngineController>(true);
-        if (searchControoller != null)
+        SearchEngineController searchController = FindObjectOfType<SearchEngineController>(true);
+        if (searchController != null)
         {
-            searchControoller.Init(this);
+            searchController.Init(this);
         }
         else
         {
@@ -81,17 +81,17 @@ public class SearchEngineModule : MonoBehaviour, IModule
 
         for (int i = 0; i < data.Count; i++)
         {
-            string tmp1 = data[i].Name.ToUpper();
-            string tmp2 = content.ToUpper();
-            string shotTmp1 = RemoveAccents(tmp1);
-            string shortTmp2 = RemoveAccents(tmp2);
-            if (shotTmp1.Contains(shortTmp2.ToUpper()))
+            string upperName = data[i].Name.ToUpper();
+            string upperContent = content.ToUpper();
+            string plainName = RemoveAccents(upperName);
+            string plainContent = RemoveAccents(upperContent);
+            if (plainName.Contains(plainContent.ToUpper()))
             {
                 mOutSearchContent.Add(data[i]);
             }
             else
             {
-                StartCoroutine(SearchInDescription(data, i, shortTmp2));
+                StartCoroutine(SearchInDescription(data, i, plainContent));
             }
         }
 
@@ -115,13 +115,13 @@ public class SearchEngineModule : MonoBehaviour, IModule
         yield break;
     }
 
-    IEnumerator SearchInDescription(List<DataNode> data, int i, string tmp2)
+    IEnumerator SearchInDescription(List<DataNode> data, int i, string plainContent)
     {
         string desc = (string)data[i].ContentNode[DptFicheServiceData.DescriptionCard.Value];
         if (desc != null)
         {
             desc = RemoveAccents(desc).ToUpper();
-            if (desc.Contains(tmp2.ToUpper()))
+            if (desc.Contains(plainContent.ToUpper()))
             {
                 mOutSearchContent.Add(data[i]);
             }
