@@ -77,7 +77,6 @@ public abstract class MenuManager : MonoBehaviour
         Vector2 pos = pPosition;
         Ray ray;
 
-        CameraManager cam = _app.CameraMgr;
         Carto2DModule carto2d;
         if (BaseApplication.GetModule(out carto2d))
         {

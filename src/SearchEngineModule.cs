@@ -142,8 +142,6 @@ public class SearchEngineModule : MonoBehaviour, IModule
         }
         chrono.Stop();
         print($"Time to display : {chrono.ElapsedMilliseconds} ms");
-        
-        var count = FindObjectsOfType<SearchItem>().Length;
        
     }
 

@@ -430,8 +430,7 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
                     float contentHeight = RectTr.rect.size.y;
                     float totalScrollSize = RectTr.rect.size.y - viewHeight;
                     float viewBottom = contentHeight + elemY - viewHeight + elemContainerSrollOffset / 2;
-                    float f = viewBottom / totalScrollSize;
-                    GetComponentInParent<ScrollRect>().verticalNormalizedPosition =  f;
+                    GetComponentInParent<ScrollRect>().verticalNormalizedPosition = viewBottom / totalScrollSize;
                 }
                 catch
                 {
