@@ -11,7 +11,7 @@ using UnityEngine.UI;
 //  "pack" : champ du contenu qui les regroupe sous des séparateurs ; les enfants sans valeur vont dans "nopack".
 public class BaseListBehavior : MonoBehaviour
 {
-    const string cNoPack = "nopack";
+    protected const string cNoPack = "nopack";
 
     // Valeur du champ de regroupement par libellé de séparateur
     Dictionary<string, string> mValueByPack = new Dictionary<string, string>();

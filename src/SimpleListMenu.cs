@@ -162,7 +162,7 @@ public class SimpleListMenu : BaseListBehavior, IMenu<SimpleListMenuStyle, Simpl
 
         foreach (KeyValuePair<string, List<DataNode>> item in lDicData)
         {
-            if (lDicData.Keys.Count > 1 && item.Value.Count > 0 && item.Key != "nopack")
+            if (lDicData.Keys.Count > 1 && item.Value.Count > 0 && item.Key != cNoPack)
                 CreateSeparator(item.Key);
 
             foreach (var lItemData in item.Value)
