@@ -836,7 +836,7 @@ public class JalrobexMenuManager : MenuManager
         SeasonToggl.OnHandleColor = lStyle.GetColor(JalrobexMenuStyle.toggleColor_winter);
         SeasonToggl.OffHandleColor = lStyle.GetColor(JalrobexMenuStyle.toggleColor_summer);
         SeasonToggl.OnBackgroundColor = lStyle.GetColor(JalrobexMenuStyle.toggleBgColor_winter);
-        SeasonToggl.OffBackgroundColorTxt = lStyle.GetColor(JalrobexMenuStyle.toggleBgColor_summer);
+        SeasonToggl.OffBackgroundColor = lStyle.GetColor(JalrobexMenuStyle.toggleBgColor_summer);
         SeasonToggl.Init();
 
         // icons

@@ -19,7 +19,7 @@ public class UIOnOffToggle : MonoBehaviour, IPointerClickHandler
     public Sprite OnSprite;
     public Sprite OffSprite;
     public Color OnBackgroundColor = Color.white;
-    public Color OffBackgroundColorTxt = Color.white;
+    public Color OffBackgroundColor = Color.white;
 
     public Text OffText;
     public Text OnText;
@@ -41,7 +41,7 @@ public class UIOnOffToggle : MonoBehaviour, IPointerClickHandler
 
     private void UpdateVisual()
     {
-        GetComponent<Image>().color = IsOn ? OnBackgroundColor : OffBackgroundColorTxt;
+        GetComponent<Image>().color = IsOn ? OnBackgroundColor : OffBackgroundColor;
         Handle.color = IsOn ? OnHandleColor : OffHandleColor;
         Handle.sprite = IsOn ? OnSprite : OffSprite;
         Handle.rectTransform.anchorMin = Handle.rectTransform.anchorMax = new Vector2(IsOn ? 1 : 0, 0.5f);
