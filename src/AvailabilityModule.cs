@@ -56,7 +56,7 @@ public class AvailabilityModule : MonoBehaviour, IModule
     {
         if (Enum.TryParse(value, out Status tempStatus))
         {
-            return (Status)tempStatus;
+            return tempStatus;
         }
         return Status.Unknown;
     }

@@ -87,7 +87,7 @@ public partial class GTFSModule
                 AllStopTimesByTrip_Stop[keyValue].Add(All[i]);
                 AllStopTimesByTrip[tripId].Add(All[i]);
 
-                LoadingManager.SetSecondCompletion((float)i / (float)All.Count);
+                LoadingManager.SetSecondCompletion((float)i / All.Count);
 
                 if (UnityEngine.Time.realtimeSinceStartup - lastYieldStartTime > GTFSModule.maxYieldDuration)
                 {

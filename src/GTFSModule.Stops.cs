@@ -63,7 +63,7 @@ public partial class GTFSModule
             for (int i = 0; i < All.Count; i++)
             {
                 All[i].InitStop();
-                LoadingManager.SetSecondCompletion((float)i / (float)All.Count);
+                LoadingManager.SetSecondCompletion((float)i / All.Count);
                 yield return null;
             }
             yield break;

@@ -312,7 +312,7 @@ public sealed class WeatherInfos
                 sc.m_Pos.Add(cumulTime);
             }
 
-            m_Max_Y = (int)Mathf.CeilToInt(m_Max_Y / 5) * 5;
+            m_Max_Y = Mathf.CeilToInt(m_Max_Y / 5) * 5;
             sc.SetAmplitud(pInfo[0].Date.Hour, pInfo[0].Date.Hour + m_Max_X, m_Min_Y, m_Max_Y, m_Max_X_Divisions, m_Max_Y_Divisions);
 
             sc.DrawCaptions("h", "°");
@@ -347,8 +347,8 @@ public sealed class WeatherInfos
                 cityName = Config.Modules.WeatherModule.OverrideCity;
             }
 
-            sunRise = new DateTime(1970, 1, 1, 0, 0, 0, 0).AddSeconds(((float)city["sunrise"].AsFloat));
-            sunSet = new DateTime(1970, 1, 1, 0, 0, 0, 0).AddSeconds(((float)city["sunset"].AsFloat));
+            sunRise = new DateTime(1970, 1, 1, 0, 0, 0, 0).AddSeconds(city["sunrise"].AsFloat);
+            sunSet = new DateTime(1970, 1, 1, 0, 0, 0, 0).AddSeconds(city["sunset"].AsFloat);
 
             weathers = new List<Weather>();
         }
