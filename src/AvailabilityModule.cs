@@ -106,7 +106,7 @@ public class AvailabilityModule : MonoBehaviour, IModule
         {
             Debug.LogError(e.ToString() + " :  " + e.Message);
         }
-        yield return new WaitForSeconds(3600);
+        yield return new WaitForSeconds(secondsBetweenUpdate);
         CoroutineObject.GetInstance().StartCoroutine(GetInfo(refURL, 0f));
     }
 
@@ -151,7 +151,7 @@ public class AvailabilityModule : MonoBehaviour, IModule
     {
         var factherUrl = currentData.Url.Substring(0, currentData.Url.LastIndexOf('/'));
         DataNode father = DataManager.GetInstance().GetNode(factherUrl);
-        return father != null && father.Behaviour.ModulesNode != null && father.Behaviour.ModulesNode["dispos"].Count >0;
+        return father != null && father.Behaviour.ModulesNode != null && father.Behaviour.ModulesNode[jsonKeyForAvailabilityModule].Count >0;
     }
 
 }

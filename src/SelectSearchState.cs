@@ -30,13 +30,13 @@ public class SelectSearchState : Jalrobex_Mobility.IState
     void ClickByMap()
     {
         if(BaseApplication.GetModule<MobilityModule>(out MobilityModule tModule))
-            tModule.UpdateMenu("/mobility/itinerary_map");
+            tModule.UpdateMenu(Jalrobex_Mobility.cMapSearchUrl);
     }
 
     void ClickByAddress()
     {
         if(BaseApplication.GetModule<MobilityModule>(out MobilityModule tModule))
-            tModule.UpdateMenu("/mobility/search_itinerary");
+            tModule.UpdateMenu(Jalrobex_Mobility.cItinerarySearchUrl);
     }
     
     public IEnumerator UpdateState(string url)
