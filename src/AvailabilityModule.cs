@@ -54,9 +54,9 @@ public class AvailabilityModule : MonoBehaviour, IModule
 
     private Status ParseStatus(string value)
     {
-        if (Enum.TryParse(value, out Status tempStatus))
+        if (Enum.TryParse(value, out Status status))
         {
-            return tempStatus;
+            return status;
         }
         return Status.Unknown;
     }
@@ -149,8 +149,8 @@ public class AvailabilityModule : MonoBehaviour, IModule
 
     public bool FatherHaveAvailbity(DataNode currentData)
     {
-        var factherUrl = currentData.Url.Substring(0, currentData.Url.LastIndexOf('/'));
-        DataNode father = DataManager.GetInstance().GetNode(factherUrl);
+        var fatherUrl = currentData.Url.Substring(0, currentData.Url.LastIndexOf('/'));
+        DataNode father = DataManager.GetInstance().GetNode(fatherUrl);
         return father != null && father.Behaviour.ModulesNode != null && father.Behaviour.ModulesNode[jsonKeyForAvailabilityModule].Count >0;
     }
 

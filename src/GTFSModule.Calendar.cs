@@ -67,9 +67,9 @@ public partial class GTFSModule
 
         public static Calendar GetService(string id)
         {
-            if (AllById.TryGetValue(id, out Calendar calendarDates))
+            if (AllById.TryGetValue(id, out Calendar calendar))
             {
-                return calendarDates;
+                return calendar;
             }
             return null;
         }

@@ -189,7 +189,7 @@ public partial class GTFSModule
 
         public List<StopTimes> GetStopTimes(Stops stop)
         {
-            List<StopTimes> stopTimesA = new List<StopTimes>();
+            List<StopTimes> availableStopTimes = new List<StopTimes>();
             List<Trips> trips = GetAssociatedTrips();
             DateTime now = DateTime.Now;
 
@@ -215,13 +215,13 @@ public partial class GTFSModule
                     {
                         if (stopTimes[j].StopId == stop.Id)
                         {
-                            stopTimesA.Add(stopTimes[j]);
+                            availableStopTimes.Add(stopTimes[j]);
                         }
                     }
                 }
             }
 
-            return stopTimesA;
+            return availableStopTimes;
         }
 
         public static IEnumerator BuildAllData(List<List<string>> csvTable)

@@ -88,9 +88,9 @@ public class IsochroneModule : MonoBehaviour, IModule
     IEnumerator GenerateIsochrone(string baseFilename, GPSCoords wgs, ORS.IsochroneRangeType range, ORS.TransportProfile trProfile)
     {
         var GPSVec = new Vector2(wgs.longitude, wgs.latitude);
-        var smr = ORS.EnumToString.Convert(range);
-        var smp = ORS.EnumToString.Convert(trProfile);
-        string filePath = baseFilename + "_" + smr + "_" + smp + ".json";
+        var rangeName = ORS.EnumToString.Convert(range);
+        var profileName = ORS.EnumToString.Convert(trProfile);
+        string filePath = baseFilename + "_" + rangeName + "_" + profileName + ".json";
         ORS.Isochrone lIso = new ORS.Isochrone(filePath, trProfile, new List<Vector2>() { GPSVec }, rangesByTypeAndProfile[range][trProfile], range);
         yield return lIso.GetIsochrones();
         IsoByRangeAndProfile[range].Add(trProfile, lIso);

@@ -113,8 +113,8 @@ public class JourneyModule : MonoBehaviour, IModule
 
     private Journey? CreateJourney(ORS.Direction lDir, Style pStyle = null)
     {
-        var CoordSysten = BaseApplication.GetInstance().CoordSystem;
-        var points = BaseApplication.GetInstance().WorldMng.VerticalProjectPositionsOnTerrain(CoordSysten.GPSToWorld(lDir.DirectionPath_Lambert93.ToArray()));
+        var coordSystem = BaseApplication.GetInstance().CoordSystem;
+        var points = BaseApplication.GetInstance().WorldMng.VerticalProjectPositionsOnTerrain(coordSystem.GPSToWorld(lDir.DirectionPath_Lambert93.ToArray()));
         try
         {
             var lTrack = TrackBuilder.CreateTrack(points, (pStyle != null) ? pStyle : currentStyle , "_");

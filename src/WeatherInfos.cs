@@ -74,12 +74,12 @@ public sealed class WeatherInfos
             newDatum.humidity = item["humidity"].AsFloat;
             newDatum.grnd_level = item["grnd_level"].AsFloat;
         }
-        var probTime = weatherlist["weather"][0];
-        if (probTime != null)
+        var condition = weatherlist["weather"][0];
+        if (condition != null)
         {
-            newDatum.main = probTime["main"].Value;
-            newDatum.description = probTime["description"].Value;
-            newDatum.icon = probTime["icon"].Value;
+            newDatum.main = condition["main"].Value;
+            newDatum.description = condition["description"].Value;
+            newDatum.icon = condition["icon"].Value;
         }
         var cloud = weatherlist["clouds"];
         if (cloud != null)
@@ -210,14 +210,14 @@ public sealed class WeatherInfos
     {
         Style currentStyle = Style.GetStyle("WeatherModule");
         Sprite res = null;
-        string s = CurrentWeather.GetClosestWeather(DateTime.Now).icon.Replace('n', 'd');
+        string iconName = CurrentWeather.GetClosestWeather(DateTime.Now).icon.Replace('n', 'd');
         if (current != null)
         {
-            s = current.icon.Replace('n', 'd');
+            iconName = current.icon.Replace('n', 'd');
         }
-        if (icons.ContainsKey(s))
+        if (icons.ContainsKey(iconName))
         {
-            res = currentStyle.GetSprite(icons[s]);
+            res = currentStyle.GetSprite(icons[iconName]);
         }
         return res;
     }
