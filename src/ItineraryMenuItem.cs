@@ -375,8 +375,7 @@ public class ItineraryMenuItem : MonoBehaviour
         {
             GameObject go = Instantiate(stepPrefab);
             go.transform.SetParent(content);
-            var text = $"{indications[i]["instruction"].Value} {indications[i]["distance"]}m";
-            go.GetComponentInChildren<Text>().text = text;
+            go.GetComponentInChildren<Text>().text = $"{indications[i]["instruction"].Value} {indications[i]["distance"]}m";
         }
     }
 }
