@@ -54,9 +54,9 @@ public class AvailabilityModule : MonoBehaviour, IModule
 
     private Status ParseStatus(string value)
     {
-        if (Enum.TryParse(value, out Status tempStatus))
+        if (Enum.TryParse(value, out Status status))
         {
-            return (Status)tempStatus;
+            return status;
         }
         return Status.Unknown;
     }
@@ -106,7 +106,7 @@ public class AvailabilityModule : MonoBehaviour, IModule
         {
             Debug.LogError(e.ToString() + " :  " + e.Message);
         }
-        yield return new WaitForSeconds(3600);
+        yield return new WaitForSeconds(secondsBetweenUpdate);
         CoroutineObject.GetInstance().StartCoroutine(GetInfo(refURL, 0f));
     }
 
@@ -149,9 +149,9 @@ public class AvailabilityModule : MonoBehaviour, IModule
 
     public bool FatherHaveAvailbity(DataNode currentData)
     {
-        var factherUrl = currentData.Url.Substring(0, currentData.Url.LastIndexOf('/'));
-        DataNode father = DataManager.GetInstance().GetNode(factherUrl);
-        return father != null && father.Behaviour.ModulesNode != null && father.Behaviour.ModulesNode["dispos"].Count >0;
+        var fatherUrl = currentData.Url.Substring(0, currentData.Url.LastIndexOf('/'));
+        DataNode father = DataManager.GetInstance().GetNode(fatherUrl);
+        return father != null && father.Behaviour.ModulesNode != null && father.Behaviour.ModulesNode[jsonKeyForAvailabilityModule].Count >0;
     }
 
 }
