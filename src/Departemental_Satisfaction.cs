@@ -170,9 +170,9 @@ public class Departemental_Satisfaction : MonoBehaviour, IStatisfactionMenu
         noteByQuestions.Clear();
         if (highlighting)
         {
-            Color f = main;
-            f.a = 0;
-            Highlight.color = f;
+            Color transparent = main;
+            transparent.a = 0;
+            Highlight.color = transparent;
         continueHighlight = false;
             lastOpenTime = Time.time;
         }
@@ -232,9 +232,9 @@ public class Departemental_Satisfaction : MonoBehaviour, IStatisfactionMenu
                 if (highlighting)
                 {
                     StopAllCoroutines();
-                    Color f = main;
-                    f.a = 0;
-                    Highlight.color = f;
+                    Color transparent = main;
+                    transparent.a = 0;
+                    Highlight.color = transparent;
                 }
                 continueHighlight = true;
                 highlighting = false;
@@ -245,13 +245,13 @@ public class Departemental_Satisfaction : MonoBehaviour, IStatisfactionMenu
 
     IEnumerator Highlighting()
     {
-        Color f = main;
-        f.a = 0;
+        Color transparent = main;
+        transparent.a = 0;
         UIAnim_Sequence seqAnim = new UIAnim_Sequence(false);
         for (int i = 0; i < 3; i++)
         {
             seqAnim.AddAnimation(new UIAnim_ChangeColor(Highlight.rectTransform, .5f, main, false));
-            seqAnim.AddAnimation(new UIAnim_ChangeColor(Highlight.rectTransform, .5f, f, false));
+            seqAnim.AddAnimation(new UIAnim_ChangeColor(Highlight.rectTransform, .5f, transparent, false));
         }
 
         yield return seqAnim.DoAnimation();

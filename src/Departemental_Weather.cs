@@ -54,10 +54,10 @@ public class Departemental_Weather : MonoBehaviour, IWeatherMenu
         FullInfos.anchoredPosition = new Vector2(pos.x, pos.y);
         transform.SetParent(BaseApplication.GetInstance().MenuMgr.ModulesPart);
 
-        Color c = Style.GetStyle("DepartementalMenu").GetColor(DptMenuStyle.mainColor);
-        SimpleInfos.Find("Foreground").GetComponent<Image>().color = c;
-        c.a = 0.75f;
-        FullInfos.GetComponent<Image>().color = c;
+        Color color = Style.GetStyle("DepartementalMenu").GetColor(DptMenuStyle.mainColor);
+        SimpleInfos.Find("Foreground").GetComponent<Image>().color = color;
+        color.a = 0.75f;
+        FullInfos.GetComponent<Image>().color = color;
 
         // event
         SimpleInfos.GetComponent<Button>().onClick.AddListener(OpenClick);
@@ -103,20 +103,20 @@ public class Departemental_Weather : MonoBehaviour, IWeatherMenu
             for (int i = 0; i < forecastInfo.Count; ++i)
             {
                 DateTime date = DateTime.Now.AddDays(i + 1);
-                WeatherInfos.Weather w = WeatherInfos.CurrentWeather.GetClosestWeather(date);
+                WeatherInfos.Weather weather = WeatherInfos.CurrentWeather.GetClosestWeather(date);
 
                 forecastInfo[i].Day.text = date.ToString("ddd \n d", CultureInfo.GetCultureInfo(LanguageManager.CurrentLanguage)).Replace(".", "");
                 forecastInfo[i].Day.text = CultureInfo.GetCultureInfo(LanguageManager.CurrentLanguage).TextInfo.ToTitleCase(forecastInfo[i].Day.text);
-                forecastInfo[i].Icon.sprite = WeatherInfos.GetIcon(w);
+                forecastInfo[i].Icon.sprite = WeatherInfos.GetIcon(weather);
 
                 // rework min/max
-                List<WeatherInfos.Weather> tLwe = new List<WeatherInfos.Weather>();
+                List<WeatherInfos.Weather> dayWeathers = new List<WeatherInfos.Weather>();
                 for (int j = 0; j < WeatherInfos.CurrentWeather.weathers.Count; ++j)
                 {
                     if (WeatherInfos.CurrentWeather.weathers[j].Date.Date == date.Date)
-                        tLwe.Add(WeatherInfos.CurrentWeather.weathers[j]);
+                        dayWeathers.Add(WeatherInfos.CurrentWeather.weathers[j]);
                 }
-                (float tempMin, float tempMax) = WeatherInfos.GetMinimumMaximumTemp(tLwe);
+                (float tempMin, float tempMax) = WeatherInfos.GetMinimumMaximumTemp(dayWeathers);
                 forecastInfo[i].TempMin.text = Mathf.RoundToInt(tempMin).ToString() + "°";
                 forecastInfo[i].TempMax.text = Mathf.RoundToInt(tempMax).ToString() + "°";
             }

@@ -39,10 +39,10 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
         }
         
         List<DataNode> keys = new List<DataNode>();
-        int testSplit = url.Split('/').Length;
+        int urlDepth = url.Split('/').Length;
         foreach (var node in savePagesByData.Keys)
         {
-            if (node.Url.Split('/').Length > testSplit)
+            if (node.Url.Split('/').Length > urlDepth)
                 keys.Add(node);
         }
         for (int i = 0; i < keys.Count; i++)
@@ -152,8 +152,8 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
     {
         nodeFiltered = new List<DataNode>(children);
 
-        var test = !(CurrentData.Behaviour.ModulesNode["dispos"] == null);
-        dispo.gameObject.SetActive(test);
+        var hasDispos = !(CurrentData.Behaviour.ModulesNode["dispos"] == null);
+        dispo.gameObject.SetActive(hasDispos);
         if (RectTr.rect.size.x >= (1000f))
             dispo.GetComponentInChildren<UnityEngine.UI.Text>(true).text = LanguageManager.GetValue("AvailableLong");
         else
@@ -166,7 +166,7 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
         dispo.onClick.AddListener(AvailableClicked);
 
         AvailabilityModule availabilityModule;
-        if (BaseApplication.GetModule(out availabilityModule) && test)
+        if (BaseApplication.GetModule(out availabilityModule) && hasDispos)
         {
             bool hasAvailableDate = false;
             for (int i = 0; i < children.Count; i++)
@@ -237,12 +237,12 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
         }
         mCurrentItems.Clear();
 
-        var test = RectTr.Find("Scroll/Viewport/Content");
+        var content = RectTr.Find("Scroll/Viewport/Content");
 
         var childlist = new List<GameObject>();
-        for (int i = 1; i < test.childCount; i++)
+        for (int i = 1; i < content.childCount; i++)
         {
-            childlist.Add(test.GetChild(i).gameObject);
+            childlist.Add(content.GetChild(i).gameObject);
         }
 
         for(int i = 0; i < childlist.Count; i++)

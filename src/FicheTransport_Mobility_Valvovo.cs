@@ -128,9 +128,9 @@ public class FicheTransport_Mobility_Valvovo : FicheTransport_Mobility, IResizab
 
 				stopMob.transform.Find("Top").gameObject.SetActive(i != 0);
 
-				JSONNode jSONNode = data.Children[i].ContentNode["times"];
+				JSONNode times = data.Children[i].ContentNode["times"];
 
-				if (jSONNode != null && jSONNode.Count > 0)
+				if (times != null && times.Count > 0)
 				{
 					_timeTableByStop.Add(data.Children[i], null);
 				}

@@ -23,13 +23,13 @@ public class SatisfactionModule : MonoBehaviour, IModule
 
         currentStyle = pStyle;
 
-        IStatisfactionMenu ism = (IStatisfactionMenu)Utils.CreateObjectWithInterface(Config.Other.Template + "_Satisfaction", typeof(IStatisfactionMenu), out GameObject go);
-        if (ism != null)
+        IStatisfactionMenu menu = (IStatisfactionMenu)Utils.CreateObjectWithInterface(Config.Other.Template + "_Satisfaction", typeof(IStatisfactionMenu), out GameObject go);
+        if (menu != null)
         {
             go.transform.SetParent(BaseApplication.GetInstance().MenuMgr.ModulesPart);
             go.transform.SetAsLastSibling();
             IsShowAll = false;
-            ism.Init(this);
+            menu.Init(this);
             yield break;
         }
     }

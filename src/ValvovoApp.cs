@@ -16,9 +16,9 @@ public class ValvovoApp : BaseApplication
         DynamicCompassModule lDynCompass = null;
         if (GetModule(out lDynCompass))
         {
-            Rect g = new Rect(0, 1180 - 70, 1080, 75);
+            Rect lGeometry = new Rect(0, 1180 - 70, 1080, 75);
 
-            lDynCompass.SetGeometry(g);
+            lDynCompass.SetGeometry(lGeometry);
 
             lDynCompass.gameObject.SetActive(false);
         }

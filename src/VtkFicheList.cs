@@ -122,11 +122,11 @@ public class VtkFicheList : BaseListBehavior, IMenu<VtkFicheListStyle, VtkFicheL
         }
             List<DataNode> dataToForget = new List<DataNode>();
         int len = url.Split('/').Length;
-        foreach (DataNode d in savePagesByData.Keys)
+        foreach (DataNode node in savePagesByData.Keys)
         {
-            if (d.Url.Split('/').Length > len)
+            if (node.Url.Split('/').Length > len)
             {
-                dataToForget.Add(d);
+                dataToForget.Add(node);
             }
         }
         for (int i = 0; i < dataToForget.Count; i++)
@@ -344,10 +344,10 @@ public class VtkFicheList : BaseListBehavior, IMenu<VtkFicheListStyle, VtkFicheL
         pagesSetsIndex.RemoveAll(v => newPages.Contains(v));
         for (int i = 0; i < pagesSetsIndex.Count; i++)
         {
-            foreach (IMenu<InfosEnum, InfosEnum> ifrm in itemsByPages[mPages[pagesSetsIndex[i]]])
+            foreach (IMenu<InfosEnum, InfosEnum> item in itemsByPages[mPages[pagesSetsIndex[i]]])
             {
-                mCurrentItems.Remove(ifrm);
-                RemoveItem(ifrm);
+                mCurrentItems.Remove(item);
+                RemoveItem(item);
             }
             itemsByPages[mPages[pagesSetsIndex[i]]].Clear();
         }

@@ -216,10 +216,10 @@ public class VtkFicheRando : MonoBehaviour, IMenu<VtkFicheRandoStyle, VtkFicheRa
 
 	private void SetBorders(int selectedButton)
 	{
-		int activeTabsCount = VtkFicheRando.tabButtonsZoneWidth / activeTabs;
-		border_bottomLeft.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, activeTabsCount * selectedButton);
-		border_top.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, activeTabsCount);
-		border_bottomRight.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, VtkFicheRando.tabButtonsZoneWidth - activeTabsCount * selectedButton - activeTabsCount);
+		int borderElementWidth = VtkFicheRando.tabButtonsZoneWidth / activeTabs;
+		border_bottomLeft.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, borderElementWidth * selectedButton);
+		border_top.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, borderElementWidth);
+		border_bottomRight.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, VtkFicheRando.tabButtonsZoneWidth - borderElementWidth * selectedButton - borderElementWidth);
 		border_bottomLeft.gameObject.SetActive(activeTabs > 1);
 	}
 	#endregion

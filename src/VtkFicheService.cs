@@ -351,12 +351,12 @@ public class VtkFicheService : MonoBehaviour, IMenu<VtkFicheServiceStyle, VtkFic
         }
         else
         {
-            string data1 = ((string)(CurrentData.ContentNode[data.Value]));
-            if (firstLineOnly && data1 != null)
+            string info = ((string)(CurrentData.ContentNode[data.Value]));
+            if (firstLineOnly && info != null)
             {
-                data1 = data1.Split('\n')[0];
+                info = info.Split('\n')[0];
             }
-            SetInfo(data1, bloc, txt);
+            SetInfo(info, bloc, txt);
         }
     }
 

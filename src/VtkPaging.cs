@@ -85,14 +85,14 @@ public class VtkPaging : MonoBehaviour
         }
         for (int i = 0; i < nbPages; i++)
         {
-            GameObject nv = Instantiate(Resources.Load<GameObject>(typePage));
-            nv.transform.GetChild(0).GetComponent<Image>().color = selectedColor;
-            nv.transform.SetParent(transform);
-            Button nvButton = nv.GetComponent<Button>();
-            mButtons.Add(nvButton);
+            GameObject page = Instantiate(Resources.Load<GameObject>(typePage));
+            page.transform.GetChild(0).GetComponent<Image>().color = selectedColor;
+            page.transform.SetParent(transform);
+            Button pageButton = page.GetComponent<Button>();
+            mButtons.Add(pageButton);
             int pageToGo = i + 1;
-            nvButton.onClick.AddListener(() => { GoToPage(pageToGo); });
-            nv.SetActive(nbPages <= maxDotPage);
+            pageButton.onClick.AddListener(() => { GoToPage(pageToGo); });
+            page.SetActive(nbPages <= maxDotPage);
         }
         isInit = true;
 
