@@ -406,7 +406,7 @@ public class DptFicheList : BaseListBehavior, IMenu<DptFicheListStyle, DptFicheL
     {
         return new Vector2(targetSize.x, 0)
         {
-            y = Mathf.Max(menuHeight, menuHeight * Mathf.CeilToInt((float)nodeFiltered.Count / (float)maxItemByPage))
+            y = Mathf.Max(menuHeight, menuHeight * Mathf.CeilToInt((float)nodeFiltered.Count / maxItemByPage))
         };
     }
 

@@ -185,7 +185,7 @@ public class VtkFicheService : MonoBehaviour, IMenu<VtkFicheServiceStyle, VtkFic
 
         var textComponent = itemPrefab.GetComponentInChildren<Text>();
         Style.ApplyOnText("Fiche_ServiceEquipement", textComponent);
-        TextGenerationSettings settings = textComponent.GetGenerationSettings(((Graphic)textComponent).rectTransform.rect.size);
+        TextGenerationSettings settings = textComponent.GetGenerationSettings(textComponent.rectTransform.rect.size);
         var tg = new TextGenerator();
         int bestHeight = 20;
         for (int i = 0; i < infos.Count; i++)

@@ -158,10 +158,10 @@ public class VtkPaging : MonoBehaviour
         {
             float numElem = i + 1;
 
-            float centerVal = 1 - ((numElem - 1) / (float)Mathf.Max(nbPages - 1, 1));
+            float centerVal = 1 - ((numElem - 1) / Mathf.Max(nbPages - 1, 1));
 
-            float beforeF = 1 - (numElem - 1 + 1) / (float)Mathf.Max(nbPages - 1, 1);
-            float afterF = 1 - (numElem - 1 - 1) / (float)Mathf.Max(nbPages - 1, 1);
+            float beforeF = 1 - (numElem - 1 + 1) / Mathf.Max(nbPages - 1, 1);
+            float afterF = 1 - (numElem - 1 - 1) / Mathf.Max(nbPages - 1, 1);
 
             if (mButtons.Count <= maxDotPage)
             {
