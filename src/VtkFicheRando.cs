@@ -744,7 +744,6 @@ public class VtkFicheRando : MonoBehaviour, IMenu<VtkFicheRandoStyle, VtkFicheRa
 	{
 		simuAnimating = true;
 		float animationDuration = 0.3f;
-		float md = DepartementalMenuManager.ScreenScale;
 
 		UIAnim_Group animation = new UIAnim_Group(false);
 		animation.AddAnimation(new UIAnim_ChangeAlphaGroup(animationDuration, simuOnPlayButtons, 1));
@@ -757,7 +756,6 @@ public class VtkFicheRando : MonoBehaviour, IMenu<VtkFicheRandoStyle, VtkFicheRa
 	{
 		simuAnimating = true;
 		float animationDuration = 0.3f;
-		float md = DepartementalMenuManager.ScreenScale;
 
 		UIAnim_Group animation = new UIAnim_Group(false);
 		animation.AddAnimation(new UIAnim_ChangeAlphaGroup(animationDuration, simuOnPlayButtons, 0));
