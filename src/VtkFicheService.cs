@@ -185,7 +185,7 @@ public class VtkFicheService : MonoBehaviour, IMenu<VtkFicheServiceStyle, VtkFic
 
         var textComponent = itemPrefab.GetComponentInChildren<Text>();
         Style.ApplyOnText("Fiche_ServiceEquipement", textComponent);
-        TextGenerationSettings settings = textComponent.GetGenerationSettings(((Graphic)textComponent).rectTransform.rect.size);
+        TextGenerationSettings settings = textComponent.GetGenerationSettings(textComponent.rectTransform.rect.size);
         var tg = new TextGenerator();
         int bestHeight = 20;
         for (int i = 0; i < infos.Count; i++)
@@ -351,12 +351,12 @@ public class VtkFicheService : MonoBehaviour, IMenu<VtkFicheServiceStyle, VtkFic
         }
         else
         {
-            string data1 = ((string)(CurrentData.ContentNode[data.Value]));
-            if (firstLineOnly && data1 != null)
+            string info = ((string)(CurrentData.ContentNode[data.Value]));
+            if (firstLineOnly && info != null)
             {
-                data1 = data1.Split('\n')[0];
+                info = info.Split('\n')[0];
             }
-            SetInfo(data1, bloc, txt);
+            SetInfo(info, bloc, txt);
         }
     }
 
