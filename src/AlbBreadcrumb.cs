@@ -63,7 +63,7 @@ public class AlbBreadcrumb : MonoBehaviour, IMenu<AlbBreadcrumbStyle, AlbBreadcr
             background.color = Color.white;
         }
 
-        LayoutGroup lGroup = (LayoutGroup) GetComponent<HorizontalLayoutGroup>();
+        LayoutGroup lGroup = GetComponent<HorizontalLayoutGroup>();
         RectOffset lOffset = lGroup.padding;
         int lPad = 90;
         if (CurrentData.Behaviour.MainTemplate.Contains("Full"))

@@ -358,12 +358,12 @@ public class AlbFicheRando : MonoBehaviour, IMenu<AlbFicheRandoStyle, AlbFicheRa
         for (int i = 1; i < maxValue; i++)
         {
             GameObject level = GameObject.Instantiate(Difficulty_Level.gameObject, Difficulty_Level.parent);
-            float angle = ((float)i / (float)(maxValue - 1)) * 180;
+            float angle = ((float)i / (maxValue - 1)) * 180;
             level.transform.eulerAngles = new Vector3(0, 0, -angle);
             level.transform.SetAsFirstSibling();
         }
 
-        Difficulty_Arrow.transform.eulerAngles = new Vector3(0, 0, -((float)value / (float)(maxValue - 1)) * 180);
+        Difficulty_Arrow.transform.eulerAngles = new Vector3(0, 0, -((float)value / (maxValue - 1)) * 180);
     }
     public IEnumerator OnOpen()
     {

@@ -453,7 +453,7 @@ public class AlbFicheService : MonoBehaviour, IMenu<AlbFicheServiceStyle,AlbFich
         else
         {
             mediaViewer.gameObject.SetActive(false);
-            var vlg = (VerticalLayoutGroup)DescriptionBloc.GetComponentInParent<VerticalLayoutGroup>();
+            var vlg = DescriptionBloc.GetComponentInParent<VerticalLayoutGroup>();
             var modifiedPadding = vlg.padding;
             modifiedPadding.top = 20;
             vlg.padding = modifiedPadding;

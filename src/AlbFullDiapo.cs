@@ -154,7 +154,7 @@ public class AlbFullDiapo : MonoBehaviour, IMenu<AlbFullDiapoStyle, AlbFullDiapo
         scrollComp.PagesCount = rawImages.Count;
         GetComponentInChildren<Paging>().SetPages(RectTr, scrollComp, rawImages.Count,
             currentStyle.GetSprite(AlbFullDiapoStyle.PageChip), Color.white,
-            false, false, true, new Color?(currentStyle.GetColor(AlbFullDiapoStyle.PageChip_Color)), 20);
+            false, false, true, currentStyle.GetColor(AlbFullDiapoStyle.PageChip_Color), 20);
         
     }
 

@@ -145,7 +145,7 @@ public class AlbFullMenuList : BaseListBehavior, IMenu<AlbFullMenuListStyle, Alb
         }
 
         int columnCount = Mathf.Max(1, Mathf.CeilToInt(itemCount / (float)gridItems.constraintCount));
-        gridItems.cellSize = new Vector2((float)(1920 / columnCount), (float)(540 / gridItems.constraintCount));
+        gridItems.cellSize = new Vector2(1920 / columnCount, 540 / gridItems.constraintCount);
     }
 
     public IEnumerator OnOpen()

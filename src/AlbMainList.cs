@@ -297,7 +297,7 @@ public class AlbMainList : BaseListBehavior, IMenu<AlbMainListStyle, AlbMainList
 
         gridItemsScroll.movementType = ficheCount <= 8 ? ScrollRect.MovementType.Clamped : ScrollRect.MovementType.Elastic;
 
-        int colCount = Mathf.CeilToInt((float)ficheCount / (float)gridItemsFiche.constraintCount);
+        int colCount = Mathf.CeilToInt((float)ficheCount / gridItemsFiche.constraintCount);
         int width = colCount * (int)gridItemsFiche.cellSize.x + (colCount - 1) * (int)gridItemsFiche.spacing.x;
         width += gridItemsFiche.padding.right + gridItemsFiche.padding.left;
 
@@ -354,7 +354,7 @@ public class AlbMainList : BaseListBehavior, IMenu<AlbMainListStyle, AlbMainList
             }
         }
 
-        gridItemsMenus.cellSize = new Vector2((1440 - padding) / Mathf.CeilToInt((float)menuCount / (float)gridItemsMenus.constraintCount), 270 / gridItemsMenus.constraintCount);
+        gridItemsMenus.cellSize = new Vector2((1440 - padding) / Mathf.CeilToInt((float)menuCount / gridItemsMenus.constraintCount), 270 / gridItemsMenus.constraintCount);
 
         gridItemsMenus.transform.RectR().offsetMin = new Vector2(padding, 0);
     }

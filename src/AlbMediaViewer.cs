@@ -18,7 +18,7 @@ public class AlbMediaViewer : MonoBehaviour
         Content = (RectTransform)transform.Find("Scroll View/Viewport/Content");
         GetComponentInChildren<ScrollWithSwipe>().PagesCount = medias.Count;
         _settingImages = CoroutineObject.GetInstance().StartCoroutine(SettingImages(medias));
-        ((Button)GetComponent<UnityEngine.UI.Button>()).onClick.AddListener(OnImageClicked);
+        GetComponent<UnityEngine.UI.Button>().onClick.AddListener(OnImageClicked);
     }
 
     void OnImageClicked()
