@@ -243,8 +243,7 @@ public class AlbFicheService : MonoBehaviour, IMenu<AlbFicheServiceStyle,AlbFich
         SetQRPopup(AlbFicheServiceData.phone, Phone, LanguageManager.GetValue("AlbQRCall"));
         SetQRPopup(AlbFicheServiceData.web, Website, LanguageManager.GetValue("AlbQRWeb"), prefix: "");
         SetQRPopup(AlbFicheServiceData.mails, Mail, LanguageManager.GetValue("AlbQRMail"), prefix: "mailto:");
-        var val = GetGeocodeQR();
-        SetQRPopup(val, GotoSmartphone, LanguageManager.GetValue("AlbQRGeo"), prefix: "");
+        SetQRPopup(GetGeocodeQR(), GotoSmartphone, LanguageManager.GetValue("AlbQRGeo"), prefix: "");
     }
 
     private string GetGeocodeQR()
