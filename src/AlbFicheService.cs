@@ -173,10 +173,10 @@ public class AlbFicheService : MonoBehaviour, IMenu<AlbFicheServiceStyle,AlbFich
 
         var categoryNode = DataManager.GetInstance()
                                       .GetNode(CurrentData.Url.Substring(0, CurrentData.Url.LastIndexOf('/')));
-        var b = ((categoryNode.ModulesNode[ModulesInfos.qrcode.Value] != null) &&
+        var activeQRCode = ((categoryNode.ModulesNode[ModulesInfos.qrcode.Value] != null) &&
                  categoryNode.ModulesNode[ModulesInfos.qrcode.Value].AsBool) ||
                 (categoryNode.ModulesNode[ModulesInfos.qrcode.Value] == null);
-        if ((CurrentData.JSONNode["origin"] != null) & b)
+        if ((CurrentData.JSONNode["origin"] != null) & activeQRCode)
         {
             var companionTransform = transform.Find("Scroll View_MainInfos/Viewport/Content/QRCodeCompanion");
             companionTransform.GetComponent<Image>().color = currentStyle.GetColor(AlbFicheServiceStyle.mainColor);
