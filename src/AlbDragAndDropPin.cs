@@ -39,10 +39,10 @@ public class AlbDragAndDropPin : MonoBehaviour, IDragHandler, IBeginDragHandler,
 
             // world to screen point
             Vector3 wsp = cam.WorldToScreenPoint(ObjOnMap.transform.position);
-            float sqrMagnitude = (cam.WorldToScreenPoint(ObjOnMap.transform.position + objRight) - wsp).magnitude;
+            float onScreenSize = (cam.WorldToScreenPoint(ObjOnMap.transform.position + objRight) - wsp).magnitude;
 
-            if(sqrMagnitude > 11) {
-                float scale = Mathf.Max(sqrMagnitude / 11, 1);
+            if(onScreenSize > 11) {
+                float scale = Mathf.Max(onScreenSize / 11, 1);
                 ObjOnMap.transform.localScale = transform.localScale / scale;
             }
 
