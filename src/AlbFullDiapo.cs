@@ -68,8 +68,8 @@ public class AlbFullDiapo : MonoBehaviour, IMenu<AlbFullDiapoStyle, AlbFullDiapo
         StartCoroutine(InitPages());
 
         Vector2 pos = new Vector2(0, 0);
-        int siteIndex = BrirelioMenuManager.GetSideIndex(CurrentData);
-        switch(siteIndex)
+        int sideIndex = BrirelioMenuManager.GetSideIndex(CurrentData);
+        switch(sideIndex)
         {
             case 0:
                 pos = new Vector2(1920, 0);
@@ -124,11 +124,11 @@ public class AlbFullDiapo : MonoBehaviour, IMenu<AlbFullDiapoStyle, AlbFullDiapo
                     }
                     else if (size.x/size.y < 1.7)
                     {
-                        int height = Mathf.FloorToInt(1080 * size.x / size.y);
-                        rawImages.Add(pdf.Renderer.RenderPageToTexture(currPdfPage, height, 1080));
+                        int width = Mathf.FloorToInt(1080 * size.x / size.y);
+                        rawImages.Add(pdf.Renderer.RenderPageToTexture(currPdfPage, width, 1080));
                         HorizontalLayoutGroup contentHoriztalLayout = transform.Find("Viewport/Content").GetComponent<HorizontalLayoutGroup>();
                         contentHoriztalLayout.spacing = 250;
-                        contentHoriztalLayout.padding = new RectOffset((1920 - height) / 2, (1920 - height) / 2, 0, 0);
+                        contentHoriztalLayout.padding = new RectOffset((1920 - width) / 2, (1920 - width) / 2, 0, 0);
                     }
                     else
                     {
