@@ -126,9 +126,9 @@ public class AlbFicheTransport : MonoBehaviour, IMenu<AlbFicheTransportStyle, Al
 
     public IEnumerator InitStops()
     {
-        foreach (DataNode t in _mobItems.Keys)
+        foreach (DataNode stop in _mobItems.Keys)
         {
-            GameObject mobItem = _mobItems[t];
+            GameObject mobItem = _mobItems[stop];
 
             if (mobItem)
             {
@@ -136,13 +136,13 @@ public class AlbFicheTransport : MonoBehaviour, IMenu<AlbFicheTransportStyle, Al
             }
             else
             {
-                Debug.LogWarning("L’item de mobilité " + t.Id + " est nul.");
+                Debug.LogWarning("L’item de mobilité " + stop.Id + " est nul.");
             }
         }
 
-        foreach (DataNode t in _timeTableByStop.Keys)
+        foreach (DataNode stop in _timeTableByStop.Keys)
         {
-            RectTransform timetableRT = _timeTableByStop[t];
+            RectTransform timetableRT = _timeTableByStop[stop];
             if (timetableRT)
             {
                 Destroy(timetableRT.gameObject);
@@ -207,11 +207,11 @@ public class AlbFicheTransport : MonoBehaviour, IMenu<AlbFicheTransportStyle, Al
         JSONNode timetable = node.ContentNode["times"];
         GameObject timetableGO =
             Instantiate(Resources.Load<GameObject>("AlbTimetable"), StopListParent);
-        GameObject minuteItemTemplate = timetableGO.transform.Find("VerticalLayout/HourLine").gameObject;
+        GameObject hourLineTemplate = timetableGO.transform.Find("VerticalLayout/HourLine").gameObject;
 
         for (int i = 0; i < timetable.Count; ++i)
         {
-            GameObject hourLine = Instantiate(minuteItemTemplate, minuteItemTemplate.transform.parent);
+            GameObject hourLine = Instantiate(hourLineTemplate, hourLineTemplate.transform.parent);
             hourLine.transform.Find("Hour").GetComponent<Text>().text = timetable[i]["hour"] + "h";
             GameObject minuteGO = hourLine.transform.Find("MinutesGrid/Minute").gameObject;
             for (int j = 0; j < timetable[i]["minutes"].Count; ++j)
@@ -226,7 +226,7 @@ public class AlbFicheTransport : MonoBehaviour, IMenu<AlbFicheTransportStyle, Al
         ((RectTransform)timetableGO.transform).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 0f);
         timetableGO.transform.Find("Line").GetComponent<Image>().color = _currentStyle.GetColor(FicheTransport_MobilityStyle.color);
         timetableGO.GetComponentInChildren<VerticalLayoutGroup>().SetLayoutVertical();
-        Destroy(minuteItemTemplate);
+        Destroy(hourLineTemplate);
 
         if (timetableGO != null)
         {
@@ -267,14 +267,14 @@ public class AlbFicheTransport : MonoBehaviour, IMenu<AlbFicheTransportStyle, Al
         _outwardSelected = !_outwardSelected;
 
         StartCoroutine(InitStops());
-        DataNode returnTemplate = CurrentData;
+        DataNode directionNode = CurrentData;
 
         if (!_outwardSelected)
         {
-            returnTemplate = _returnNode;
+            directionNode = _returnNode;
         }
 
-        SetDirectionBloc(returnTemplate);
+        SetDirectionBloc(directionNode);
     }
 
     private void SetDirectionBloc(DataNode node)
@@ -304,20 +304,20 @@ public class AlbFicheTransport : MonoBehaviour, IMenu<AlbFicheTransportStyle, Al
             _timeTableByStop[node] = CreateTimeTable(node);
         }
 
-        foreach (DataNode n in _timeTableByStop.Keys)
+        foreach (DataNode stop in _timeTableByStop.Keys)
         {
             int height = 0;
-            if (n == node)
+            if (stop == node)
             {
                 height = Mathf.CeilToInt(((RectTransform)_timeTableByStop[node].Find("VerticalLayout")).rect.height);
             }
 
-            if (_timeTableByStop[n] != null)
+            if (_timeTableByStop[stop] != null)
             {
-                if (_timeTableByStop[n].rect.height != height)
+                if (_timeTableByStop[stop].rect.height != height)
                 {
-                    _timeTableByStop[n].SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
-                    _timeTableByStop[n].GetComponent<ContentFitterRefresh>().RefreshContentFitters();
+                    _timeTableByStop[stop].SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
+                    _timeTableByStop[stop].GetComponent<ContentFitterRefresh>().RefreshContentFitters();
                 }
             }
         }
