@@ -388,25 +388,25 @@ public class AlbMainList : BaseListBehavior, IMenu<AlbMainListStyle, AlbMainList
         UIAnim_Group group = new UIAnim_Group(false);
 
         bool isParentMenu = BaseApplication.GetInstance().MenuMgr.NextUrl.Contains(CurrentData.Url);
-        float value1;
-        float value2;
+        float listOffset;
+        float mapOffset;
 
         if (BrirelioMenuManager.GetSideIndex(CurrentData) == 0)
         {
-            value1 = isParentMenu ? 1440 : -1440;
-            value2 = isParentMenu ? 1920 : -1920;
+            listOffset = isParentMenu ? 1440 : -1440;
+            mapOffset = isParentMenu ? 1920 : -1920;
         }
         else
         {
-            value1 = isParentMenu ? -1440 : 1440;
-            value2 = isParentMenu ? -1920 : 1920;
+            listOffset = isParentMenu ? -1440 : 1440;
+            mapOffset = isParentMenu ? -1920 : 1920;
         }
 
-        group.AddAnimation(new UIAnim_GoToPosition(0.3f, RectTr, new Vector3(value1, 0, 0)));
+        group.AddAnimation(new UIAnim_GoToPosition(0.3f, RectTr, new Vector3(listOffset, 0, 0)));
 
         if (mapAsBackground != null)
         {
-            group.AddAnimation(new UIAnim_GoToPosition(0.3f, mapAsBackground, new Vector3(value2, 0, 0)));
+            group.AddAnimation(new UIAnim_GoToPosition(0.3f, mapAsBackground, new Vector3(mapOffset, 0, 0)));
         }
 
         if (InfosMenu.activeSelf)
