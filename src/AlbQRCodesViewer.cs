@@ -29,10 +29,10 @@ public class AlbQRCodesViewer : MonoBehaviour
         RectTransform rect = go.GetComponent<RectTransform>();
         rect.offsetMax = rect.offsetMin = Vector2.zero;
         rect.localScale = Vector3.one;
-        var gomm = go.GetComponent<AlbQRCodesViewer>();
-        gomm.Init(cardName, infos, pSyle, selectedIndex);
+        var viewer = go.GetComponent<AlbQRCodesViewer>();
+        viewer.Init(cardName, infos, pSyle, selectedIndex);
 
-        return gomm;
+        return viewer;
     }
 
     public int currentIndex;
