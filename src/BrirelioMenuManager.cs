@@ -232,12 +232,12 @@ public class BrirelioMenuManager : MenuManager
             lGlobalAnimation.AddAnimation(AnimateBreadcrumbs());
         }
 
-        bool lIsAugmentedReality = false;
+        bool lHasItineraryMenu = false;
         for (int j = 0; j < _currentMenus.Count; j++)
         {
-            lIsAugmentedReality =  lIsAugmentedReality || _currentMenus[j] is AlbFicheItinerary;
+            lHasItineraryMenu =  lHasItineraryMenu || _currentMenus[j] is AlbFicheItinerary;
         }
-        if (lIsAugmentedReality)
+        if (lHasItineraryMenu)
         {
             BreadcrumbPart.gameObject.SetActive(false);
             MenuPart.gameObject.SetActive(false);
@@ -444,10 +444,10 @@ public class BrirelioMenuManager : MenuManager
 
             while (u.Contains("/"))
             {
-                DataNode plop = DataManager.GetInstance().GetNode(u);
-                if (plop != null)
+                DataNode node = DataManager.GetInstance().GetNode(u);
+                if (node != null)
                 {
-                    nodesInUrl.Add(plop);
+                    nodesInUrl.Add(node);
                 }
 
                 u = u.Substring(0, u.LastIndexOf('/'));
@@ -484,12 +484,12 @@ public class BrirelioMenuManager : MenuManager
                 }
             } else if (nodesInUrl[i].Behaviour.BreadcrumbTemplate != "NoBreadcrumb")
             {
-               IMenu<InfosEnum, InfosEnum> pl = CreateMenu(nodesInUrl[i], BreadcrumbPart,
+               IMenu<InfosEnum, InfosEnum> breadcrumb = CreateMenu(nodesInUrl[i], BreadcrumbPart,
                     nodesInUrl[i].Behaviour.BreadcrumbTemplate);
-               if (pl != null)
+               if (breadcrumb != null)
                {
-                   _breadcrumbs.Add(pl);
-                   yield return pl.OnOpen();
+                   _breadcrumbs.Add(breadcrumb);
+                   yield return breadcrumb.OnOpen();
                }
             }
             
@@ -505,11 +505,11 @@ public class BrirelioMenuManager : MenuManager
 
         for (int i = 0; i < _breadcrumbToClose.Count; i++)
         {
-            UIAnim_Sequence lisSeq = new UIAnim_Sequence(false, 0);
-            lisSeq.AddAnimation(new UIAnim_GoToPosition(0.2f, _breadcrumbToClose[i].RectTr, new Vector3(_breadcrumbToClose[i].RectTr.anchoredPosition.x, -100), InterpolationType.Lerp));
-            lisSeq.AddAnimation(new UIAnim_CallCoroutine(_breadcrumbToClose[i].OnClose()));
+            UIAnim_Sequence lCloseSeq = new UIAnim_Sequence(false, 0);
+            lCloseSeq.AddAnimation(new UIAnim_GoToPosition(0.2f, _breadcrumbToClose[i].RectTr, new Vector3(_breadcrumbToClose[i].RectTr.anchoredPosition.x, -100), InterpolationType.Lerp));
+            lCloseSeq.AddAnimation(new UIAnim_CallCoroutine(_breadcrumbToClose[i].OnClose()));
 
-            lSubGroup.AddAnimation(lisSeq);
+            lSubGroup.AddAnimation(lCloseSeq);
         }
         lSeq.AddAnimation(lSubGroup);
         lSeq.AddAnimation(new UIAnim_CallAction(() =>
