@@ -173,10 +173,10 @@ public class AlbFicheService : MonoBehaviour, IMenu<AlbFicheServiceStyle,AlbFich
 
         var categoryNode = DataManager.GetInstance()
                                       .GetNode(CurrentData.Url.Substring(0, CurrentData.Url.LastIndexOf('/')));
-        var b = ((categoryNode.ModulesNode[ModulesInfos.qrcode.Value] != null) &&
+        var activeQRCode = ((categoryNode.ModulesNode[ModulesInfos.qrcode.Value] != null) &&
                  categoryNode.ModulesNode[ModulesInfos.qrcode.Value].AsBool) ||
                 (categoryNode.ModulesNode[ModulesInfos.qrcode.Value] == null);
-        if ((CurrentData.JSONNode["origin"] != null) & b)
+        if ((CurrentData.JSONNode["origin"] != null) & activeQRCode)
         {
             var companionTransform = transform.Find("Scroll View_MainInfos/Viewport/Content/QRCodeCompanion");
             companionTransform.GetComponent<Image>().color = currentStyle.GetColor(AlbFicheServiceStyle.mainColor);
@@ -243,8 +243,7 @@ public class AlbFicheService : MonoBehaviour, IMenu<AlbFicheServiceStyle,AlbFich
         SetQRPopup(AlbFicheServiceData.phone, Phone, LanguageManager.GetValue("AlbQRCall"));
         SetQRPopup(AlbFicheServiceData.web, Website, LanguageManager.GetValue("AlbQRWeb"), prefix: "");
         SetQRPopup(AlbFicheServiceData.mails, Mail, LanguageManager.GetValue("AlbQRMail"), prefix: "mailto:");
-        var val = GetGeocodeQR();
-        SetQRPopup(val, GotoSmartphone, LanguageManager.GetValue("AlbQRGeo"), prefix: "");
+        SetQRPopup(GetGeocodeQR(), GotoSmartphone, LanguageManager.GetValue("AlbQRGeo"), prefix: "");
     }
 
     private string GetGeocodeQR()
@@ -453,7 +452,7 @@ public class AlbFicheService : MonoBehaviour, IMenu<AlbFicheServiceStyle,AlbFich
         else
         {
             mediaViewer.gameObject.SetActive(false);
-            var vlg = (VerticalLayoutGroup)DescriptionBloc.GetComponentInParent<VerticalLayoutGroup>();
+            var vlg = DescriptionBloc.GetComponentInParent<VerticalLayoutGroup>();
             var modifiedPadding = vlg.padding;
             modifiedPadding.top = 20;
             vlg.padding = modifiedPadding;
