@@ -114,7 +114,7 @@ public class ImageAndTextPopup : MonoBehaviour, IMenu<ImageAndTextPopupStyle,Ima
         CurrentData = pDesc;
         CurrentStyle = pStyle;
         mPopup = transform.Find("Background").GetComponent<RectTransform>();
-        mPopup.GetComponent<Image>().sprite = (Sprite)CurrentStyle.GetSprite(ImageAndTextPopupStyle.background);
+        mPopup.GetComponent<Image>().sprite = CurrentStyle.GetSprite(ImageAndTextPopupStyle.background);
         Text title = mPopup.Find("Title").GetComponent<Text>();
         title.text = CurrentData.Name;
         Style lStyle = Style.GetStyle(CurrentStyle.GetString(ImageAndTextPopupStyle.titleTextStyle));
