@@ -235,7 +235,7 @@ public class JalrobexMenuManager : MenuManager
         if (!SeasonToggl.gameObject.activeSelf)
             Season.selectedSeason = SeasonEnum.SUMMER;
         else
-            Season.selectedSeason = (SeasonEnum)(SeasonToggl.IsOn ? 2 : 1);
+            Season.selectedSeason = SeasonToggl.IsOn ? SeasonEnum.WINTER : SeasonEnum.SUMMER;
 
         NavigateTo(StartArbo);
 
@@ -243,7 +243,7 @@ public class JalrobexMenuManager : MenuManager
 
     private void SeasonToggl_ValueChanged(object sender, EventArgs e)
     {
-        Season.selectedSeason = (SeasonEnum)(SeasonToggl.IsOn ? 2 : 1);
+        Season.selectedSeason = SeasonToggl.IsOn ? SeasonEnum.WINTER : SeasonEnum.SUMMER;
 
         SnowModule snowModule;
         // order : stop snow -> snow is off (logo off) -> change mode -> reset logo -> refresh menu
