@@ -69,12 +69,12 @@ public class FicheTransport_Mobility : MonoBehaviour, IMenu<FicheTransport_Mobil
 
         foreach (DataNode key in _mobItems.Keys)
         {
-            GameObject value = _mobItems[key];
+            GameObject mobItem = _mobItems[key];
 
             //Cette nullité est normale
-            if (value)
+            if (mobItem)
             {
-                Destroy(value);
+                Destroy(mobItem);
             }
             else
             {
@@ -82,13 +82,13 @@ public class FicheTransport_Mobility : MonoBehaviour, IMenu<FicheTransport_Mobil
             }
         }
 
-        foreach (DataNode dataNode in _timeTableByStop.Keys)
+        foreach (DataNode stop in _timeTableByStop.Keys)
         {
-            RectTransform rectTransform = _timeTableByStop[dataNode];
+            RectTransform timeTable = _timeTableByStop[stop];
             //Cette nullité est normale
-            if (rectTransform)
+            if (timeTable)
             {
-                Destroy(rectTransform.gameObject);
+                Destroy(timeTable.gameObject);
             }
         }
 
@@ -139,9 +139,9 @@ public class FicheTransport_Mobility : MonoBehaviour, IMenu<FicheTransport_Mobil
 
                 stopMob.transform.Find("Top").gameObject.SetActive(i != 0);
 
-                JSONNode jSONNode = data.Children[i].ContentNode["times"];
+                JSONNode times = data.Children[i].ContentNode["times"];
 
-                if (jSONNode != null && jSONNode.Count > 0)
+                if (times != null && times.Count > 0)
                 {
                     _timeTableByStop.Add(data.Children[i], null);
                 }
@@ -164,22 +164,22 @@ public class FicheTransport_Mobility : MonoBehaviour, IMenu<FicheTransport_Mobil
 
     protected RectTransform CreateTimeTable(DataNode pNode)
     {
-        JSONNode jSONNode = pNode.ContentNode["times"];
-        GameObject gameObject = null;
+        JSONNode times = pNode.ContentNode["times"];
+        GameObject timeTable = null;
 
-        gameObject = Instantiate(Resources.Load<GameObject>("AlbTimetable"), StopListParent);
+        timeTable = Instantiate(Resources.Load<GameObject>("AlbTimetable"), StopListParent);
 
-        GameObject flight = gameObject.transform.Find("VerticalLayout/HourLine").gameObject;
+        GameObject hourLine = timeTable.transform.Find("VerticalLayout/HourLine").gameObject;
 
-        for (int i = 0; i < jSONNode.Count; i++)
+        for (int i = 0; i < times.Count; i++)
         {
-            JSONNode tmpHour = jSONNode[i];
+            JSONNode tmpHour = times[i];
             JSONNode hour = tmpHour["hour"];
             JSONNode minutes = tmpHour["minutes"];
 
             if (hour != -1)
             {
-                GameObject newHour = Instantiate(flight, flight.transform.parent);
+                GameObject newHour = Instantiate(hourLine, hourLine.transform.parent);
 
                 newHour.transform.Find("Hour").GetComponent<Text>().text = hour + "h";
                 GameObject Minute = newHour.transform.Find("MinutesGrid/Minute").gameObject;
@@ -194,25 +194,25 @@ public class FicheTransport_Mobility : MonoBehaviour, IMenu<FicheTransport_Mobil
             }
         }
 
-        ((RectTransform)gameObject.transform).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 0f);
+        ((RectTransform)timeTable.transform).SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 0f);
 
-        gameObject.transform.Find("Line").GetComponent<Image>().color = currentStyle.GetColor(FicheTransport_MobilityStyle.color);
+        timeTable.transform.Find("Line").GetComponent<Image>().color = currentStyle.GetColor(FicheTransport_MobilityStyle.color);
 
-        gameObject.transform.GetComponentInChildren<VerticalLayoutGroup>().SetLayoutVertical();
+        timeTable.transform.GetComponentInChildren<VerticalLayoutGroup>().SetLayoutVertical();
 
-        Destroy(flight);
+        Destroy(hourLine);
 
-        if (gameObject != null)
+        if (timeTable != null)
         {
-            gameObject.GetComponent<ContentFitterRefresh>().RefreshContentFitters();
+            timeTable.GetComponent<ContentFitterRefresh>().RefreshContentFitters();
         }
 
         if (_mobItems.ContainsKey(pNode) && _mobItems[pNode] != null)
         {
-            gameObject.transform.SetSiblingIndex(_mobItems[pNode].transform.GetSiblingIndex() + 1);
+            timeTable.transform.SetSiblingIndex(_mobItems[pNode].transform.GetSiblingIndex() + 1);
         }
 
-        return gameObject.transform as RectTransform;
+        return timeTable.transform as RectTransform;
     }
 
     protected void OnSwitchDirection()
