@@ -147,13 +147,13 @@ public class Jalrobex_Weather : MonoBehaviour, IWeatherMenu
                 forecastInfo[i].Icon.sprite = WeatherInfos.GetIcon(w);
 
                 // rework min/max
-                List<WeatherInfos.Weather> tLwe = new List<WeatherInfos.Weather>();
+                List<WeatherInfos.Weather> dayWeathers = new List<WeatherInfos.Weather>();
                 for (int j=0 ; j< WeatherInfos.CurrentWeather.weathers.Count ; ++j)
                 {
                     if (WeatherInfos.CurrentWeather.weathers[j].Date.Date == date.Date)
-                        tLwe.Add(WeatherInfos.CurrentWeather.weathers[j]);
+                        dayWeathers.Add(WeatherInfos.CurrentWeather.weathers[j]);
                 }
-                (float tempMin, float tempMax) = WeatherInfos.GetMinimumMaximumTemp(tLwe);
+                (float tempMin, float tempMax) = WeatherInfos.GetMinimumMaximumTemp(dayWeathers);
                 forecastInfo[i].TempMin.text = Mathf.RoundToInt(tempMin).ToString() + "°";
                 forecastInfo[i].TempMax.text = Mathf.RoundToInt(tempMax).ToString() + "°";
             }
