@@ -38,8 +38,8 @@ public class ImageAndTextPopupStyle : InfosEnum
     public static ImageAndTextPopupStyle titleColor = new ImageAndTextPopupStyle("Track_mainColor", InfosType.Color, "Top Color");
     public static ImageAndTextPopupStyle descriptionColor = new ImageAndTextPopupStyle("Track_mainColor", InfosType.Color, "Description Color");
 
-    public static ImageAndTextPopupStyle paddongfsbtn = new ImageAndTextPopupStyle("ImageAndTextPopup_fullScreenBTN", InfosType.Vector4, "Padding du boutton de plein ecran lorsque l'image est minimisée");
-    public static ImageAndTextPopupStyle paddongfsbtnFull = new ImageAndTextPopupStyle("ImageAndTextPopup_fullScreenBTN_Full", InfosType.Vector4, "Padding du boutton de plein ecran lorsque l'image est maximisée");
+    public static ImageAndTextPopupStyle padding_fullScreenButton = new ImageAndTextPopupStyle("ImageAndTextPopup_fullScreenBTN", InfosType.Vector4, "Padding du boutton de plein ecran lorsque l'image est minimisée");
+    public static ImageAndTextPopupStyle padding_fullScreenButtonFull = new ImageAndTextPopupStyle("ImageAndTextPopup_fullScreenBTN_Full", InfosType.Vector4, "Padding du boutton de plein ecran lorsque l'image est maximisée");
 
     public static ImageAndTextPopupStyle padding_imageFullScreen = new ImageAndTextPopupStyle("ImageAndTextPopup_imageFullScreen", InfosType.Vector4, "Padding de l'image en plein écran");
     public static ImageAndTextPopupStyle padding_video = new ImageAndTextPopupStyle("ImageAndTextPopup_videoPadding", InfosType.Vector4, "Padding de l'image en plein écran");
@@ -266,7 +266,7 @@ public class ImageAndTextPopup : MonoBehaviour, IMenu<ImageAndTextPopupStyle,Ima
             return;
         }
         
-        Vector4 vec4 = CurrentStyle.GetVec4(ImageAndTextPopupStyle.paddongfsbtn);
+        Vector4 vec4 = CurrentStyle.GetVec4(ImageAndTextPopupStyle.padding_fullScreenButton);
         btn.GetComponent<RectTransform>().offsetMin = new Vector2(vec4.x, vec4.w);
         btn.GetComponent<RectTransform>().offsetMax = new Vector2(-vec4.z, -vec4.y);
         
@@ -280,7 +280,7 @@ public class ImageAndTextPopup : MonoBehaviour, IMenu<ImageAndTextPopupStyle,Ima
         {
             IsFullScreen = true;
             Button btn = transform.Find("FullScreenButton").GetComponent<Button>();
-            Vector4 vec4 = CurrentStyle.GetVec4(ImageAndTextPopupStyle.paddongfsbtnFull);
+            Vector4 vec4 = CurrentStyle.GetVec4(ImageAndTextPopupStyle.padding_fullScreenButtonFull);
             btn.GetComponent<RectTransform>().offsetMin = new Vector2(vec4.x, vec4.w);
             btn.GetComponent<RectTransform>().offsetMax = new Vector2(-vec4.z, -vec4.y);
             
@@ -305,7 +305,7 @@ public class ImageAndTextPopup : MonoBehaviour, IMenu<ImageAndTextPopupStyle,Ima
         }else
         {
             IsFullScreen = false;
-            Vector4 vec4 = CurrentStyle.GetVec4(ImageAndTextPopupStyle.paddongfsbtn);
+            Vector4 vec4 = CurrentStyle.GetVec4(ImageAndTextPopupStyle.padding_fullScreenButton);
             Button btn = transform.Find("FullScreenButton").GetComponent<Button>();
             btn.GetComponent<RectTransform>().offsetMin = new Vector2(vec4.x, vec4.w);
             btn.GetComponent<RectTransform>().offsetMax = new Vector2(-vec4.z, -vec4.y);
@@ -386,15 +386,15 @@ public class ImageAndTextPopup : MonoBehaviour, IMenu<ImageAndTextPopupStyle,Ima
         Image img = lObj.AddComponent<Image>();
         img.color = new Color(0, 0, 0, 0);
         Button btn = lObj.AddComponent<Button>();
-        DataNode targetNodeDebug = DataManager.GetInstance().GetNode(target);
-        string targetNodeDebugURL = "";
-        if(targetNodeDebug != null)
+        DataNode targetNode = DataManager.GetInstance().GetNode(target);
+        string targetUrl = "";
+        if(targetNode != null)
         {
-            targetNodeDebugURL = targetNodeDebug.Url;
+            targetUrl = targetNode.Url;
         }
         btn.onClick.AddListener(()=>
         {
-            BaseApplication.GetInstance().MenuMgr.NavigateTo(targetNodeDebugURL);
+            BaseApplication.GetInstance().MenuMgr.NavigateTo(targetUrl);
             if (close)
             {
                 Destroy(gameObject);
