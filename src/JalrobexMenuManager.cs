@@ -50,7 +50,7 @@ public class JalrobexMenuManager : MenuManager
     public RectTransform SwitchButton;
 
     private bool menuVisible = true;
-    private UIAnim_Group lGrp = new UIAnim_Group();
+    private UIAnim_Group mShowHideAnim = new UIAnim_Group();
 
     private const string cBaseStartArbo = "/";
     private const string cBaseSummer = "ete";
@@ -492,29 +492,29 @@ public class JalrobexMenuManager : MenuManager
 
     private void ShowHideClicked()
     {
-        if (lGrp.isAnimated)
+        if (mShowHideAnim.isAnimated)
             return;
 
-        lGrp = new UIAnim_Group(false);
+        mShowHideAnim = new UIAnim_Group(false);
 
         if (menuVisible)
         {
-            lGrp.AddAnimation(new UIAnim_GoToPosition(0.3f, HomeRT, new Vector3(-500, 0, 0)));
-            lGrp.AddAnimation(new UIAnim_GoToPosition(0.3f, MenuGlobal, new Vector3(-500, 0, 0)));
-            lGrp.AddAnimation(new UIAnim_GoToPosition(0.3f, SwitchButton, new Vector3(0, 0, 0)));
-            lGrp.AddAnimation(new UIAnim_Rotation(0.3f, (RectTransform)SwitchButton.GetChild(0), new Vector3(0, 0, 180)));
+            mShowHideAnim.AddAnimation(new UIAnim_GoToPosition(0.3f, HomeRT, new Vector3(-500, 0, 0)));
+            mShowHideAnim.AddAnimation(new UIAnim_GoToPosition(0.3f, MenuGlobal, new Vector3(-500, 0, 0)));
+            mShowHideAnim.AddAnimation(new UIAnim_GoToPosition(0.3f, SwitchButton, new Vector3(0, 0, 0)));
+            mShowHideAnim.AddAnimation(new UIAnim_Rotation(0.3f, (RectTransform)SwitchButton.GetChild(0), new Vector3(0, 0, 180)));
         }
         else
         {
-            lGrp.AddAnimation(new UIAnim_GoToPosition(0.3f, HomeRT, new Vector3(0, 0, 0)));
-            lGrp.AddAnimation(new UIAnim_GoToPosition(0.3f, MenuGlobal, new Vector3(0, 0, 0)));
-            lGrp.AddAnimation(new UIAnim_GoToPosition(0.3f, SwitchButton, new Vector3(500, 0, 0)));
-            lGrp.AddAnimation(new UIAnim_Rotation(0.3f, (RectTransform)SwitchButton.GetChild(0), new Vector3(0, 0, 0)));
+            mShowHideAnim.AddAnimation(new UIAnim_GoToPosition(0.3f, HomeRT, new Vector3(0, 0, 0)));
+            mShowHideAnim.AddAnimation(new UIAnim_GoToPosition(0.3f, MenuGlobal, new Vector3(0, 0, 0)));
+            mShowHideAnim.AddAnimation(new UIAnim_GoToPosition(0.3f, SwitchButton, new Vector3(500, 0, 0)));
+            mShowHideAnim.AddAnimation(new UIAnim_Rotation(0.3f, (RectTransform)SwitchButton.GetChild(0), new Vector3(0, 0, 0)));
         }
 
         menuVisible = !menuVisible;
         UpdateModulesPositions();
-        StartCoroutine(lGrp.DoAnimation());
+        StartCoroutine(mShowHideAnim.DoAnimation());
     }
 
     private void MobilityShowHide(bool visible)
