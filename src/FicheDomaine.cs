@@ -392,7 +392,7 @@ public class FicheDomaine : BaseListBehavior, IMenu<FicheDomaineStyle, FicheDoma
         foreach (KeyValuePair<string, List<DataNode>> lData in lDicData)
         {
             Debug.Log(lData.Key + " : " + lData.Value.Count.ToString());
-            if (lDicData.Keys.Count > 1 && lData.Value.Count > 0 && lData.Key != "nopack")
+            if (lDicData.Keys.Count > 1 && lData.Value.Count > 0 && lData.Key != cNoPack)
             {
                 string key = lData.Key;
                 GameObject separator = CreateSeparator(key);
